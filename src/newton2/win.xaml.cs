@@ -1,0 +1,1117 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+namespace newton2
+{
+    public partial class Window1 : Window
+    {
+        #region Point lists
+        /// <summary>
+        /// Select and load a track piece
+        /// </summary>
+        private void OnTrackSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // All four selected indices are used directly below, so a section and one point in
+            // each list must be selected before the track type can change.
+            if (Sections == null || suppressUpdates) return;
+            int b_index = SectionList.SelectedIndex;
+            int grp1_index = FirstPointList.SelectedIndex;
+            int grp2_index = MomentList.SelectedIndex;
+            int grp3_index = LoadList.SelectedIndex;
+
+            // The current value at the selected point of each list goes into the undo entry along
+            // with the old and new mode, so undo can restore the piece exactly.
+            double o_start = Sections[b_index].MultiZone.ku.jz[grp1_index].gc;
+            double o_outer = Sections[b_index].MultiZone.kv.jz[grp2_index].gc;
+            double o_inner = Sections[b_index].MultiZone.kw.jz[grp3_index].gc;
+
+            // Add undo item
+            RecordChange(new ElementDescriptor(EditKind.PieceType, b_index, grp1_index, o_start, grp2_index, o_outer, grp3_index, o_inner,
+                (ItemKind)Sections[b_index].Mode(), (ItemKind)CurveTypeCombo.SelectedIndex));
+
+            // The mode is changed only after the undo entry is recorded, so the entry reads the
+            // old mode.
+            Sections[b_index].Mode((Toggle)CurveTypeCombo.SelectedIndex);
+
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void OnFirstPointsLocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            // The list and its buttons are disabled before the suppress check. This way the
+            // controls match the lock state even while a section is being loaded.
+            FirstPointList.Opacity = 0.5;
+            FirstPointList.IsEnabled = false;
+            DeleteForceButton.IsEnabled = false;
+            AddForceButton.IsEnabled = false;
+            // During a load only the user interface is updated, and the section data stays
+            // untouched.
+            if (suppressUpdates) return;
+            Sections[b_index].MultiZone.km = true;
+            ajh(true, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+
+            double o_start = Sections[b_index].MultiZone.ku.ka();
+
+            // When the locked list's ka() is smaller than either other list's, the time handler is
+            // rerun. It is called with null sender and arguments, so that handler must not use
+            // them.
+            if (o_start < Sections[b_index].MultiZone.kv.ka() || o_start < Sections[b_index].MultiZone.kw.ka())
+                numMultiTime_ValueChanged(null, null);
+        }
+
+        private void OnSecondPointsLocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            MomentList.Opacity = 0.5;
+            MomentList.IsEnabled = false;
+            DeleteMomentButton.IsEnabled = false;
+            AddMomentButton.IsEnabled = false;
+            if (suppressUpdates) return;
+            Sections[b_index].MultiZone.kn = true;
+            ajh(FirstLockCheck.IsChecked.Value, true, LoadAutoCheck.IsChecked.Value);
+
+            double o_outer = Sections[b_index].MultiZone.kv.ka();
+
+            // This makes the same comparison as for the first list, with the second list as the
+            // locked one.
+            if (o_outer < Sections[b_index].MultiZone.ku.ka() || o_outer < Sections[b_index].MultiZone.kw.ka())
+                numMultiTime_ValueChanged(null, null);
+        }
+
+        private void OnThirdPointsLocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            LoadList.Opacity = 0.5;
+            LoadList.IsEnabled = false;
+            DeleteLoadButton.IsEnabled = false;
+            AddLoadButton.IsEnabled = false;
+            if (suppressUpdates) return;
+            Sections[b_index].MultiZone.ko = true;
+            ajh(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, true);
+
+            double o_inner = Sections[b_index].MultiZone.kw.ka();
+
+            // This makes the same comparison as for the first list, with the third list as the
+            // locked one.
+            if (o_inner < Sections[b_index].MultiZone.ku.ka() || o_inner < Sections[b_index].MultiZone.kv.ka())
+                numMultiTime_ValueChanged(null, null);
+        }
+
+        private void OnThirdPointsUnlocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            LoadList.Opacity = 1.0;
+            LoadList.IsEnabled = true;
+            DeleteLoadButton.IsEnabled = true;
+            // The add button comes back only when the list holds more than one item. Unlocking a
+            // single-point list leaves it disabled.
+            if (LoadList.Items.Count > 1) AddLoadButton.IsEnabled = true;
+            Sections[b_index].MultiZone.ko = false;
+            ajh(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, false);
+        }
+
+        private void OnSecondPointsUnlocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            MomentList.Opacity = 1.0;
+            MomentList.IsEnabled = true;
+            DeleteMomentButton.IsEnabled = true;
+            // As with the third list, adding is allowed again only with more than one item.
+            if (MomentList.Items.Count > 1) AddMomentButton.IsEnabled = true;
+            Sections[b_index].MultiZone.kn = false;
+            ajh(FirstLockCheck.IsChecked.Value, false, LoadAutoCheck.IsChecked.Value);
+        }
+
+        private void OnFirstPointsUnlocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            FirstPointList.Opacity = 1.0;
+            FirstPointList.IsEnabled = true;
+            DeleteForceButton.IsEnabled = true;
+            // As with the other lists, adding is allowed again only with more than one item.
+            if (FirstPointList.Items.Count > 1) AddForceButton.IsEnabled = true;
+            Sections[b_index].MultiZone.km = false;
+            ajh(false, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+        }
+
+        /// <summary>
+        /// Shift the spacing between two neighbouring points of the first list
+        /// </summary>
+        private void DragFirstPoint(object sender, MouseEventArgs e)
+        {
+            ListBoxItem i_from_listbox = (ListBoxItem)sender;
+
+            if (Keyboard.Modifiers != ModifierKeys.Shift || !i_from_listbox.IsSelected)
+            {
+                i_from_listbox.Cursor = Cursors.Arrow;
+                return;
+            }
+            i_from_listbox.Cursor = Cursors.SizeWE;
+
+            if (e.LeftButton != MouseButtonState.Pressed) return;
+            Point current_position = e.GetPosition(i_from_listbox);
+
+            int b_index = SectionList.SelectedIndex;
+            int item_index = FirstPointList.Items.IndexOf(i_from_listbox.Content);
+
+            // The half of the item under the cursor picks the neighbour. The left half pairs the
+            // point with the one before it, and the right half with the one after it.
+            int closest;
+            double center = 0.5 * i_from_listbox.ActualWidth;
+            if (current_position.X <= center)
+                closest = item_index - 1;
+            else
+                closest = item_index + 1;
+
+            current_position = e.GetPosition(this);
+            // Every 200 window pixels of horizontal mouse travel move 1.0 units between the two
+            // points. For example, a 50 pixel move to the right gives 0.25.
+            double change_amount = (current_position.X - lastMousePosition2.X) / 200.0;
+
+            // The last position is stored before the range check below. A move that is ignored
+            // therefore adds nothing to the delta of the next move, and the spacing does not jump.
+            lastMousePosition2 = current_position;
+
+            if (closest < 0 || closest >= FirstPointList.Items.Count) return;
+
+            // A pair stops changing once either point is at or below 0.1. Each step is applied
+            // whole, so a single large step can still take a value a little under 0.1 before the
+            // drag freezes.
+            bool length_constraint = (Sections[b_index].MultiZone.ku.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.ku.jz[closest].gc <= 0.1);
+            if (length_constraint) return;
+
+            // Only the first move of a drag creates the undo record. It keeps the starting values
+            // of both points, and the final values stay NaN until EndPointDrag fills them in.
+            if (activeUndoRecord == null)
+            {
+                GridSpec piece = new GridSpec(item_index, closest,
+                    Sections[b_index].MultiZone.ku.jz[item_index].gc, double.NaN,
+                    Sections[b_index].MultiZone.ku.jz[closest].gc, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.FirstList);
+            }
+
+            // Updates stay suppressed while the slider and number box are set from code. This
+            // keeps their change handlers from opening a second undo record or refreshing halfway
+            // through.
+            suppressUpdates = true;
+            // One point gains exactly what its neighbour loses, so the sum of the pair never
+            // changes. When the neighbour comes first, a drag to the right shrinks this point and
+            // grows the neighbour, so the shared boundary follows the mouse.
+            if (item_index > closest)
+            {
+                Sections[b_index].MultiZone.ku.jz[item_index].gc -= change_amount;
+                Sections[b_index].MultiZone.ku.jz[closest].gc += change_amount;
+            }
+            else
+            {
+                Sections[b_index].MultiZone.ku.jz[item_index].gc += change_amount;
+                Sections[b_index].MultiZone.ku.jz[closest].gc -= change_amount;
+            }
+
+            FirstPointSlider.Value = Sections[b_index].MultiZone.ku.jz[item_index].gc;
+            FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
+            // The pixel value is the rounded product of the length and PixelScale. For example,
+            // 2.5 times a scale of 40 gives 100.
+            Sections[b_index].MultiZone.ku.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            // The neighbour's pixel value is recomputed too, because its length changed by the
+            // same amount in the opposite direction.
+            Sections[b_index].MultiZone.ku.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.ku.jz[closest].gc * PixelScale);
+
+            suppressUpdates = false;
+            RefreshSections(ref Sections, b_index, PixelScale);
+            FirstPointList.Items.Refresh();
+        }
+
+        private void BeginPointDrag(object sender, MouseEventArgs e)
+        {
+            // The start position is taken on every press, so the first drag step measures from
+            // where the button went down.
+            lastMousePosition2 = e.GetPosition(this);
+
+            // The mouse is captured only while Shift is held. The drag can then keep receiving
+            // moves after the cursor leaves the item.
+            if (Keyboard.Modifiers == ModifierKeys.Shift)
+            {
+                ListBoxItem i_from_listbox = sender as ListBoxItem;
+                i_from_listbox.CaptureMouse();
+
+                i_from_listbox.CaptureMouse();
+            }
+        }
+
+        /// <summary>
+        /// This runs at the end of every point drag in all three lists. The secondary kind of the
+        /// record says which list to read the final values from.
+        /// </summary>
+        private void EndPointDrag(object sender, MouseEventArgs e)
+        {
+            if (Mouse.Captured != null)
+            {
+                Mouse.Capture(null);
+            }
+            if (activeUndoRecord == null) return;
+            // Rows and Columns hold the two point indices captured when the drag started. They are
+            // not grid dimensions here.
+            int t = activeUndoRecord.Id;
+            int i = activeUndoRecord.GridData.Rows;
+            int i2 = activeUndoRecord.GridData.Columns;
+
+            switch (activeUndoRecord.SecondaryKind)
+            {
+                case EditKind.FirstList:
+                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.ku.jz[i].gc;
+                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.ku.jz[i2].gc;
+                    break;
+                case EditKind.SecondList:
+                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.kv.jz[i].gc;
+                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.kv.jz[i2].gc;
+                    break;
+                case EditKind.ThirdList:
+                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.kw.jz[i].gc;
+                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.kw.jz[i2].gc;
+                    break;
+            }
+            // One undo entry holds the whole drag, with before and after values for both points.
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        /// <summary>
+        /// Shift the spacing between two neighbouring points of the second list
+        /// </summary>
+        private void DragSecondPoint(object sender, MouseEventArgs e)
+        {
+            ListBoxItem item_from_listbox = (ListBoxItem)sender;
+
+            if (Keyboard.Modifiers != ModifierKeys.Shift || !item_from_listbox.IsSelected)
+            {
+                item_from_listbox.Cursor = Cursors.Arrow;
+                return;
+            }
+            item_from_listbox.Cursor = Cursors.SizeWE;
+
+            if (e.LeftButton != MouseButtonState.Pressed)
+                return;
+
+            Point current_position = e.GetPosition(item_from_listbox);
+
+            int b_index = SectionList.SelectedIndex;
+            int item_index = MomentList.Items.IndexOf(item_from_listbox.Content);
+
+            int closest;
+            double center = 0.5 * item_from_listbox.ActualWidth;
+            if (current_position.X <= center)
+                closest = item_index - 1;
+            else
+                closest = item_index + 1;
+
+            current_position = e.GetPosition(this);
+            double change_amount = (current_position.X - lastMousePosition2.X) / 200.0;
+            lastMousePosition2 = current_position;
+
+            if (closest < 0 || closest >= MomentList.Items.Count) return;
+
+            bool length_constraint = (Sections[b_index].MultiZone.kv.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.kv.jz[closest].gc <= 0.1);
+            if (length_constraint)
+                return;
+
+            if (activeUndoRecord == null)
+            {
+                GridSpec piece = new GridSpec(item_index, closest,
+                    Sections[b_index].MultiZone.kv.jz[item_index].gc, double.NaN,
+                    Sections[b_index].MultiZone.kv.jz[closest].gc, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.SecondList);
+            }
+
+            suppressUpdates = true;
+            if (item_index > closest)
+            {
+                Sections[b_index].MultiZone.kv.jz[item_index].gc -= change_amount;
+                Sections[b_index].MultiZone.kv.jz[closest].gc += change_amount;
+            }
+            else
+            {
+                Sections[b_index].MultiZone.kv.jz[item_index].gc += change_amount;
+                Sections[b_index].MultiZone.kv.jz[closest].gc -= change_amount;
+            }
+
+            FirstPointSlider.Value = Sections[b_index].MultiZone.kv.jz[item_index].gc;
+            FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
+            Sections[b_index].MultiZone.kv.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            Sections[b_index].MultiZone.kv.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.kv.jz[closest].gc * PixelScale);
+
+            suppressUpdates = false;
+            RefreshSections(ref Sections, b_index, PixelScale);
+            MomentList.Items.Refresh();
+        }
+
+        /// <summary>
+        /// Shift the spacing between two neighbouring points of the third list
+        /// </summary>
+        private void DragThirdPoint(object sender, MouseEventArgs e)
+        {
+            ListBoxItem item_from_listbox = (ListBoxItem)sender;
+
+            if (Keyboard.Modifiers != ModifierKeys.Shift || !item_from_listbox.IsSelected)
+            {
+                item_from_listbox.Cursor = Cursors.Arrow;
+                return;
+            }
+            item_from_listbox.Cursor = Cursors.SizeWE;
+
+            if (e.LeftButton != MouseButtonState.Pressed) return;
+            Point current_position = e.GetPosition(item_from_listbox);
+
+            int b_index = SectionList.SelectedIndex;
+            int item_index = LoadList.Items.IndexOf(item_from_listbox.Content);
+            int closest;
+            double center = 0.5 * item_from_listbox.ActualWidth;
+            if (current_position.X <= center)
+                closest = item_index - 1;
+            else
+                closest = item_index + 1;
+
+            if (closest < 0 || closest >= LoadList.Items.Count) return;
+
+            current_position = e.GetPosition(this);
+            double change_amount = (current_position.X - lastMousePosition2.X) / 200.0;
+            lastMousePosition2 = current_position;
+
+            if (closest < 0 || closest >= LoadList.Items.Count) return;
+            bool length_constraint = (Sections[b_index].MultiZone.kw.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.kw.jz[closest].gc <= 0.1);
+            if (length_constraint) return;
+            if (activeUndoRecord == null)
+            {
+                GridSpec piece = new GridSpec(item_index, closest,
+                    Sections[b_index].MultiZone.kw.jz[item_index].gc, double.NaN,
+                    Sections[b_index].MultiZone.kw.jz[closest].gc, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.ThirdList);
+            }
+
+            suppressUpdates = true;
+            if (item_index > closest)
+            {
+                Sections[b_index].MultiZone.kw.jz[item_index].gc -= change_amount;
+                Sections[b_index].MultiZone.kw.jz[closest].gc += change_amount;
+            }
+            else
+            {
+                Sections[b_index].MultiZone.kw.jz[item_index].gc += change_amount;
+                Sections[b_index].MultiZone.kw.jz[closest].gc -= change_amount;
+            }
+
+            FirstPointSlider.Value = Sections[b_index].MultiZone.kw.jz[item_index].gc;
+            FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
+            Sections[b_index].MultiZone.kw.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            Sections[b_index].MultiZone.kw.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.kw.jz[closest].gc * PixelScale);
+
+            suppressUpdates = false;
+            RefreshSections(ref Sections, b_index, PixelScale);
+            LoadList.Items.Refresh();
+        }
+        #endregion
+
+        #region Straight length
+        private void OnStraightLengthSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+            // The undo record opens on the first slider change of a drag. It is not opened during
+            // loads or animated resets, where recordEdits is false.
+            if (activeUndoRecord == null && !suppressUpdates && recordEdits)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index));
+
+            // The ratio is the length divided by ly. For example, a length of 25 with ly 50 gives
+            // 0.5.
+            Sections[b_index].Straight.lr = StraightLengthSlider.Value / Sections[b_index].Straight.ly;
+            Sections[b_index].Straight.lt = StraightLengthSlider.Value;
+            StraightLengthInput.ValueNoEvent = StraightLengthSlider.Value;
+            // Even while suppressed, the section values and the number box are kept in sync. Only
+            // the redraw is skipped.
+            if (suppressUpdates) return;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void EndStraightLengthDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            // The final length is written into the record when the mouse is released, so the
+            // record holds both the start and end values.
+            activeUndoRecord.ProbeData.Position.jc = StraightLengthInput.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetStraightLength(object sender, MouseButtonEventArgs e)
+        {
+            // When the slider already shows the default of 25, no undo entry is made.
+            if (StraightLengthSlider.Value == 25.0) return;
+
+            // Edits stay unrecorded while the animation drives the slider. Otherwise each animated
+            // step would open a drag undo record.
+            recordEdits = false;
+            int b_index = SectionList.SelectedIndex;
+            SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
+            piece_change.Position.jc = 25.0;
+            RecordChange(new ElementDescriptor(b_index, piece_change));
+
+            // create animation for slider
+            DoubleAnimation animation = new DoubleAnimation(StraightLengthSlider.Value, 25.0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
+            animation.Completed += new EventHandler(ajg);
+            StraightLengthSlider.BeginAnimation(Slider.ValueProperty, animation);
+
+            // Setting the value at once makes the section data and the number box take the default
+            // now. The animation only covers up the jump while it runs.
+            StraightLengthSlider.Value = 25.0;
+        }
+
+        private void numStraightLength_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            // The undo state is taken before the new length is applied, so it holds the old value.
+            SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
+            RecordChange(new ElementDescriptor(b_index, piece_change));
+            // Setting the slider from code would otherwise run the slider handler and redraw a
+            // second time.
+            suppressUpdates = true;
+            StraightLengthSlider.Value = StraightLengthInput.Value;
+            suppressUpdates = false;
+
+            Sections[b_index].Straight.lr = StraightLengthInput.Value / Sections[b_index].Straight.ly;
+            Sections[b_index].Straight.lt = StraightLengthSlider.Value;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Straight roll
+        private void OnStraightRollSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+            if (activeUndoRecord == null && !suppressUpdates && recordEdits)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index));
+
+            Sections[b_index].Straight.lu.op = StraightRollSlider.Value * (Math.PI / 180.0);
+            StraightRollInput.ValueNoEvent = StraightRollSlider.Value;
+
+            if (suppressUpdates) return;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void EndStraightRollDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ProbeData.Bounds.cd = Sections[activeUndoRecord.Id].Straight.lu.oy();
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetStraightRoll(object sender, MouseButtonEventArgs e)
+        {
+            if (Keyboard.Modifiers == ModifierKeys.Shift)
+            {
+                recordEdits = false;
+
+                int b_index = SectionList.SelectedIndex;
+                // With Shift held, the roll is reset to cancel jb of ThirdPoint. jb is in radians
+                // and is turned into negated degrees, so 0.5236 rad becomes -30°.
+                double turn = -(Sections[b_index].ThirdPoint().jb / (Math.PI / 180.0));
+
+                SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
+                piece_change.Bounds.cd = Sections[b_index].Straight.lu.oy();
+                // The undo target is stored in radians, while the slider works in degrees.
+                piece_change.Bounds.cd.op = -Sections[b_index].ThirdPoint().jb;
+                RecordChange(new ElementDescriptor(b_index, piece_change));
+
+                DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, turn, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
+                animation.Completed += new EventHandler(ajg);
+                // SnapshotAndReplace takes over from any reset animation that is still running,
+                // starting from the value shown right now.
+                StraightRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
+
+                StraightRollSlider.Value = turn;
+                return;
+            }
+
+            // Without Shift, a roll that is already zero makes no undo entry.
+            if (StraightRollSlider.Value != 0.0)
+            {
+                recordEdits = false;
+
+                int b_index = SectionList.SelectedIndex;
+                SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
+                piece_change.Bounds.cd = Sections[b_index].Straight.lu.oy();
+                piece_change.Bounds.cd.op = 0.0;
+                RecordChange(new ElementDescriptor(b_index, piece_change));
+
+                DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, 0.0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
+                animation.Completed += new EventHandler(ajg);
+                StraightRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
+
+                StraightRollSlider.Value = 0.0;
+            }
+        }
+
+        private void numStraightRoll_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            double deg2rad = StraightRollInput.Value * (Math.PI / 180.0);
+            // The state is captured before the roll changes. Its cd is then overwritten with the
+            // new roll below, so one entry holds the old state and the new value.
+            SampleRecord roll = BuildSecondaryState(ref Sections, b_index);
+
+            suppressUpdates = true;
+            StraightRollSlider.Value = StraightRollInput.Value;
+            suppressUpdates = false;
+
+            Sections[b_index].Straight.lu.op = deg2rad;
+
+            // cd is read only after op has been updated, so it carries the new roll.
+            roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            RecordChange(new ElementDescriptor(b_index, roll));
+
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Straight roll type
+        private void OnStraightTypeChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (suppressUpdates || b_index < 0) return;
+
+            // The state is captured before the new type is applied. Its cd is then replaced with
+            // the updated roll below.
+            SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
+
+            Sections[b_index].Straight.lu.oj = (ItemKind)StraightTypeCombo.SelectedIndex;
+            cur_roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            RecordChange(new ElementDescriptor(b_index, cur_roll));
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void ResetStraightType(object sender, MouseButtonEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+
+            SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
+
+            double start_roll = cur_roll.Bounds.cc.om;
+            double end_roll = cur_roll.Bounds.cc.oo;
+            double speed = cur_roll.Bounds.cc.ol;
+
+            suppressUpdates = true;
+            // Index 8 is chosen quietly so that OnStraightTypeChanged does not record a separate
+            // undo entry for this change.
+            if (StraightTypeCombo.SelectedIndex != 8) StraightTypeCombo.SelectedIndex = 8;
+            suppressUpdates = false;
+            // The transition is given the roll values captured before the type changed.
+            timewarpTransition.ShowTransition(cur_roll.Bounds.cc.ok, CurveKind.Reverse, start_roll, end_roll, speed, b_index, -1);
+
+            // store for undo/redo
+            cur_roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            RecordChange(new ElementDescriptor(b_index, cur_roll));
+        }
+        #endregion
+
+        #region Straight speed
+        /// <summary>
+        /// The undo state is recorded before the lock flag changes, so undo brings back the
+        /// unlocked state.
+        /// </summary>
+        private void OnStraightSpeedLocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (suppressUpdates) return;
+            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            Sections[b_index].Straight.lx = true;
+            // While locked, the speed input is disabled and its value is not written to the
+            // section.
+            StraightLeftInput.IsEnabled = false;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numStraightSpeed_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (suppressUpdates) return;
+            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            Sections[b_index].Straight.ln.jc = StraightLeftInput.Value;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void OnStraightSpeedUnlocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            // When the speed is unlocked, the current input value is written back, because edits
+            // were not applied while it was locked.
+            if (b_index < 0 || suppressUpdates) return;
+
+            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            StraightLeftInput.IsEnabled = true;
+            Sections[b_index].Straight.ln.jc = StraightLeftInput.Value;
+            Sections[b_index].Straight.lx = false;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Curve angle
+        private void OnCurveAngleSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+
+            curveAngle = CurveAngleSlider.Value;
+
+            CurveAngleNumeric.ValueNoEvent = curveAngle;
+            // The lead-in maximum is the angle minus the lead-out. The lead-out slider works in
+            // negated values, so its minimum is the lead-in minus the angle. For example, an angle
+            // of 60 with a lead-in of 15 and a lead-out of 15 limits the lead-in to 45 and the
+            // lead-out slider to -45. Lead-in plus lead-out never exceeds the angle.
+            CurveLeadInSlider.SelectionEnd = curveAngle - leadOut;
+            CurveLeadOutSlider.SelectionStart = leadIn - curveAngle;
+            // Clamping happens before the suppress check. Loaded values therefore also respect the
+            // new limits, and the clamp can cause a nested slider change.
+            if (CurveLeadOutSlider.Value < CurveLeadOutSlider.SelectionStart)
+                CurveLeadOutSlider.Value = CurveLeadOutSlider.SelectionStart;
+
+            if (CurveLeadInSlider.Value > CurveLeadInSlider.SelectionEnd)
+                CurveLeadInSlider.Value = CurveLeadInSlider.SelectionEnd;
+
+            if (suppressUpdates) return;
+            // curveRecording controls both the undo record and the redraw. Changes made while it
+            // is off still reach the section.
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            // The section takes radians, while the slider shows degrees.
+            Sections[b_index].Curved.ie(curveAngle * (Math.PI / 180.0));
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveAngle_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            // Setting the slider runs the slider handler, which opens the undo record. The record
+            // is closed straight away, so each number box edit becomes a single undo entry. When
+            // the value does not change, no record opens and nothing is recorded.
+            CurveAngleSlider.Value = CurveAngleNumeric.Value;
+            if (activeUndoRecord == null) return;
+            PushVectorInputs(ref activeUndoRecord);
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void EndCurveAngleDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Origin.jc = CurveAngleSlider.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveAngle(object sender, MouseButtonEventArgs e)
+        {
+            // The default angle is 60 degrees. When the slider is already there, nothing is
+            // recorded.
+            double _default = 60.0;
+            if (CurveAngleSlider.Value == _default) return;
+
+            int b_index = SectionList.SelectedIndex;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            // The undo entry is built before the slider moves, so it holds the old state.
+            // PushVectorInputs then adds the values after the change.
+            ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
+            ajg(sender as Slider, _default);
+            PushVectorInputs(ref piece_change_undo);
+            RecordChange(piece_change_undo);
+        }
+        #endregion
+
+        #region Curve lead-in
+        private void OnCurveLeadInSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+
+            leadIn = CurveLeadInSlider.Value;
+            // The lead-in sets the lead-out limit, using the negated convention described under
+            // the angle handler.
+            CurveLeadOutSlider.SelectionStart = leadIn - curveAngle;
+            CurveLeadInNumeric.ValueNoEvent = leadIn;
+
+            if (CurveLeadOutSlider.Value < CurveLeadOutSlider.SelectionStart)
+                CurveLeadOutSlider.Value = CurveLeadOutSlider.SelectionStart;
+
+            if (CurveLeadInSlider.Value > CurveLeadInSlider.SelectionEnd)
+                CurveLeadInSlider.Value = CurveLeadInSlider.SelectionEnd;
+
+            if (suppressUpdates) return;
+
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            Sections[b_index].Curved.ig(leadIn * (Math.PI / 180.0));
+
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveLeadIn_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            CurveLeadInSlider.Value = CurveLeadInNumeric.Value;
+
+            if (activeUndoRecord == null) return;
+            PushVectorInputs(ref activeUndoRecord);
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveLeadIn(object sender, MouseButtonEventArgs e)
+        {
+            double _default = 0.0;
+
+            // The default lead-in is 15 degrees when the angle is above 15, and 0 otherwise, so
+            // that it fits within the angle.
+            if (CurveAngleSlider.Value > 15.0)
+                _default = 15.0;
+
+            if (CurveLeadInSlider.Value == _default) return;
+
+            int b_index = SectionList.SelectedIndex;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
+            ajg(sender as Slider, _default);
+            PushVectorInputs(ref piece_change_undo);
+            RecordChange(piece_change_undo);
+        }
+
+        private void EndCurveLeadInDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            PushVectorInputs(ref activeUndoRecord);
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void OnCurveLeadInTypeChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0 || suppressUpdates) return;
+
+            SimulationParams p = BuildFullState(ref Sections, b_index);
+            // The new lead-in type is written into the captured state before recording, so the
+            // entry holds the new type.
+            p.PrimaryPair.cb = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
+            RecordChange(new ElementDescriptor(b_index, p));
+            Sections[b_index].Curved.hm.oj = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Curve lead-out
+        private void OnCurveLeadOutSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+
+            // The lead-out slider is the negative of the lead-out. For example, a slider value of
+            // -15 means a lead-out of 15.
+            leadOut = -CurveLeadOutSlider.Value;
+            CurveLeadInSlider.SelectionEnd = curveAngle - leadOut;
+            CurveLeadOutNumeric.ValueNoEvent = leadOut;
+
+            if (CurveLeadInSlider.Value > CurveLeadInSlider.SelectionEnd)
+                CurveLeadInSlider.Value = CurveLeadInSlider.SelectionEnd;
+
+            if (CurveLeadOutSlider.Value < CurveLeadOutSlider.SelectionStart)
+                CurveLeadOutSlider.Value = CurveLeadOutSlider.SelectionStart;
+
+            if (suppressUpdates) return;
+
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            Sections[b_index].Curved.ih(leadOut * (Math.PI / 180.0));
+
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveLeadOut_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            // The number box shows a positive lead-out, so it is negated for the slider.
+            CurveLeadOutSlider.Value = -CurveLeadOutNumeric.Value;
+
+            if (activeUndoRecord == null) return;
+            PushVectorInputs(ref activeUndoRecord);
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveLeadOut(object sender, MouseButtonEventArgs e)
+        {
+            double _default = 0.0;
+
+            // This mirrors the lead-in default. -15 on the slider is a lead-out of 15, used only
+            // when the angle is above 15.
+            if (CurveAngleSlider.Value > 15.0)
+                _default = -15.0;
+
+            if (CurveLeadOutSlider.Value == _default) return;
+
+            int b_index = SectionList.SelectedIndex;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
+            ajg(sender as Slider, _default);
+            PushVectorInputs(ref piece_change_undo);
+            RecordChange(piece_change_undo);
+        }
+
+        private void EndCurveLeadOutDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            PushVectorInputs(ref activeUndoRecord);
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void OnCurveLeadOutTypeChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0 || suppressUpdates) return;
+
+            SimulationParams p = BuildFullState(ref Sections, b_index);
+            // The new lead-out type is written into the captured state before recording, so the
+            // entry holds the new type.
+            p.SecondaryPair.cb = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
+            RecordChange(new ElementDescriptor(b_index, p));
+            Sections[b_index].Curved.hn.oj = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Curve direction
+        private void OnCurveDirectionSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            CurveDirectionNumeric.ValueNoEvent = CurveDirectionSlider.Value;
+            if (suppressUpdates) return;
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            // Direction is stored negated and in radians. For example, a slider value of 90 is
+            // stored as -π/2.
+            Sections[b_index].Curved.ho = -CurveDirectionSlider.Value * (Math.PI / 180.0);
+
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveDirection_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            CurveDirectionSlider.Value = CurveDirectionNumeric.Value;
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Bias.jc = CurveDirectionNumeric.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveDirection(object sender, MouseButtonEventArgs e)
+        {
+            double _default = 0.0;
+
+            // nothing to change
+            if (CurveDirectionSlider.Value == _default) return;
+
+            int b_index = SectionList.SelectedIndex;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            // The captured state gets the target direction so the entry holds the after value. The
+            // slider then animates to it.
+            piece_change.Bias.jc = _default;
+            RecordChange(new ElementDescriptor(b_index, piece_change));
+
+            ajg(sender as Slider, _default);
+        }
+
+        private void EndCurveDirectionDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Bias.jc = CurveDirectionSlider.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+        #endregion
+
+        #region Curve radius
+        private void OnCurveRadiusSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0) return;
+            CurveRadiusNumeric.ValueNoEvent = CurveRadiusSlider.Value;
+            if (suppressUpdates) return;
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            Sections[b_index].Curved.id(CurveRadiusSlider.Value);
+
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveRadius_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            CurveRadiusSlider.Value = CurveRadiusNumeric.Value;
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Scale.jc = CurveRadiusNumeric.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveRadius(object sender, MouseButtonEventArgs e)
+        {
+            // The default radius is 20, and resetting a radius that is already 20 records nothing.
+            double _default = 20.0;
+
+            // nothing to change
+            if (CurveRadiusSlider.Value == _default) return;
+
+            int b_index = SectionList.SelectedIndex;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            // The captured state gets the target radius so the entry holds the after value.
+            piece_change.Scale.jc = _default;
+            RecordChange(new ElementDescriptor(b_index, piece_change));
+
+            ajg(sender as Slider, _default);
+        }
+
+        private void EndCurveRadiusDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Scale.jc = CurveRadiusSlider.Value;
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+        #endregion
+
+        #region Curve roll
+        private void OnCurveRollSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            CurveRollMini.ValueNoEvent = CurveRollSlider.Value;
+            if (suppressUpdates) return;
+            if (activeUndoRecord == null && recordEdits && curveRecording)
+                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+
+            // Roll is stored in radians, while the slider and number box show degrees.
+            Sections[b_index].Curved.hl.op = CurveRollSlider.Value * (Math.PI / 180.0);
+
+            if (curveRecording)
+                RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveRoll_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            CurveRollSlider.Value = CurveRollMini.Value;
+            if (activeUndoRecord == null) return;
+            // cd is read after the slider change has updated hl, so the record holds the new roll.
+            activeUndoRecord.ParamData.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void ResetCurveRoll(object sender, MouseButtonEventArgs e)
+        {
+            double _default = 0.0;
+            int b_index = SectionList.SelectedIndex;
+
+            // With Shift held, the reset target cancels jb of gy. jb is in radians and is turned
+            // into negated degrees for the slider.
+            if (Keyboard.Modifiers == ModifierKeys.Shift)
+                _default = -Sections[b_index].Curved.gy.jb / (Math.PI / 180.0);
+
+            // nothing to change
+            if (CurveRollSlider.Value == _default) return;
+
+            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            piece_change.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            // The slider target is in degrees and is turned back to radians for the undo state.
+            piece_change.Nodes.cd.op = _default * (Math.PI / 180.0);
+            RecordChange(new ElementDescriptor(b_index, piece_change));
+
+            ajg(sender as Slider, _default);
+        }
+
+        private void EndCurveRollDrag(object sender, MouseButtonEventArgs e)
+        {
+            if (activeUndoRecord == null) return;
+            activeUndoRecord.ParamData.Nodes.cd = Sections[SectionList.SelectedIndex].Curved.hl.oy();
+            RecordChange(activeUndoRecord);
+            activeUndoRecord = null;
+        }
+
+        private void OnCurveRollTypeChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (b_index < 0 || suppressUpdates) return;
+
+            // The state is captured before the type changes. Its cd is then replaced with the
+            // updated roll below.
+            SimulationParams p = BuildFullState(ref Sections, b_index);
+            Sections[b_index].Curved.hl.oj = (ItemKind)CurveRollTypeCombo.SelectedIndex;
+            p.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            RecordChange(new ElementDescriptor(b_index, p));
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+
+        #region Curve speed
+        private void OnCurveSpeedLocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            // The speed box is disabled before the suppress check, so a loaded locked section also
+            // shows it disabled.
+            CurveSpeedMini.IsEnabled = false;
+            if (suppressUpdates) return;
+            // The undo state is recorded before the lock flag changes.
+            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            Sections[b_index].Curved.hr = true;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void OnCurveSpeedUnlocked(object sender, RoutedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (suppressUpdates || b_index < 0) return;
+
+            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            CurveSpeedMini.IsEnabled = true;
+            Sections[b_index].Curved.hr = false;
+            // When the speed is unlocked, the shown value is written back, because the section was
+            // not updated while locked.
+            Sections[b_index].Curved.he.jc = CurveSpeedMini.Value;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+
+        private void numCurveSpeed_ValueChanged(object sender, ValueChangedEventArgs e)
+        {
+            int b_index = SectionList.SelectedIndex;
+            if (suppressUpdates || b_index < 0) return;
+
+            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            Sections[b_index].Curved.he.jc = CurveSpeedMini.Value;
+            RefreshSections(ref Sections, b_index, PixelScale);
+        }
+        #endregion
+    }
+}
