@@ -67,31 +67,31 @@ sealed class CurveSampler
         int offset = 0;
         // total must be at least the sum of the segment StepCounts, or the writes below go past
         // the end of the array.
-        int segmentCount = chain.Segments.Count, total = chain.TotalSteps();
+        int segmentCount = chain.Keyframes.Count, total = chain.TotalSteps();
         double[] values = new double[total];
         for (int index = 0; index < segmentCount; index++)
         {
-            chain.Segments[index].Bounds.Start = start;
-            int stepCount = chain.Segments[index].StepCount;
+            chain.Keyframes[index].Position.Initial = start;
+            int stepCount = chain.Keyframes[index].StepCount;
             double divisor = stepCount;
 
             // Segments with zero steps are skipped completely; their Bounds.End is not updated and
             // start carries over to the next segment.
             if (divisor != 0)
             {
-                chain.Segments[index].StepCount = (int)divisor;
+                chain.Keyframes[index].StepCount = (int)divisor;
 
                 if (toggle == 0)
                 {
                     divisor--;
                 }
 
-                double segmentStart = chain.Segments[index].Bounds.Start;
+                double segmentStart = chain.Keyframes[index].Position.Initial;
                 // Rotation of the segment's Material is used as the amplitude, that is, the change
                 // in value across the segment.
-                double amplitude = chain.Segments[index].Material.Rotation;
+                double amplitude = chain.Keyframes[index].Key.Value;
 
-                switch (chain.Segments[index].Material.Kind)
+                switch (chain.Keyframes[index].Key.Kind)
                 {
                     case ItemKind.Constant:
                         this.FillConstant(segmentStart, ref values, stepCount, offset); break;
@@ -112,7 +112,7 @@ sealed class CurveSampler
                         this.FillSinusoidal(segmentStart, amplitude, divisor, ref values, stepCount, offset); break;
 
                     case ItemKind.Transcendental:
-                        var material = chain.Segments[index].Material;
+                        var material = chain.Keyframes[index].Key;
                         switch (material.Style)
                         {
                             case Alignment.Quintic:
@@ -131,12 +131,12 @@ sealed class CurveSampler
                         break;
                 }
 
-                offset += chain.Segments[index].StepCount;
+                offset += chain.Keyframes[index].StepCount;
                 // Chaining step: the next segment begins at the last sample written. With toggle 0
                 // that is the exact end value start + amplitude; otherwise it is the value one
                 // step short of the end.
                 start = values[offset - 1];
-                chain.Segments[index].Bounds.End = start;
+                chain.Keyframes[index].Position.Final = start;
             }
         }
         return values;

@@ -22,12 +22,12 @@ public sealed class EndpointPair
 /// </summary>
 public sealed class NodePair
 {
-    public Material First;
-    public Material Second;
+    public Material Before;
+    public Material After;
     public NodePair(Material first, Material second)
     {
-        First = first;
-        Second = second;
+        Before = first;
+        After = second;
     }
 }
 
@@ -66,8 +66,8 @@ public sealed class ElementSpec
     /// </summary>
     public ElementSpec(double sizeX, double sizeY, ItemKind kind)
     {
-        Size.X = sizeX;
-        Size.Y = sizeY;
+        Size.Initial = sizeX;
+        Size.Final = sizeY;
         Endpoints.Start = kind;
         Endpoints.End = kind;
     }
@@ -76,8 +76,8 @@ public sealed class ElementSpec
     /// </summary>
     public ElementSpec(double size, ItemKind start, ItemKind end)
     {
-        Size.X = size;
-        Size.Y = size;
+        Size.Initial = size;
+        Size.Final = size;
         Endpoints.Start = start;
         Endpoints.End = end;
     }
@@ -230,9 +230,9 @@ public sealed class ElementDescriptor
         GroupId = groupId;
         Kind = EditKind.Element;
         Material first = new Material(itemKind);
-        first.Rotation = firstRotation;
+        first.Value = firstRotation;
         Material second = new Material(itemKind);
-        second.Rotation = secondRotation;
+        second.Value = secondRotation;
         PrimaryPair = new NodePair(first, second);
     }
 
@@ -252,17 +252,17 @@ public sealed class ElementDescriptor
         SizeY = sizeY;
         Kind = EditKind.Element;
         Material first = new Material(itemKind);
-        first.Rotation = firstRotation;
+        first.Value = firstRotation;
         Material second = new Material(itemKind);
-        second.Rotation = secondRotation;
+        second.Value = secondRotation;
         Material third = new Material(itemKind);
-        third.Rotation = thirdRotation;
+        third.Value = thirdRotation;
         Material fourth = new Material(itemKind);
-        fourth.Rotation = fourthRotation;
+        fourth.Value = fourthRotation;
         Material fifth = new Material(itemKind);
-        fifth.Rotation = fifthRotation;
+        fifth.Value = fifthRotation;
         Material sixth = new Material(itemKind);
-        sixth.Rotation = sixthRotation;
+        sixth.Value = sixthRotation;
         PrimaryPair = new NodePair(first, second);
         SecondaryPair = new NodePair(third, fourth);
         TertiaryPair = new NodePair(fifth, sixth);
@@ -277,9 +277,9 @@ public sealed class ElementDescriptor
         GroupId = groupId;
         Kind = kind;
         Material first = new Material(itemKind);
-        first.Rotation = firstRotation;
+        first.Value = firstRotation;
         Material second = new Material(itemKind);
-        second.Rotation = secondRotation;
+        second.Value = secondRotation;
         PrimaryPair = new NodePair(first, second);
     }
 
@@ -297,12 +297,12 @@ public sealed class ElementDescriptor
         GroupId = groupId;
         Kind = kind;
         Material first = new Material(firstKind);
-        first.Rotation = firstRotation;
+        first.Value = firstRotation;
         first.Shift = firstShift;
         first.Skew = firstSkew;
         first.Style = firstStyle;
         Material second = new Material(secondKind);
-        second.Rotation = secondRotation;
+        second.Value = secondRotation;
         second.Shift = secondShift;
         second.Skew = secondSkew;
         second.Style = secondStyle;
@@ -318,9 +318,9 @@ public sealed class ElementDescriptor
         GroupId = groupId;
         Kind = kind;
         Material first = new Material(firstKind);
-        first.Rotation = rotation;
+        first.Value = rotation;
         Material second = new Material(secondKind);
-        second.Rotation = rotation;
+        second.Value = rotation;
         PrimaryPair = new NodePair(first, second);
     }
 
@@ -340,17 +340,17 @@ public sealed class ElementDescriptor
         SizeY = sizeY;
         Kind = EditKind.Element;
         Material first = new Material(firstKind);
-        first.Rotation = firstRotation;
+        first.Value = firstRotation;
         Material second = new Material(secondKind);
-        second.Rotation = firstRotation;
+        second.Value = firstRotation;
         Material third = new Material(firstKind);
-        third.Rotation = secondRotation;
+        third.Value = secondRotation;
         Material fourth = new Material(secondKind);
-        fourth.Rotation = secondRotation;
+        fourth.Value = secondRotation;
         Material fifth = new Material(firstKind);
-        fifth.Rotation = thirdRotation;
+        fifth.Value = thirdRotation;
         Material sixth = new Material(secondKind);
-        sixth.Rotation = thirdRotation;
+        sixth.Value = thirdRotation;
         PrimaryPair = new NodePair(first, second);
         SecondaryPair = new NodePair(third, fourth);
         TertiaryPair = new NodePair(fifth, sixth);

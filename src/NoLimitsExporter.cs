@@ -173,7 +173,7 @@ internal sealed class NoLimitsExporter {
       StepResult neighbour = this.PreviousSample( ref components, componentIndex, sampleIndex );
       if (neighbour == null) {
          hasNeighbours = false;
-         direction = this.RotateUnitX( components[componentIndex].Orientation().jf );
+         direction = this.RotateUnitX( components[componentIndex].Orientation().InitialRotation );
       }
       else if (useOffset) {
          previousPoint = new Point3D( neighbour.Stress, neighbour.Moment, neighbour.Displacement );
@@ -184,7 +184,7 @@ internal sealed class NoLimitsExporter {
       neighbour = this.NextSample( ref components, componentIndex, sampleIndex );
       if (neighbour == null) {
          hasNeighbours = false;
-         direction = this.RotateUnitX( components[componentIndex].Orientation().jg );
+         direction = this.RotateUnitX( components[componentIndex].Orientation().FinalRotation );
       }
       else if (useOffset) {
          nextPoint = new Point3D( neighbour.Stress, neighbour.Moment, neighbour.Displacement );
@@ -253,14 +253,14 @@ internal sealed class NoLimitsExporter {
    private SimulationState CreateStartState( ref List<Component> components, int componentIndex, double offset, bool isActive, bool isLocked, bool useOffset ) {
       SimulationState state = new SimulationState();
       Quaternion offsetVector = new Quaternion( 0.0, -offset, 0.0, 0.0 );
-      state.Velocity = new Vector3D( components[componentIndex].SixthPoint().jb, components[componentIndex].SeventhPoint().jb, components[componentIndex].EighthPoint().jb );
-      state.Energy = components[componentIndex].FirstPoint().jb;
-      state.Time = components[componentIndex].SecondPoint().jb;
-      state.Damping = components[componentIndex].ThirdPoint().jb;
+      state.Velocity = new Vector3D( components[componentIndex].SixthPoint().Initial, components[componentIndex].SeventhPoint().Initial, components[componentIndex].EighthPoint().Initial );
+      state.Energy = components[componentIndex].FirstPoint().Initial;
+      state.Time = components[componentIndex].SecondPoint().Initial;
+      state.Damping = components[componentIndex].ThirdPoint().Initial;
       state.Index = 0;
       state.IsFixed = components[componentIndex].Mode() == Toggle.On;
       state.Kind = components[componentIndex].Kind;
-      state.Orientation = components[componentIndex].Orientation().jf;
+      state.Orientation = components[componentIndex].Orientation().InitialRotation;
       Quaternion rotated = state.Orientation;
       Quaternion conjugate = state.Orientation;
       conjugate.Conjugate();

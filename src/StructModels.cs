@@ -9,7 +9,7 @@ using System.Windows.Media.Media3D;
 [Serializable]
 public sealed class TimeSlice
 {
-    public Material Material;
+    public Material Key;
     public int StepCount;
     public double Time;
     public Point2D Position;
@@ -21,7 +21,7 @@ public sealed class TimeSlice
         this.Time = time;
         // Truncates toward zero: time 1.5 at rate 10.3 gives 15.45, stored as 15.
         this.StepCount = (int)(rate * time);
-        this.Material = new Material(ItemKind.attenuLinear);
+        this.Key = new Material(ItemKind.Linear);
         this.Position = new Point2D();
     }
 
@@ -79,7 +79,7 @@ public sealed class CurvedGeometry
     public double[] Forces;
     public double[] Displacements;
     public double[] Stresses;
-    public Material PrimaryMaterial;
+    public Material Roll;
     public Material SecondaryMaterial;
     public Material TertiaryMaterial;
     public double Stiffness;
@@ -123,17 +123,17 @@ public sealed class CurvedGeometry
         // Scale starts at 1.0 and stays there until Resolution is set.
         this.Scale = this.BaseSpacing / 20.0;
 
-        this.PrimaryMaterial = new Material(ItemKind.attenuLinear);
-        this.PrimaryMaterial.Rotation = 0.0;
-        this.SecondaryMaterial = new Material(ItemKind.attenuLinear);
+        this.Roll = new Material(ItemKind.Linear);
+        this.Roll.Value = 0.0;
+        this.SecondaryMaterial = new Material(ItemKind.Linear);
         // 15 degrees in radians, the same as the end angle below.
         this.StartAngle(0.26179938779914941);
-        this.TertiaryMaterial = new Material(ItemKind.attenuLinear);
+        this.TertiaryMaterial = new Material(ItemKind.Linear);
         this.EndAngle(0.26179938779914941);
         // TotalSteps over radius; with radius 1000 the step total from the angles above gives Time
         // ≈ 1.047, the total angle.
         this.Time = ((double)this.TotalSteps) / (this.radius);
-        this.ScalePoint.Y = 10.0;
+        this.ScalePoint.Final = 10.0;
 
     }
 
@@ -292,24 +292,24 @@ sealed class SimulationState
 [Serializable]
 public sealed class Point2D
 {
-    public double X;
-    public double Y;
+    public double Initial;
+    public double Final;
 
     public Point2D()
     {
     }
     public Point2D(double x, double y)
     {
-        this.X = x;
-        this.Y = y;
+        this.Initial = x;
+        this.Final = y;
     }
 }
 
 [Serializable]
 public sealed class Orientation
 {
-    public Quaternion Start;
-    public Quaternion End;
+    public Quaternion InitialRotation;
+    public Quaternion FinalRotation;
 
     public Orientation()
     {
@@ -841,7 +841,7 @@ public sealed class Component
 [Serializable]
 public sealed class SegmentCollection
 {
-    public List<TimeSlice> Segments = new List<TimeSlice>();
+    public List<TimeSlice> Keyframes = new List<TimeSlice>();
     public SegmentCollection()
     {
     }
@@ -851,23 +851,23 @@ public sealed class SegmentCollection
     /// </summary>
     public double TotalTime()
     {
-        int count = this.Segments.Count;
+        int count = this.Keyframes.Count;
         double total = 0;
         for (int i = 0; (i < count); i++)
         {
-            total = (total + this.Segments[i].Time);
+            total = (total + this.Keyframes[i].Time);
         }
         return total;
     }
 
     public int TotalSteps()
     {
-        int count = this.Segments.Count;
+        int count = this.Keyframes.Count;
         int total = 0;
         for (int i = 0; (i < count); i++)
         {
             // Sums without an overflow check.
-            total = (total + this.Segments[i].StepCount);
+            total = (total + this.Keyframes[i].StepCount);
         }
         return total;
     }
@@ -882,9 +882,9 @@ public sealed class MultiZoneForce
 {
     [NonSerialized]
     public List<StepResult> Samples;
-    public SegmentCollection FirstZone = new SegmentCollection();
-    public SegmentCollection SecondZone = new SegmentCollection();
-    public SegmentCollection ThirdZone = new SegmentCollection();
+    public SegmentCollection FirstTrack = new SegmentCollection();
+    public SegmentCollection SecondTrack = new SegmentCollection();
+    public SegmentCollection ThirdTrack = new SegmentCollection();
     public Point2D Start;
     public Point2D End;
     public Point2D Control;
@@ -921,9 +921,9 @@ public sealed class MultiZoneForce
         this.FrameOrientation = new Orientation();
         this.Mode = Toggle.Off;
 
-        this.FirstZone.Segments.Add(new TimeSlice(time, rate));
-        this.SecondZone.Segments.Add(new TimeSlice(time, rate));
-        this.ThirdZone.Segments.Add(new TimeSlice(time, rate));
+        this.FirstTrack.Keyframes.Add(new TimeSlice(time, rate));
+        this.SecondTrack.Keyframes.Add(new TimeSlice(time, rate));
+        this.ThirdTrack.Keyframes.Add(new TimeSlice(time, rate));
 
         // Sized by truncating time × rate, the same rule TimeSlice uses for StepCount. A negative
         // product throws.
@@ -940,9 +940,9 @@ public sealed class MultiZoneForce
     /// </summary>
     public int MinStepCount()
     {
-        int first = this.FirstZone.TotalSteps();
-        int second = this.SecondZone.TotalSteps();
-        int third = this.ThirdZone.TotalSteps();
+        int first = this.FirstTrack.TotalSteps();
+        int second = this.SecondTrack.TotalSteps();
+        int third = this.ThirdTrack.TotalSteps();
 
         if (second < first)
             first = second;
@@ -955,9 +955,9 @@ public sealed class MultiZoneForce
 
     public double MinTime()
     {
-        double first = this.FirstZone.TotalTime();
-        double second = this.SecondZone.TotalTime();
-        double third = this.ThirdZone.TotalTime();
+        double first = this.FirstTrack.TotalTime();
+        double second = this.SecondTrack.TotalTime();
+        double third = this.ThirdTrack.TotalTime();
 
         if (second < first)
             first = second;
@@ -999,7 +999,7 @@ public sealed class StraightGeometry
     public double Ratio = 0.5;
     public double Span;
     public double Reach;
-    public Material Material;
+    public Material Roll;
     public double Depth;
     [NonSerialized]
     public ModelVisual3D Visual;
@@ -1026,8 +1026,8 @@ public sealed class StraightGeometry
         // This count depends on rate and Ratio only, not on time: rate 100 gives 50.
         this.StepCount = (int)(rate * this.Ratio);
         this.Mode = Toggle.Off;
-        this.Material = new Material(ItemKind.attenuLinear);
-        this.Scale.Y = 10.0;
+        this.Roll = new Material(ItemKind.Linear);
+        this.Scale.Final = 10.0;
     }
 }
 
@@ -1086,9 +1086,9 @@ public sealed class SingleZoneForce
     public double[] Forces;
     public double[] Displacements;
     public double[] Stresses;
-    public Material PrimaryMaterial;
-    public Material SecondaryMaterial;
-    public Material TertiaryMaterial;
+    public Material Roll;
+    public Material Normal;
+    public Material Lateral;
     public double Depth;
     [NonSerialized]
     public ModelVisual3D Visual;
@@ -1110,9 +1110,9 @@ public sealed class SingleZoneForce
         this.Time = time;
         this.StepCount = (int)(rate * time);
         this.Mode = Toggle.Off;
-        this.PrimaryMaterial = new Material(ItemKind.attenuLinear);
-        this.SecondaryMaterial = new Material(ItemKind.attenuLinear);
-        this.TertiaryMaterial = new Material(ItemKind.attenuLinear);
+        this.Roll = new Material(ItemKind.Linear);
+        this.Normal = new Material(ItemKind.Linear);
+        this.Lateral = new Material(ItemKind.Linear);
     }
 
     public double RoundedLength()
@@ -1152,14 +1152,14 @@ sealed class ElementGroup
     public ElementGroup(ref List<Component> value, double spacing, double height, double thickness, double tilt, double gap, double pitch, int count)
     {
         this.Components = value;
-        this.AnchorX = value[0].NinthPoint().X;
+        this.AnchorX = value[0].NinthPoint().Initial;
         this.Spacing = spacing;
         this.Height = height;
         this.Thickness = thickness;
         this.Tilt = tilt;
-        this.SixthPointX = value[0].SixthPoint().X;
-        this.SeventhPointX = value[0].SeventhPoint().X;
-        this.EighthPointX = value[0].EighthPoint().X;
+        this.SixthPointX = value[0].SixthPoint().Initial;
+        this.SeventhPointX = value[0].SeventhPoint().Initial;
+        this.EighthPointX = value[0].EighthPoint().Initial;
         this.Gap = gap;
         this.Pitch = pitch;
         this.Count = count;
@@ -1174,7 +1174,7 @@ public sealed class Material
     public double Scale = 1.0;
     public double Shift = 0.0;
     public double Skew;
-    public double Rotation = 0.0;
+    public double Value = 0.0;
     public double Bias;
     public double Gain;
     public double Threshold;
@@ -1186,7 +1186,7 @@ public sealed class Material
     public Material(ItemKind kind)
     {
         this.Kind = kind;
-        this.Style = Alignment.None;
+        this.Style = Alignment.Quintic;
     }
 
     /// <summary>

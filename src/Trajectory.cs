@@ -44,8 +44,8 @@ internal sealed class Trajectory
 			}
 			switch (components[startIndex].Kind)
 			{
-			case Priority.SingleZone:
-				if (components[startIndex].Mode() == RotationMode.Euler)
+			case Priority.nodePressure:
+				if (components[startIndex].Mode() == Toggle.Off)
 				{
 					AdvanceSingleZoneEuler(ref components, startIndex, resolution);
 				}
@@ -54,8 +54,8 @@ internal sealed class Trajectory
 					AdvanceSingleZoneQuaternion(ref components, startIndex, resolution);
 				}
 				break;
-			case Priority.MultiZone:
-				if (components[startIndex].Mode() == RotationMode.Euler)
+			case Priority.nodeForce:
+				if (components[startIndex].Mode() == Toggle.Off)
 				{
 					// Multi-zone components take their step count from the zone chain itself, not
 					// from resolution.
@@ -66,10 +66,10 @@ internal sealed class Trajectory
 					AdvanceMultiZoneQuaternion(ref components, startIndex, resolution, components[startIndex].MultiZone.MinStepCount());
 				}
 				break;
-			case Priority.Straight:
+			case Priority.bar:
 				AdvanceStraight(ref components, startIndex, resolution);
 				break;
-			case Priority.Curved:
+			case Priority.curveBar:
 				AdvanceCurved(ref components, startIndex, resolution);
 				break;
 			}
@@ -124,9 +124,9 @@ internal sealed class Trajectory
 		}
 		// All three curves are sampled with StepCount points, so they match the sample list one to
 		// one.
-		force.Forces = sampler.ComputeCurve(ref force.PrimaryMaterial, force.Mode, force.Control.Initial, force.PrimaryMaterial.Amplitude, force.StepCount);
-		force.Displacements = sampler.ComputeCurve(ref force.SecondaryMaterial, force.Mode, force.Centre.Initial, force.SecondaryMaterial.Amplitude, force.StepCount);
-		force.Stresses = sampler.ComputeCurve(ref force.TertiaryMaterial, force.Mode, force.Top.Initial, force.TertiaryMaterial.Amplitude, force.StepCount);
+		force.Forces = sampler.ComputeCurve(ref force.Roll, force.Mode, force.Control.Initial, force.Roll.Value, force.StepCount);
+		force.Displacements = sampler.ComputeCurve(ref force.Normal, force.Mode, force.Centre.Initial, force.Normal.Value, force.StepCount);
+		force.Stresses = sampler.ComputeCurve(ref force.Lateral, force.Mode, force.Top.Initial, force.Lateral.Value, force.StepCount);
 	}
 
 	/// <summary>
@@ -158,9 +158,9 @@ internal sealed class Trajectory
 		}
 		// The chained curves come from the zone definitions, so their length depends on the zones
 		// and not on stepCount.
-		force.Forces = sampler.ComputeChain(ref force.FirstZone, force.Control.Initial, force.Mode);
-		force.Displacements = sampler.ComputeChain(ref force.SecondZone, force.Centre.Initial, force.Mode);
-		force.Stresses = sampler.ComputeChain(ref force.ThirdZone, force.Top.Initial, force.Mode);
+		force.Forces = sampler.ComputeChain(ref force.FirstTrack, force.Control.Initial, force.Mode);
+		force.Displacements = sampler.ComputeChain(ref force.SecondTrack, force.Centre.Initial, force.Mode);
+		force.Stresses = sampler.ComputeChain(ref force.ThirdTrack, force.Top.Initial, force.Mode);
 	}
 
 	private void Prepare(ref List<Component> components, ref StraightGeometry geometry, int index, double resolution)
@@ -189,7 +189,7 @@ internal sealed class Trajectory
 		{
 			ResetSamples(geometry.StepCount, ref geometry.Samples);
 		}
-		geometry.Stresses = sampler.ComputeCurve(ref geometry.Material, geometry.Mode, geometry.Control.Initial, geometry.Material.Amplitude, geometry.StepCount);
+		geometry.Stresses = sampler.ComputeCurve(ref geometry.Roll, geometry.Mode, geometry.Control.Initial, geometry.Roll.Value, geometry.StepCount);
 	}
 
 	private void Prepare(ref List<Component> components, ref CurvedGeometry geometry, int index, double resolution)
@@ -217,7 +217,7 @@ internal sealed class Trajectory
 		{
 			ResetSamples(geometry.TotalSteps, ref geometry.Samples);
 		}
-		geometry.Forces = sampler.ComputeCurve(ref geometry.PrimaryMaterial, geometry.Mode, geometry.ControlPoint.Initial, geometry.PrimaryMaterial.Amplitude, geometry.TotalSteps);
+		geometry.Forces = sampler.ComputeCurve(ref geometry.Roll, geometry.Mode, geometry.ControlPoint.Initial, geometry.Roll.Value, geometry.TotalSteps);
 		// The start bend ramps from 0 up to Scale, and the end bend ramps from Scale down to 0.
 		// Together with the constant Scale in the centre, curvature is continuous across the three
 		// parts.
@@ -385,7 +385,7 @@ internal sealed class Trajectory
 	private void UpdateZoneAngles(ref MultiZoneForce force, int stepCount)
 	{
 		int position = 0;
-		int count = force.FirstZone.Zones.Count;
+		int count = force.FirstTrack.Keyframes.Count;
 		// From here on stepCount is the index of the last sample.
 		stepCount--;
 		bool pending = true;
@@ -403,8 +403,8 @@ internal sealed class Trajectory
 			{
 				startAngle = double.NaN;
 			}
-			force.FirstZone.Zones[i].StartAngle = startAngle;
-			position += force.FirstZone.Zones[i].StepCount;
+			force.FirstTrack.Keyframes[i].Extent = startAngle;
+			position += force.FirstTrack.Keyframes[i].StepCount;
 			double endAngle;
 			if (position < stepCount)
 			{
@@ -421,7 +421,7 @@ internal sealed class Trajectory
 			{
 				endAngle = double.NaN;
 			}
-			force.FirstZone.Zones[i].EndAngle = endAngle;
+			force.FirstTrack.Keyframes[i].Margin = endAngle;
 		}
 	}
 

@@ -2,15 +2,15 @@ using System;
 
 public enum ItemKind
 {
-    Kind0,
-    Kind1,
-    Kind2,
-    Kind3,
-    Kind4,
-    Kind5,
-    Kind6,
-    Kind7,
-    Kind8,
+    Constant,
+    Linear,
+    Cubic,
+    Quintic,
+    Arctangent,
+    QuadraticBump,
+    CubicBump,
+    Sinusoidal,
+    Transcendental,
     Kind9
 }
 
@@ -24,18 +24,18 @@ public enum Toggle
 [Serializable]
 public enum Priority
 {
-    Low,
-    Normal,
-    High,
-    Critical
+    nodePressure,
+    nodeForce,
+    bar,
+    curveBar
 }
 
 public enum Alignment
 {
-    Start,
-    Center,
-    End,
-    Stretch
+    Quintic,
+    Bump,
+    Sinusoidal,
+    Mixed
 }
 
 /// <summary>
@@ -48,4 +48,36 @@ public struct Bounds
     public int Top;
     public int Right;
     public int Bottom;
+}
+
+public enum EditKind
+{
+    Element,
+    First,
+    Second,
+    Third,
+    Component,
+    ComponentChange,
+    Section,
+    SectionChange,
+    Refresh,
+    ConnectorSet,
+    Probe,
+    Parameters,
+    Grid
+}
+
+public enum CurveKind
+{
+    First,
+    Second,
+    Third
+}
+
+public enum CameraView
+{
+    Perspective,
+    Side,
+    Front,
+    Top
 }
