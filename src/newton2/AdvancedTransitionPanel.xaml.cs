@@ -12,14 +12,14 @@ namespace newton2
 public sealed partial class AdvancedTransitionPanel : Window
 {
 	private Window1 window1;
-	private List<Segment> knots;
+	private List<Component> knots;
 	private SolidColorBrush mGraphBrush = new SolidColorBrush(Color.FromArgb(128, 57, 91, 255));
 	private SolidColorBrush mLineBrush = new SolidColorBrush(Color.FromRgb(57, 91, 255));
 	private TextBlock[] knotLabels = new TextBlock[6];
 	private Slider[] knotSliders = new Slider[6];
 	private NumericUpDownMini[] knotTexts = new NumericUpDownMini[6];
 
-	public AdvancedTransitionPanel(Window1 i, ref List<Segment> l)
+	public AdvancedTransitionPanel(Window1 i, ref List<Component> l)
 	{
 		this.InitializeComponent();
 		// Adds a fourth child so CurveGrid always holds four; the slider handler removes index 3

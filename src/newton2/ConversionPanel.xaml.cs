@@ -169,7 +169,7 @@ public sealed partial class ConversionPanel : Window
 		((Window1)this.Owner).ViewToggleSide.IsChecked = false;
 	}
 
-	private void numCars_ValueChanged(object sender, ValueChangedArgs e)
+	private void numCars_ValueChanged(object sender, ValueChangedEventArgs e)
 	{
 		double n =this.CarCount.Value;
 		double m = this.CarSpacing.Value;

@@ -312,7 +312,7 @@ namespace newton2
 			{
 			// from indexes elements and must be in range. For a single-zone element, to is not
 			// used.
-			if( vts[from].Kind == Priority.Single )
+			if( vts[from].Kind == Priority.nodePressure )
 				{
 				PrepSinglePanel( ref vts, from, ref stateA, ref stateB, ref stateC );
 				return;
@@ -340,14 +340,14 @@ namespace newton2
 				{
 				switch( vts[from-1].Kind )
 					{
-					case Priority.Single:
+					case Priority.nodePressure:
 						// The previous element starts from its own origin, because nothing lies
 						// before it.
 						PrepSingleZone( 
 										ref vts, from-1, phase, ref stateA, 0.0 );
 						break;
 
-					case Priority.Multi:
+					case Priority.nodeForce:
 						PrepPathCalcForCurve(
 										ref vts, from-1, ref stateA, futureGHBehindEndOfPreviousPan );
 						break;
@@ -377,13 +377,13 @@ namespace newton2
 					{
 					// Any other kind of next element leaves the third panel empty.
 					default: break;
-					case Priority.Single:
+					case Priority.nodePressure:
 						PrepSingleZone( 
 										ref vts, from+1, phase, ref stateC, 
 										futureGHBehindEndOfPreviousPan );
 						break;
 
-					case Priority.Multi:
+					case Priority.nodeForce:
 						PrepPathCalcForCurve(
 										ref vts, from+1, 0, phase, ref stateC, 
 										futureGHBehindEndOfPreviousPan );
@@ -417,7 +417,7 @@ namespace newton2
 				}
 			else if( from > 0 )	//the previous element:
 				{
-				if( vts[from-1].Kind == Priority.Single )
+				if( vts[from-1].Kind == Priority.nodePressure )
 					{
 					PrepSingleZone( ref vts, from-1, phase, ref stateA, 0.0 );
 					if( stateA.Positions != null )
@@ -427,7 +427,7 @@ namespace newton2
 							futureGHBehindEndOfPreviousPan = stateA.Positions[wc-1];
 						}
 					}
-				else if( vts[from-1].Kind == Priority.Multi )
+				else if( vts[from-1].Kind == Priority.nodeForce )
 					{
 					PrepPathCalcForCurve( ref vts, from-1, ref stateA, 
 										futureGHBehindEndOfPreviousPan );
@@ -452,13 +452,13 @@ namespace newton2
 					// Past the last segment nextStep falls back to 0, and the next element is
 					// shown instead. Because 0 also means "none", segment 0 is never shown as the
 					// next segment.
-					nextStep = step+1 < vts[from].MultiZone.FirstSegments.Items.Count ? step+1 : 0;
+					nextStep = step+1 < vts[from].MultiZone.FirstTrack.Keyframes.Count ? step+1 : 0;
 					break;
 				case CurveKind.Second:
-					nextStep = step+1 < vts[from].MultiZone.SecondSegments.Items.Count ? step+1 : 0;
+					nextStep = step+1 < vts[from].MultiZone.SecondTrack.Keyframes.Count ? step+1 : 0;
 					break;
 				case CurveKind.Third:
-					nextStep = step+1 < vts[from].MultiZone.ThirdSegments.Items.Count ? step+1 : 0;
+					nextStep = step+1 < vts[from].MultiZone.ThirdTrack.Keyframes.Count ? step+1 : 0;
 					break;
 				}
 
@@ -472,12 +472,12 @@ namespace newton2
 				switch( vts[from+1].Kind )
 					{
 					default: break;
-					case Priority.Single:
+					case Priority.nodePressure:
 						PrepSingleZone( ref vts, from+1, phase, ref stateC, 
 										futureGHBehindEndOfPreviousPan );
 						break;
 
-					case Priority.Multi:
+					case Priority.nodeForce:
 						PrepPathCalcForCurve( ref vts, from+1, 0, phase, ref stateC, 
 										futureGHBehindEndOfPreviousPan );
 						break;
@@ -497,21 +497,21 @@ namespace newton2
 			switch( channel )
 				{
 				case CurveKind.First:
-					state.Time		= vts[from].SingleZone.FirstOrigin.Value;
-					state.TimeStep	= vts[from].SingleZone.FirstCurve.Step;
-					state.State		= vts[from].SingleZone.FirstCurve;
+					state.Time		= vts[from].SingleZone.Control.Initial;
+					state.TimeStep	= vts[from].SingleZone.Roll.Value;
+					state.State		= vts[from].SingleZone.Roll;
 
 					break;
 				case CurveKind.Second:  
-					state.Time		= vts[from].SingleZone.SecondOrigin.Value;
-					state.TimeStep	= vts[from].SingleZone.SecondCurve.Step;
-					state.State		= vts[from].SingleZone.SecondCurve;
+					state.Time		= vts[from].SingleZone.Centre.Initial;
+					state.TimeStep	= vts[from].SingleZone.Normal.Value;
+					state.State		= vts[from].SingleZone.Normal;
 
 					break;
 				case CurveKind.Third:
-					state.Time		= vts[from].SingleZone.ThirdOrigin.Value;
-					state.TimeStep	= vts[from].SingleZone.ThirdCurve.Step;
-					state.State		= vts[from].SingleZone.ThirdCurve;
+					state.Time		= vts[from].SingleZone.Top.Initial;
+					state.TimeStep	= vts[from].SingleZone.Lateral.Value;
+					state.State		= vts[from].SingleZone.Lateral;
 
 					break;
 				}
@@ -553,13 +553,13 @@ namespace newton2
 				case CurveKind.First:
 					// An element with several zones but no segments for this phase gives -1 here,
 					// an index out of range.
-					lastStep = vts[from].MultiZone.FirstSegments.Items.Count - 1;
+					lastStep = vts[from].MultiZone.FirstTrack.Keyframes.Count - 1;
 					break;
 				case CurveKind.Second:
-					lastStep = vts[from].MultiZone.SecondSegments.Items.Count - 1;
+					lastStep = vts[from].MultiZone.SecondTrack.Keyframes.Count - 1;
 					break;
 				case CurveKind.Third:
-					lastStep = vts[from].MultiZone.ThirdSegments.Items.Count - 1;
+					lastStep = vts[from].MultiZone.ThirdTrack.Keyframes.Count - 1;
 					break;
 				}
 
@@ -576,24 +576,24 @@ namespace newton2
 			switch( channel )
 				{
 				case CurveKind.First:
-					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.FirstSegments.Items[step].Duration);
-					state.Time			= vts[from].MultiZone.FirstSegments.Items[step].Origin.Value;
-					state.TimeStep		= vts[from].MultiZone.FirstSegments.Items[step].Curve.Step;
-					state.State			= vts[from].MultiZone.FirstSegments.Items[step].Curve;
+					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.FirstTrack.Keyframes[step].Time);
+					state.Time			= vts[from].MultiZone.FirstTrack.Keyframes[step].Position.Initial;
+					state.TimeStep		= vts[from].MultiZone.FirstTrack.Keyframes[step].Key.Value;
+					state.State			= vts[from].MultiZone.FirstTrack.Keyframes[step].Key;
 
 					break;
 				case CurveKind.Second:
-					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.SecondSegments.Items[step].Duration);
-					state.Time			= vts[from].MultiZone.SecondSegments.Items[step].Origin.Value;
-					state.TimeStep		= vts[from].MultiZone.SecondSegments.Items[step].Curve.Step;
-					state.State			= vts[from].MultiZone.SecondSegments.Items[step].Curve;
+					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.SecondTrack.Keyframes[step].Time);
+					state.Time			= vts[from].MultiZone.SecondTrack.Keyframes[step].Position.Initial;
+					state.TimeStep		= vts[from].MultiZone.SecondTrack.Keyframes[step].Key.Value;
+					state.State			= vts[from].MultiZone.SecondTrack.Keyframes[step].Key;
 
 					break;
 				case CurveKind.Third:
-					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.ThirdSegments.Items[step].Duration);
-					state.Time			= vts[from].MultiZone.ThirdSegments.Items[step].Origin.Value;
-					state.TimeStep		= vts[from].MultiZone.ThirdSegments.Items[step].Curve.Step;
-					state.State			= vts[from].MultiZone.ThirdSegments.Items[step].Curve;
+					state.SampleCount	= (int)(pixelsPerPoint * vts[from].MultiZone.ThirdTrack.Keyframes[step].Time);
+					state.Time			= vts[from].MultiZone.ThirdTrack.Keyframes[step].Position.Initial;
+					state.TimeStep		= vts[from].MultiZone.ThirdTrack.Keyframes[step].Key.Value;
+					state.State			= vts[from].MultiZone.ThirdTrack.Keyframes[step].Key;
 
 					break;
 				}

@@ -158,7 +158,7 @@ namespace newton2
         private void Update()
         {
             ValueTextBox.Text = _Value.ToString("F" + _DecimalPlaces.ToString());
-            OnValueChanged(new ValueChangedArgs(_Value));
+            OnValueChanged(new ValueChangedEventArgs(_Value));
         }
 
         // Events
@@ -227,7 +227,7 @@ namespace newton2
             }
             this.Update();
         }
-        protected void OnValueChanged(ValueChangedArgs e)
+        protected void OnValueChanged(ValueChangedEventArgs e)
         {
             if (ValueChanged != null)
             {

@@ -154,7 +154,7 @@ namespace newton2
         private void Update()
         {
             ValueTextBox.Text = _Value.ToString("F" + _DecimalPlaces.ToString());
-            OnValueChanged(new ValueChangedArgs(_Value));
+            OnValueChanged(new ValueChangedEventArgs(_Value));
         }
 
         // Events
@@ -225,7 +225,7 @@ namespace newton2
             _Value = Math.Round(_Value, 6);
             this.Update();
         }
-        protected void OnValueChanged(ValueChangedArgs e)
+        protected void OnValueChanged(ValueChangedEventArgs e)
         {
             if (ValueChanged != null)
             {

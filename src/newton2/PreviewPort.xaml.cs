@@ -130,7 +130,7 @@ namespace newton2
 			// With the winding 0,2,1 the front face points up (+Y). Only the front Material is
 			// set, so the plane cannot be seen from below.
 			PlaneGeometry.TriangleIndices = new Int32Collection(new Int32[] { 0, 2, 1, 0, 3, 2 });
-			Plane = new GeometryModel3D(PlaneGeometry, (Material)(new DiffuseMaterial(GlobalBrush)));
+			Plane = new GeometryModel3D(PlaneGeometry, (System.Windows.Media.Media3D.Material)(new DiffuseMaterial(GlobalBrush)));
 			Plane.Transform = new Transform3DGroup();
 			Transform3DGroup TransformAdd = Plane.Transform as Transform3DGroup;
 			TransformAdd.Children.Add(new TranslateTransform3D(0, 0, 0));
@@ -150,7 +150,7 @@ namespace newton2
 			PlaneGeometry.Positions.Add(new Point3D(Depth, 0.1, Depth));
 			PlaneGeometry.Positions.Add(new Point3D(-Depth, 0.1, Depth));
 			PlaneGeometry.TriangleIndices = new Int32Collection(new Int32[] { 0, 2, 1, 0, 3, 2 });
-			Plane = new GeometryModel3D(PlaneGeometry, (Material)(new DiffuseMaterial(GlobalBrush)));
+			Plane = new GeometryModel3D(PlaneGeometry, (System.Windows.Media.Media3D.Material)(new DiffuseMaterial(GlobalBrush)));
 			Plane.Transform = new Transform3DGroup();
 			Transform3DGroup TransformAdd = Plane.Transform as Transform3DGroup;
 			// The square's half-size is Depth, placed at (WidthXRotation, 0.1, WidthYRotation)
@@ -172,7 +172,7 @@ namespace newton2
 			PlaneGeometry.Positions.Add(new Point3D(Depth, 0.1, InvY));
 			PlaneGeometry.Positions.Add(new Point3D(-Depth, 0.1, InvY));
 			PlaneGeometry.TriangleIndices = new Int32Collection(new Int32[] { 0, 2, 1, 0, 3, 2 });
-			Plane = new GeometryModel3D(PlaneGeometry, (Material)(new DiffuseMaterial(GlobalBrush)));
+			Plane = new GeometryModel3D(PlaneGeometry, (System.Windows.Media.Media3D.Material)(new DiffuseMaterial(GlobalBrush)));
 			Plane.Transform = new Transform3DGroup();
 			Transform3DGroup TransformAdd = Plane.Transform as Transform3DGroup;
 			TransformAdd.Children.Add(new TranslateTransform3D(WidthXRotation, 0, WidthYRotation));

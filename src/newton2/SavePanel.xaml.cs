@@ -144,7 +144,7 @@ public sealed partial class SavePanel : Window {
 		FilePathBox.Text = e;
 	}
 
-	private void FillSectionBox(ref ComboBox e, ref List<Segment> sections)
+	private void FillSectionBox(ref ComboBox e, ref List<Component> sections)
 	{
 		int count = sections.Count;
 		if (count < 1)
@@ -177,7 +177,7 @@ public sealed partial class SavePanel : Window {
 		}
 	}
 
-	internal void ShowWithSections(ref List<Segment> e)
+	internal void ShowWithSections(ref List<Component> e)
 	{
 		// This is cleared first, so a close without Save reads as not accepted.
 		DialogAccepted = false;
@@ -189,7 +189,7 @@ public sealed partial class SavePanel : Window {
 	/// A previous selection is kept when it still fits the new list. Otherwise the boxes fall back
 	/// to First and Last. For a null or empty list the old items stay untouched.
 	/// </summary>
-	private void UpdateSectionBoxes(ref List<Segment> e)
+	private void UpdateSectionBoxes(ref List<Component> e)
 	{
 		if (e == null || e.Count == 0)
 		{
@@ -299,12 +299,12 @@ public sealed partial class SavePanel : Window {
 		Close();
 	}
 
-	private void numSegmentLength_ValueChanged(object e, ValueChangedArgs args)
+	private void numSegmentLength_ValueChanged(object e, ValueChangedEventArgs args)
 	{
 		SegmentLengthSlider.Value = Math.Round(SegmentLengthInput.Value);
 	}
 
-	private void numSmoothing_ValueChanged(object e, ValueChangedArgs args)
+	private void numSmoothing_ValueChanged(object e, ValueChangedEventArgs args)
 	{
 		SmoothingSlider.Value = SmoothingInput.Value;
 	}
@@ -340,7 +340,7 @@ public sealed partial class SavePanel : Window {
 		SmoothEnabledCheck.IsChecked = false;
 	}
 
-	private void numTaper_ValueChanged(object e, ValueChangedArgs args)
+	private void numTaper_ValueChanged(object e, ValueChangedEventArgs args)
 	{
 		TaperSlider.Value = Math.Round(TaperInput.Value);
 	}

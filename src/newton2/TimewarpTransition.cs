@@ -105,16 +105,16 @@ namespace newton2
 			Alignment inOutOptions2 = inOutOptions;
 			switch (inOutOptions2)
 			{
-				case Alignment.kNone:
+				case Alignment.Quintic:
 					this.FirstModeRadio.IsChecked = true;
 					break;
-				case Alignment.kIn:
+				case Alignment.Bump:
 					this.SecondModeRadio.IsChecked = true;
 					break;
-				case Alignment.kOut:
+				case Alignment.Sinusoidal:
 					this.ThirdModeRadio.IsChecked = true;
 					break;
-				case Alignment.kInOut:
+				case Alignment.Mixed:
 					this.FourthModeRadio.IsChecked = true;
 					break;
 			}
@@ -168,7 +168,7 @@ namespace newton2
 					pathSegmentCollection.Add(lineSegment);
 				}
 			}
-			if (this.transitionKind != Alignment.kInOut)
+			if (this.transitionKind != Alignment.Mixed)
 			{
 				pathSegmentCollection.Add(new LineSegment(new Point(width, height), false));
 			}
@@ -331,13 +331,13 @@ namespace newton2
 			}
 			switch (this.curveKind)
 			{
-				case CurveKind.kLinear:
+				case CurveKind.First:
 					this.Linear(s, t);
 					break;
-				case CurveKind.kEaseIn:
+				case CurveKind.Second:
 					this.EaseIn(s, t);
 					break;
-				case CurveKind.kEaseOut:
+				case CurveKind.Third:
 					this.EaseOut(s, t);
 					break;
 			}
@@ -353,33 +353,33 @@ namespace newton2
 		{
 			switch (this.Tracks[s].Kind)
 			{
-				case Priority.kImage:
-					this.Tracks[s].SingleZone.lineAlign.Center = this.center;
-					this.Tracks[s].SingleZone.lineAlign.Tension = this.tension;
-					this.Tracks[s].SingleZone.lineAlign.Weighting = this.blending;
-					this.Tracks[s].SingleZone.lineAlign.inOut = this.transitionKind;
-					this.Tracks[s].SingleZone.lineAlign.stat = ItemKind.kImported;
+				case Priority.nodePressure:
+					this.Tracks[s].SingleZone.Roll.Shift = this.center;
+					this.Tracks[s].SingleZone.Roll.Skew = this.tension;
+					this.Tracks[s].SingleZone.Roll.Scale = this.blending;
+					this.Tracks[s].SingleZone.Roll.Style = this.transitionKind;
+					this.Tracks[s].SingleZone.Roll.Kind = ItemKind.Transcendental;
 					break;
-				case Priority.kTextv:
-					this.Tracks[s].MultiZone.lineText.items[t].align.Center = this.center;
-					this.Tracks[s].MultiZone.lineText.items[t].align.Tension = this.tension;
-					this.Tracks[s].MultiZone.lineText.items[t].align.Weighting = this.blending;
-					this.Tracks[s].MultiZone.lineText.items[t].align.inOut = this.transitionKind;
-					this.Tracks[s].MultiZone.lineText.items[t].align.stat = ItemKind.kImported;
+				case Priority.nodeForce:
+					this.Tracks[s].MultiZone.FirstTrack.Keyframes[t].Key.Shift = this.center;
+					this.Tracks[s].MultiZone.FirstTrack.Keyframes[t].Key.Skew = this.tension;
+					this.Tracks[s].MultiZone.FirstTrack.Keyframes[t].Key.Scale = this.blending;
+					this.Tracks[s].MultiZone.FirstTrack.Keyframes[t].Key.Style = this.transitionKind;
+					this.Tracks[s].MultiZone.FirstTrack.Keyframes[t].Key.Kind = ItemKind.Transcendental;
 					break;
-				case Priority.kPath:
-					this.Tracks[s].Straight.path.Center = this.center;
-					this.Tracks[s].Straight.path.Tension = this.tension;
-					this.Tracks[s].Straight.path.Weighting = this.blending;
-					this.Tracks[s].Straight.path.inOut = this.transitionKind;
-					this.Tracks[s].Straight.path.stat = ItemKind.kImported;
+				case Priority.bar:
+					this.Tracks[s].Straight.Roll.Shift = this.center;
+					this.Tracks[s].Straight.Roll.Skew = this.tension;
+					this.Tracks[s].Straight.Roll.Scale = this.blending;
+					this.Tracks[s].Straight.Roll.Style = this.transitionKind;
+					this.Tracks[s].Straight.Roll.Kind = ItemKind.Transcendental;
 					break;
-				case Priority.k3DText:
-					this.Tracks[s].Curved.align.Center = this.center;
-					this.Tracks[s].Curved.align.Tension = this.tension;
-					this.Tracks[s].Curved.align.Weighting = this.blending;
-					this.Tracks[s].Curved.align.inOut = this.transitionKind;
-					this.Tracks[s].Curved.align.stat = ItemKind.kImported;
+				case Priority.curveBar:
+					this.Tracks[s].Curved.Roll.Shift = this.center;
+					this.Tracks[s].Curved.Roll.Skew = this.tension;
+					this.Tracks[s].Curved.Roll.Scale = this.blending;
+					this.Tracks[s].Curved.Roll.Style = this.transitionKind;
+					this.Tracks[s].Curved.Roll.Kind = ItemKind.Transcendental;
 					break;
 			}
 		}
@@ -388,19 +388,19 @@ namespace newton2
 		{
 			switch (this.Tracks[s].Kind)
 			{
-				case Priority.kImage:
-					this.Tracks[s].SingleZone.curveAlign.Center = this.center;
-					this.Tracks[s].SingleZone.curveAlign.Tension = this.tension;
-					this.Tracks[s].SingleZone.curveAlign.Weighting = this.blending;
-					this.Tracks[s].SingleZone.curveAlign.inOut = this.transitionKind;
-					this.Tracks[s].SingleZone.curveAlign.stat = ItemKind.kImported;
+				case Priority.nodePressure:
+					this.Tracks[s].SingleZone.Normal.Shift = this.center;
+					this.Tracks[s].SingleZone.Normal.Skew = this.tension;
+					this.Tracks[s].SingleZone.Normal.Scale = this.blending;
+					this.Tracks[s].SingleZone.Normal.Style = this.transitionKind;
+					this.Tracks[s].SingleZone.Normal.Kind = ItemKind.Transcendental;
 					break;
-				case Priority.kTextv:
-					this.Tracks[s].MultiZone.curveText.items[t].align.Center = this.center;
-					this.Tracks[s].MultiZone.curveText.items[t].align.Tension = this.tension;
-					this.Tracks[s].MultiZone.curveText.items[t].align.Weighting = this.blending;
-					this.Tracks[s].MultiZone.curveText.items[t].align.inOut = this.transitionKind;
-					this.Tracks[s].MultiZone.curveText.items[t].align.stat = ItemKind.kImported;
+				case Priority.nodeForce:
+					this.Tracks[s].MultiZone.SecondTrack.Keyframes[t].Key.Shift = this.center;
+					this.Tracks[s].MultiZone.SecondTrack.Keyframes[t].Key.Skew = this.tension;
+					this.Tracks[s].MultiZone.SecondTrack.Keyframes[t].Key.Scale = this.blending;
+					this.Tracks[s].MultiZone.SecondTrack.Keyframes[t].Key.Style = this.transitionKind;
+					this.Tracks[s].MultiZone.SecondTrack.Keyframes[t].Key.Kind = ItemKind.Transcendental;
 					break;
 			}
 		}
@@ -409,19 +409,19 @@ namespace newton2
 		{
 			switch (this.Tracks[s].Kind)
 			{
-				case Priority.kImage:
-					this.Tracks[s].SingleZone.outAlign.Center = this.center;
-					this.Tracks[s].SingleZone.outAlign.Tension = this.tension;
-					this.Tracks[s].SingleZone.outAlign.Weighting = this.blending;
-					this.Tracks[s].SingleZone.outAlign.inOut = this.transitionKind;
-					this.Tracks[s].SingleZone.outAlign.stat = ItemKind.kImported;
+				case Priority.nodePressure:
+					this.Tracks[s].SingleZone.Lateral.Shift = this.center;
+					this.Tracks[s].SingleZone.Lateral.Skew = this.tension;
+					this.Tracks[s].SingleZone.Lateral.Scale = this.blending;
+					this.Tracks[s].SingleZone.Lateral.Style = this.transitionKind;
+					this.Tracks[s].SingleZone.Lateral.Kind = ItemKind.Transcendental;
 					break;
-				case Priority.kTextv:
-					this.Tracks[s].MultiZone.outText.items[t].align.Center = this.center;
-					this.Tracks[s].MultiZone.outText.items[t].align.Tension = this.tension;
-					this.Tracks[s].MultiZone.outText.items[t].align.Weighting = this.blending;
-					this.Tracks[s].MultiZone.outText.items[t].align.inOut = this.transitionKind;
-					this.Tracks[s].MultiZone.outText.items[t].align.stat = ItemKind.kImported;
+				case Priority.nodeForce:
+					this.Tracks[s].MultiZone.ThirdTrack.Keyframes[t].Key.Shift = this.center;
+					this.Tracks[s].MultiZone.ThirdTrack.Keyframes[t].Key.Skew = this.tension;
+					this.Tracks[s].MultiZone.ThirdTrack.Keyframes[t].Key.Scale = this.blending;
+					this.Tracks[s].MultiZone.ThirdTrack.Keyframes[t].Key.Style = this.transitionKind;
+					this.Tracks[s].MultiZone.ThirdTrack.Keyframes[t].Key.Kind = ItemKind.Transcendental;
 					break;
 			}
 		}
@@ -442,16 +442,16 @@ namespace newton2
 			this.BlendingNumeric.ValueNoEvent = this.BlendingSlider.Value;
 			switch (this.transitionKind)
 			{
-				case Alignment.kNone:
+				case Alignment.Quintic:
 					this.points = this.PtsLinear(this.center, this.tension);
 					break;
-				case Alignment.kIn:
+				case Alignment.Bump:
 					this.points = this.PtsEaseIn(this.center, this.tension);
 					break;
-				case Alignment.kOut:
+				case Alignment.Sinusoidal:
 					this.points = this.PtsEaseOut(this.center, this.tension);
 					break;
-				case Alignment.kInOut:
+				case Alignment.Mixed:
 					this.points = this.PtsEaseInOut(this.center, this.tension, this.blending);
 					break;
 			}
@@ -503,19 +503,19 @@ namespace newton2
 
 		private void linear(object sender, RoutedEventArgs e)
 		{
-			this.transitionKind = Alignment.kNone;
+			this.transitionKind = Alignment.Quintic;
 			this.ValueChanged(null, null);
 		}
 
 		private void easeIn(object sender, RoutedEventArgs e)
 		{
-			this.transitionKind = Alignment.kIn;
+			this.transitionKind = Alignment.Bump;
 			this.ValueChanged(null, null);
 		}
 
 		private void easeOut(object sender, RoutedEventArgs e)
 		{
-			this.transitionKind = Alignment.kOut;
+			this.transitionKind = Alignment.Sinusoidal;
 			this.ValueChanged(null, null);
 		}
 
@@ -541,7 +541,7 @@ namespace newton2
 
 		private void easeInOut(object sender, RoutedEventArgs e)
 		{
-			this.transitionKind = Alignment.kInOut;
+			this.transitionKind = Alignment.Mixed;
 			this.BlendingSlider.IsEnabled = true;
 			this.BlendingNumeric.IsEnabled = true;
 			this.BlendingLabel.IsEnabled = true;

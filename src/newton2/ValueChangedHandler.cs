@@ -3,5 +3,5 @@ namespace newton2
     /// <summary>
     /// Handlers receive the source as sender and the change details in ValueChangedArgs.
     /// </summary>
-    public delegate void ValueChangedHandler(object sender, ValueChangedArgs e);
+    public delegate void ValueChangedHandler(object sender, ValueChangedEventArgs e);
 }

@@ -23,8 +23,8 @@ namespace newton2
                         // The window itself is id 1. Its three handlers are attached here, before
                         // Loaded can fire, so OnWindowLoaded always runs with them in place.
                         MainWindow = (Window1)target;
-                        MainWindow.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(OnWindowMouseLeftButtonDown);
-                        MainWindow.Loaded += new System.Windows.RoutedEventHandler(OnWindowLoaded);
+                        MainWindow.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(MoveWindow);
+                        MainWindow.Loaded += new System.Windows.RoutedEventHandler(MainWindowLoad);
                         // Closing takes a CancelEventHandler, so OnWindowClosing can set Cancel
                         // and keep the window open.
                         MainWindow.Closing += new System.ComponentModel.CancelEventHandler(OnWindowClosing);
@@ -52,7 +52,7 @@ namespace newton2
                 case 17:
                     {
                         ResetViewButton = (System.Windows.Controls.Button)target;
-                        ResetViewButton.Click += new System.Windows.RoutedEventHandler(OnResetViewClick);
+                        ResetViewButton.Click += new System.Windows.RoutedEventHandler(RestartClick);
                         return;
                     }
 
@@ -83,7 +83,7 @@ namespace newton2
                 case 21:
                     {
                         RedoButton = (System.Windows.Controls.Button)target;
-                        RedoButton.Click += new System.Windows.RoutedEventHandler(OnRedoButtonClick);
+                        RedoButton.Click += new System.Windows.RoutedEventHandler(UndoAction);
                         return;
                     }
 
@@ -244,43 +244,43 @@ namespace newton2
                         // The section list handles both SelectionChanged and PreviewMouseDown. The
                         // preview handler runs on the tunnelling pass, before the ListBox
                         // processes the click and before any resulting SelectionChanged.
-                        SectionList.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnSectionSelectionChanged);
-                        SectionList.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(OnSectionListPreviewMouseDown);
+                        SectionList.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(SectionList_SelectionChanged);
+                        SectionList.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(BlockControlClick);
                         return;
                     }
 
                 case 44:
                     {
                         AddSectionButton = (System.Windows.Controls.Button)target;
-                        AddSectionButton.Click += new System.Windows.RoutedEventHandler(OnAddSectionClick);
+                        AddSectionButton.Click += new System.Windows.RoutedEventHandler(AddSection_Click);
                         return;
                     }
 
                 case 45:
                     {
                         RemoveSectionButton = (System.Windows.Controls.Button)target;
-                        RemoveSectionButton.Click += new System.Windows.RoutedEventHandler(OnRemoveSectionClick);
+                        RemoveSectionButton.Click += new System.Windows.RoutedEventHandler(DeleteSection_Click);
                         return;
                     }
 
                 case 46:
                     {
                         MoveUpButton = (System.Windows.Controls.Button)target;
-                        MoveUpButton.Click += new System.Windows.RoutedEventHandler(OnMoveUpClick);
+                        MoveUpButton.Click += new System.Windows.RoutedEventHandler(load_cked);
                         return;
                     }
 
                 case 47:
                     {
                         MoveDownButton = (System.Windows.Controls.Button)target;
-                        MoveDownButton.Click += new System.Windows.RoutedEventHandler(OnMoveDownClick);
+                        MoveDownButton.Click += new System.Windows.RoutedEventHandler(save_cked);
                         return;
                     }
 
                 case 48:
                     {
                         DuplicateButton = (System.Windows.Controls.Button)target;
-                        DuplicateButton.Click += new System.Windows.RoutedEventHandler(OnDuplicateClick);
+                        DuplicateButton.Click += new System.Windows.RoutedEventHandler(ExportTrack);
                         return;
                     }
 
@@ -289,7 +289,7 @@ namespace newton2
                         ParametersGroup = (System.Windows.Controls.GroupBox)target;
                         // As with the render options expander, this LostFocus bubbles up from any
                         // control inside the group.
-                        ParametersGroup.LostFocus += new System.Windows.RoutedEventHandler(OnParametersLostFocus);
+                        ParametersGroup.LostFocus += new System.Windows.RoutedEventHandler(CollapseExpanders_Click);
                         return;
                     }
 
@@ -297,7 +297,7 @@ namespace newton2
                     {
                         ParametersExpander = (System.Windows.Controls.Expander)target;
                         // Only Expanded is handled. Collapsing the expander raises nothing here.
-                        ParametersExpander.Expanded += new System.Windows.RoutedEventHandler(OnParametersExpanded);
+                        ParametersExpander.Expanded += new System.Windows.RoutedEventHandler(CollapseMultiExpander);
                         return;
                     }
 
@@ -415,7 +415,7 @@ namespace newton2
                     {
                         MultiExpander = (System.Windows.Controls.Expander)target;
                         // Only Expanded is handled, as with ParametersExpander.
-                        MultiExpander.Expanded += new System.Windows.RoutedEventHandler(OnMultiExpanded);
+                        MultiExpander.Expanded += new System.Windows.RoutedEventHandler(CollapseDetailsExpander);
                         return;
                     }
 
@@ -464,7 +464,7 @@ namespace newton2
                 case 77:
                     {
                         UnitsComboBox = (System.Windows.Controls.ComboBox)target;
-                        UnitsComboBox.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnUnitsChanged);
+                        UnitsComboBox.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(initialUnits_SelectionChanged);
                         return;
                     }
 
@@ -475,7 +475,7 @@ namespace newton2
                         // inside a tab also raises it, and it reaches OnMainTabChanged unless it
                         // is marked handled first. The handler may need to check the event's
                         // source.
-                        MainTabs.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnMainTabChanged);
+                        MainTabs.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(SectionKind_SelectionChanged);
                         return;
                     }
 
@@ -497,14 +497,14 @@ namespace newton2
                         // Every slider follows the same pattern. ValueChanged handles live
                         // updates, PreviewMouseLeftButtonUp ends a drag, and MouseRightButtonDown
                         // resets or animates the value.
-                        TimeSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(OnTimeSliderChanged);
+                        TimeSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(TimeSlider_ValueChanged);
                         // Right-clicking the time slider calls ResetTime. The slider reacts only
                         // to left clicks, so the right button is free for this.
-                        TimeSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(ResetTime);
+                        TimeSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(TimeReset_MouseDown);
                         // The preview (tunnelling) form of mouse-up is used because the slider's
                         // thumb captures the mouse and handles the plain MouseLeftButtonUp. A
                         // bubbling handler here would not see the end of a drag.
-                        TimeSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(EndTimeDrag);
+                        TimeSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(TimeSlider_MouseUp);
                         return;
                     }
 
@@ -531,7 +531,7 @@ namespace newton2
                         TimeUnitCombo = (System.Windows.Controls.ComboBox)target;
                         // Each unit ComboBox reacts to SelectionChanged. Reselecting the item that
                         // is already selected does not raise that event.
-                        TimeUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnTimeUnitChanged);
+                        TimeUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(TimeUnit_SelectionChanged);
                         return;
                     }
 
@@ -576,9 +576,9 @@ namespace newton2
                 case 91:
                     {
                         RollSlider = (System.Windows.Controls.Slider)target;
-                        RollSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(OnRollSliderChanged);
-                        RollSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(EndRollDrag);
-                        RollSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(ResetRoll);
+                        RollSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(RollSlider_ValueChanged);
+                        RollSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(RollSlider_MouseUp);
+                        RollSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(RollReset_MouseDown);
                         return;
                     }
 
@@ -597,7 +597,7 @@ namespace newton2
                 case 94:
                     {
                         RollUnitCombo = (System.Windows.Controls.ComboBox)target;
-                        RollUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnRollUnitChanged);
+                        RollUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(RollUnit_SelectionChanged);
                         return;
                     }
 
@@ -607,7 +607,7 @@ namespace newton2
                         // This ComboBoxItem handles PreviewMouseLeftButtonDown. Clicking it
                         // applies the roll unit even when it is already the selected item, a case
                         // in which the combo's SelectionChanged does not fire.
-                        RollUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(ApplyRollUnit);
+                        RollUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(RollCurve_Click);
                         return;
                     }
 
@@ -628,7 +628,7 @@ namespace newton2
                 case 98:
                     {
                         LateralSlider = (System.Windows.Controls.Slider)target;
-                        LateralSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(OnLateralSliderChanged);
+                        LateralSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(LateralSlider_ValueChanged);
                         // On the lateral slider, the end-of-drag and right-click handlers are
                         // CommitPendingChange and AnimateFirstTrackValue, not End/Reset handlers
                         // like the other single-tab sliders.
@@ -676,9 +676,9 @@ namespace newton2
                 case 104:
                     {
                         NormalSlider = (System.Windows.Controls.Slider)target;
-                        NormalSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(OnNormalSliderChanged);
-                        NormalSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(EndNormalDrag);
-                        NormalSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(ResetNormal);
+                        NormalSlider.ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(NormalSlider_ValueChanged);
+                        NormalSlider.PreviewMouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(NormalSlider_MouseUp);
+                        NormalSlider.MouseRightButtonDown += new System.Windows.Input.MouseButtonEventHandler(NormalReset_MouseDown);
                         return;
                     }
 
@@ -697,14 +697,14 @@ namespace newton2
                 case 107:
                     {
                         NormalUnitCombo = (System.Windows.Controls.ComboBox)target;
-                        NormalUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(OnNormalUnitChanged);
+                        NormalUnitCombo.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(NormalUnit_SelectionChanged);
                         return;
                     }
 
                 case 108:
                     {
                         NormalUnitItem = (System.Windows.Controls.ComboBoxItem)target;
-                        NormalUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(ApplyNormalUnit);
+                        NormalUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(NormalCurve_Click);
                         return;
                     }
 
@@ -1438,7 +1438,7 @@ namespace newton2
                         CurvedRollUnitItem = (System.Windows.Controls.ComboBoxItem)target;
                         // This item's PreviewMouseLeftButtonDown resets the curve roll type even
                         // when the item is already selected.
-                        CurvedRollUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(ResetCurveRollType);
+                        CurvedRollUnitItem.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(OpenTimewarpTransition);
                         return;
                     }
 

@@ -53,7 +53,7 @@ namespace newton2
             LateralSlider.Value = LateralInputMini.Value;
             LateralUnitCombo.SelectedIndex = (int)sections[index].SingleZone.Lateral.Kind;
 
-            TimeUnitCombo.SelectedIndex = (int)sections[index].SingleZone.Unit;
+            TimeUnitCombo.SelectedIndex = (int)sections[index].SingleZone.Mode;
 
             UpdateSummaryLabels(index);
 
@@ -74,33 +74,33 @@ namespace newton2
             switch (track)
             {
                 case 0:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.FirstTrack.Slices[lindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[lindex].Time;
                     break;
                 case 1:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.SecondTrack.Slices[dindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.SecondTrack.Keyframes[dindex].Time;
                     break;
                 case 2:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.ThirdTrack.Slices[cindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Time;
                     break;
             }
             FirstPointSlider.Value = FirstPointNumeric.Value;
             // Roll, lateral and vertical are each read from their own track at their own slice
             // index, so the three indices can differ.
-            MultiRollInput.ValueNoEvent = sections[index].MultiZone.FirstTrack.Slices[lindex].Material.Value / 0.017453292519943295;
+            MultiRollInput.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[lindex].Key.Value / 0.017453292519943295;
             MultiRollSlider.Value = MultiRollInput.Value;
-            MultiRollUnitCombo.SelectedIndex = (int)sections[index].MultiZone.FirstTrack.Slices[lindex].Material.Kind;
+            MultiRollUnitCombo.SelectedIndex = (int)sections[index].MultiZone.FirstTrack.Keyframes[lindex].Key.Kind;
 
             // Lateral values come from the second track and vertical values from the third, unlike
             // the single-load layout.
-            MultiLateralInput.ValueNoEvent = -sections[index].MultiZone.SecondTrack.Slices[dindex].Material.Value / -9.80665;
+            MultiLateralInput.ValueNoEvent = -sections[index].MultiZone.SecondTrack.Keyframes[dindex].Key.Value / -9.80665;
             MultiLateralSlider.Value = MultiLateralInput.Value;
-            MultiLateralUnitCombo.SelectedIndex = (int)sections[index].MultiZone.SecondTrack.Slices[dindex].Material.Kind;
+            MultiLateralUnitCombo.SelectedIndex = (int)sections[index].MultiZone.SecondTrack.Keyframes[dindex].Key.Kind;
 
-            MultiNormalInput.ValueNoEvent = -sections[index].MultiZone.ThirdTrack.Slices[cindex].Material.Value / -9.80665;
+            MultiNormalInput.ValueNoEvent = -sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Key.Value / -9.80665;
             MultiNormalSlider.Value = MultiNormalInput.Value;
-            MultiNormalUnitCombo.SelectedIndex = (int)sections[index].MultiZone.ThirdTrack.Slices[cindex].Material.Kind;
+            MultiNormalUnitCombo.SelectedIndex = (int)sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Key.Kind;
 
-            CurveTypeCombo.SelectedIndex = (int)sections[index].MultiZone.Easing;
+            CurveTypeCombo.SelectedIndex = (int)sections[index].MultiZone.Mode;
 
             UpdateDetailLabels(index, lindex, dindex, cindex);
 
@@ -117,14 +117,14 @@ namespace newton2
 
             // The straight tab sets slider values directly; only the entry speed uses
             // ValueNoEvent, so the slider handlers rely on suppressUpdates to stay quiet.
-            StraightLengthSlider.Value = sections[index].Straight.Length;
+            StraightLengthSlider.Value = sections[index].Straight.Reach;
             StraightRollSlider.Value = sections[index].Straight.Roll.Value / 0.017453292519943295;
             StraightTypeCombo.SelectedIndex = (int)sections[index].Straight.Roll.Kind;
-            StraightLeftInput.ValueNoEvent = sections[index].Straight.Entry.Value;
+            StraightLeftInput.ValueNoEvent = sections[index].Straight.Scale.Final;
 
             // When the entry speed is automatic, the field shows the stored value but is disabled
             // so it cannot be typed over.
-            if (sections[index].Straight.AutoEntry)
+            if (sections[index].Straight.IsReady)
             {
                 StraightRadioA.IsChecked = true;
                 StraightLeftInput.IsEnabled = false;
@@ -148,20 +148,20 @@ namespace newton2
             if (MainTabs.SelectedIndex != 3)
                 MainTabs.SelectedIndex = 3;
 
-            CurveAngleSlider.Value = sections[index].Curved.Angle() / 0.017453292519943295;
-            CurveLeadInSlider.Value = sections[index].Curved.LeadInAngle() / 0.017453292519943295;
+            CurveAngleSlider.Value = sections[index].Curved.TotalAngle() / 0.017453292519943295;
+            CurveLeadInSlider.Value = sections[index].Curved.StartAngle() / 0.017453292519943295;
             // Lead-out angle and direction are shown with their sign flipped, so the slider's
             // positive direction is the opposite of the stored one.
-            CurveLeadOutSlider.Value = -sections[index].Curved.LeadOutAngle() / 0.017453292519943295;
-            CurveLeadInTypeCombo.SelectedIndex = (int)sections[index].Curved.LeadIn.Kind;
-            CurveLeadOutTypeCombo.SelectedIndex = (int)sections[index].Curved.LeadOut.Kind;
-            CurveRadiusSlider.Value = sections[index].Curved.Radius();
-            CurveDirectionSlider.Value = -sections[index].Curved.Direction / 0.017453292519943295;
+            CurveLeadOutSlider.Value = -sections[index].Curved.EndAngle() / 0.017453292519943295;
+            CurveLeadInTypeCombo.SelectedIndex = (int)sections[index].Curved.SecondaryMaterial.Kind;
+            CurveLeadOutTypeCombo.SelectedIndex = (int)sections[index].Curved.TertiaryMaterial.Kind;
+            CurveRadiusSlider.Value = sections[index].Curved.Resolution();
+            CurveDirectionSlider.Value = -sections[index].Curved.Stiffness / 0.017453292519943295;
             CurveRollSlider.Value = sections[index].Curved.Roll.Value / 0.017453292519943295;
             CurveRollTypeCombo.SelectedIndex = (int)sections[index].Curved.Roll.Kind;
-            CurveSpeedMini.ValueNoEvent = sections[index].Curved.Entry.Value;
+            CurveSpeedMini.ValueNoEvent = sections[index].Curved.ScalePoint.Final;
 
-            if (sections[index].Curved.AutoEntry)
+            if (sections[index].Curved.IsReady)
             {
                 CurvedRadioA.IsChecked = true;
                 CurveSpeedMini.IsEnabled = false;
@@ -209,15 +209,15 @@ namespace newton2
                 else
                     time = Math.Min(x2, x3) - x1;
 
-                time += Sections[container].MultiZone.FirstTrack.Slices[lnew].Time;
+                time += Sections[container].MultiZone.FirstTrack.Keyframes[lnew].Time;
                 // A slice cannot take negative time, so when the gap is larger than the slice the
                 // slice drops to 0 and the track still ends late.
                 if (time < 0) time = 0;
 
-                Sections[container].MultiZone.FirstTrack.Slices[lnew].Time = time;
+                Sections[container].MultiZone.FirstTrack.Keyframes[lnew].Time = time;
                 // StepCount is kept equal to the time times PixelScale, rounded; 1.25 s at a scale
                 // of 1000 gives 1250 steps.
-                Sections[container].MultiZone.FirstTrack.Slices[lnew].StepCount = (int)Math.Round(time * PixelScale);
+                Sections[container].MultiZone.FirstTrack.Keyframes[lnew].StepCount = (int)Math.Round(time * PixelScale);
                 FirstPointList.Items.Refresh();
             }
             if (dist)
@@ -233,11 +233,11 @@ namespace newton2
                 else
                     time = Math.Min(x1, x3) - x2;
 
-                time += Sections[container].MultiZone.SecondTrack.Slices[dnew].Time;
+                time += Sections[container].MultiZone.SecondTrack.Keyframes[dnew].Time;
                 if (time < 0) time = 0;
 
-                Sections[container].MultiZone.SecondTrack.Slices[dnew].Time = time;
-                Sections[container].MultiZone.SecondTrack.Slices[dnew].StepCount = (int)Math.Round(time * PixelScale);
+                Sections[container].MultiZone.SecondTrack.Keyframes[dnew].Time = time;
+                Sections[container].MultiZone.SecondTrack.Keyframes[dnew].StepCount = (int)Math.Round(time * PixelScale);
                 MomentList.Items.Refresh();
             }
             if (moment)
@@ -253,11 +253,11 @@ namespace newton2
                 else
                     time = Math.Min(x2, x1) - x3;
 
-                time += Sections[container].MultiZone.ThirdTrack.Slices[cnew].Time;
+                time += Sections[container].MultiZone.ThirdTrack.Keyframes[cnew].Time;
                 if (time < 0) time = 0;
 
-                Sections[container].MultiZone.ThirdTrack.Slices[cnew].Time = time;
-                Sections[container].MultiZone.ThirdTrack.Slices[cnew].StepCount = (int)Math.Round(time * PixelScale);
+                Sections[container].MultiZone.ThirdTrack.Keyframes[cnew].Time = time;
+                Sections[container].MultiZone.ThirdTrack.Keyframes[cnew].StepCount = (int)Math.Round(time * PixelScale);
                 LoadList.Items.Refresh();
             }
         }
@@ -269,14 +269,14 @@ namespace newton2
 
             // The lock flags are read before the lists are rebound, because binding and selecting
             // below can raise handlers.
-            bool firstLocked = sections[intt].MultiZone.FirstLocked;
-            bool secondLocked = sections[intt].MultiZone.SecondLocked;
-            bool thirdLocked = sections[intt].MultiZone.ThirdLocked;
+            bool firstLocked = sections[intt].MultiZone.IsReady;
+            bool secondLocked = sections[intt].MultiZone.IsDirty;
+            bool thirdLocked = sections[intt].MultiZone.IsLoaded;
 
             suppressUpdates = true;
-            FirstPointList.ItemsSource = sections[intt].MultiZone.FirstTrack.Slices;
-            MomentList.ItemsSource = sections[intt].MultiZone.SecondTrack.Slices;
-            LoadList.ItemsSource = sections[intt].MultiZone.ThirdTrack.Slices;
+            FirstPointList.ItemsSource = sections[intt].MultiZone.FirstTrack.Keyframes;
+            MomentList.ItemsSource = sections[intt].MultiZone.SecondTrack.Keyframes;
+            LoadList.ItemsSource = sections[intt].MultiZone.ThirdTrack.Keyframes;
 
             // Each track shows its first slice after a rebind; ShowMultiSection is then called
             // with indices 0, 0, 0 to match.
@@ -426,19 +426,19 @@ namespace newton2
                 case 0:
                     // The new section's kind follows the open tab; any other index falls back to a
                     // single-load section.
-                    section = new Component(Priority.SingleZone, 1, PixelScale);
+                    section = new Component(Priority.nodePressure, 1, PixelScale);
                     break;
                 case 1:
-                    section = new Component(Priority.MultiZone, 1, PixelScale);
+                    section = new Component(Priority.nodeForce, 1, PixelScale);
                     break;
                 case 2:
-                    section = new Component(Priority.Straight, 1, PixelScale);
+                    section = new Component(Priority.bar, 1, PixelScale);
                     break;
                 case 3:
-                    section = new Component(Priority.Curved, 1, PixelScale);
+                    section = new Component(Priority.curveBar, 1, PixelScale);
                     break;
                 default:
-                    section = new Component(Priority.SingleZone, 1, PixelScale);
+                    section = new Component(Priority.nodePressure, 1, PixelScale);
                     break;
             }
 
@@ -447,7 +447,7 @@ namespace newton2
             // New single- and multi-load sections take the time mode of the last section; straight
             // and curved sections keep their default.
             if (Sections.Count > 0)
-                if (section.Kind != Priority.Straight && section.Kind != Priority.Curved)
+                if (section.Kind != Priority.bar && section.Kind != Priority.curveBar)
                     section.Mode(Sections[Sections.Count - 1].Mode());
 
             Sections.Insert(index, section);
@@ -460,7 +460,7 @@ namespace newton2
             SectionList.Items.Refresh();
             // The preview holds one model per section, so a slot is added here to keep the counts
             // equal.
-            Preview.viewportModels.Children.Add(new ModelVisual3D());
+            Preview.Viewport.Children.Add(new ModelVisual3D());
 
             // The old selection is read before it changes, so the preview can be updated from the
             // old section to the new one.
@@ -486,7 +486,7 @@ namespace newton2
         void InsertFirstSlice(int container, int index)
         {
             // The new slice starts with time 1 at the current scale.
-            Sections[container].MultiZone.FirstTrack.Slices.Insert(index, new TimeSlice(1, PixelScale));
+            Sections[container].MultiZone.FirstTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
             if (!AddForceButton.IsEnabled)
                 AddForceButton.IsEnabled = true;
@@ -495,7 +495,7 @@ namespace newton2
             FirstPointList.SelectedIndex = index;
 
             RefreshSections(ref Sections, container, PixelScale);
-            RecordChange(new ElementDescriptor(EditKind.First, container, index, Sections[container].MultiZone.FirstTrack.Slices[index].Clone()));
+            RecordChange(new ElementDescriptor(EditKind.First, container, index, Sections[container].MultiZone.FirstTrack.Keyframes[index].Clone()));
 
             // When any track is locked, the time handler runs again so locked tracks adjust to the
             // new slice.
@@ -505,7 +505,7 @@ namespace newton2
         // Inserts a new slice in the second track.
         void InsertSecondSlice(int container, int index)
         {
-            Sections[container].MultiZone.SecondTrack.Slices.Insert(index, new TimeSlice(1, PixelScale));
+            Sections[container].MultiZone.SecondTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
             if (!AddMomentButton.IsEnabled)
                 AddMomentButton.IsEnabled = true;
@@ -514,7 +514,7 @@ namespace newton2
             MomentList.SelectedIndex = index;
 
             RefreshSections(ref Sections, container, PixelScale);
-            RecordChange(new ElementDescriptor(EditKind.Second, container, index, Sections[container].MultiZone.SecondTrack.Slices[index].Clone()));
+            RecordChange(new ElementDescriptor(EditKind.Second, container, index, Sections[container].MultiZone.SecondTrack.Keyframes[index].Clone()));
 
             if (FirstLockCheck.IsChecked == true || MomentAutoCheck.IsChecked == true || LoadAutoCheck.IsChecked == true)
                 numMultiTime_ValueChanged(null, null);
@@ -522,7 +522,7 @@ namespace newton2
         // Inserts a new slice in the third track.
         void InsertThirdSlice(int container, int index)
         {
-            Sections[container].MultiZone.ThirdTrack.Slices.Insert(index, new TimeSlice(1, PixelScale));
+            Sections[container].MultiZone.ThirdTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
             if (!AddLoadButton.IsEnabled)
                 AddLoadButton.IsEnabled = true;
@@ -531,7 +531,7 @@ namespace newton2
             LoadList.SelectedIndex = index;
 
             RefreshSections(ref Sections, container, PixelScale);
-            RecordChange(new ElementDescriptor(EditKind.Third, container, index, Sections[container].MultiZone.ThirdTrack.Slices[index].Clone()));
+            RecordChange(new ElementDescriptor(EditKind.Third, container, index, Sections[container].MultiZone.ThirdTrack.Keyframes[index].Clone()));
 
             if (FirstLockCheck.IsChecked == true || MomentAutoCheck.IsChecked == true || LoadAutoCheck.IsChecked == true)
                 numMultiTime_ValueChanged(null, null);
@@ -577,7 +577,7 @@ namespace newton2
             redoStack.Clear();
 
             RedoButton.IsEnabled = false;
-            UndoButton.IsEnabled = false;
+            ActionButton.IsEnabled = false;
 
             SingleTimeInput.ValueNoEvent = 0;
             MultiTimeInput.ValueNoEvent = 20;
@@ -593,22 +593,22 @@ namespace newton2
             GravityScaleInput.ValueNoEvent = 0.0295;
             // The gravity used by the physics is the scale factor times standard gravity, with a
             // negative sign; 0.0295 gives about −0.2893.
-            physics.gravity = GravityScaleInput.Value * -9.80665;
-            forceModel.Update(DampingInput.Value);
+            physics.Weight = GravityScaleInput.Value * -9.80665;
+            forceModel.SetDamping(DampingInput.Value);
 
             UnitsComboBox.SelectedIndex = 1;
             PixelScale = 1000;
             // Preview models are cleared using the old section count, before the list is emptied.
-            Preview.ClearModels(Sections.Count);
+            Preview.RemoveExtraVisuals(Sections.Count);
 
             // The item source is detached before the list is cleared and reattached after, so the
             // list does not react to the list being changed in between.
             SectionList.ItemsSource = null;
             Sections.Clear();
-            Sections.Add(new Component(Priority.SingleZone, 1, 1000));
+            Sections.Add(new Component(Priority.nodePressure, 1, 1000));
             Sections[0].Label = "Section 1";
             SectionList.ItemsSource = Sections;
-            Preview.CreateModels(Sections.Count);
+            Preview.AddPlaceholderVisuals(Sections.Count);
 
             // Updates are enabled before syncing and selecting, so those calls refresh the view.
             suppressUpdates = false;
@@ -629,7 +629,7 @@ namespace newton2
 
             // The window is dragged only while the 3D view is disabled; otherwise the event passes
             // on to the view.
-            if (!Preview.viewportEnabled.IsEnabled)
+            if (!Preview.Viewport.IsEnabled)
                 DragMove();
             else
                 e.Handled = false;
@@ -646,7 +646,7 @@ namespace newton2
             int container = SectionList.SelectedIndex;
             // The removed section is cloned into the undo record before removal, since afterwards
             // it is no longer in the list.
-            RecordChange(new ElementDescriptor(EditKind.SectionRemoved, container, -1, Sections[container].Clone()));
+            RecordChange(new ElementDescriptor(EditKind.ComponentChange, container, -1, Sections[container].Clone()));
             RemoveSectionAt(container);
         }
 
@@ -661,20 +661,20 @@ namespace newton2
 
             switch(Sections[index].Kind)
             {
-                case Priority.SingleZone:
+                case Priority.nodePressure:
                     ShowSingleSection(ref Sections, index);
                     break;
 
-                case Priority.MultiZone:
+                case Priority.nodeForce:
                     ShowMultiTracks(index, ref Sections);
                     ShowMultiSection(ref Sections, index, 0, 0, 0);
                     break;
 
-                case Priority.Straight:
+                case Priority.bar:
                     ShowStraightSection(ref Sections, index);
                     break;
 
-                case Priority.Curved:
+                case Priority.curveBar:
                     ShowCurvedSection(ref Sections, index);
                     break;
             }
@@ -719,7 +719,7 @@ namespace newton2
             // A dialog result other than Cancel is treated as confirmation.
             if (openDialog.ShowDialog() != System.Windows.Forms.DialogResult.Cancel)
             {
-                group = renderEngineField.Open(openDialog.FileName);
+                group = renderEngineField.LoadTrackFile(openDialog.FileName);
                 // A null group means the file could not be read, and the current document stays as
                 // it is.
                 if (group == null)
@@ -745,7 +745,7 @@ namespace newton2
             if (saveDialog.ShowDialog() != System.Windows.Forms.DialogResult.Cancel)
             {
                 // Save returns the name that becomes the new default for the next save.
-                openedFilePath = renderEngineField.Save(saveDialog.FileName, ref Sections, RollInput.Value, PitchInput.Value,
+                openedFilePath = renderEngineField.SaveTrackFile(saveDialog.FileName, ref Sections, RollInput.Value, PitchInput.Value,
                     GravityInput.Value, NormalInput.Value, DampingInput.Value, GravityScaleInput.Value, UnitsComboBox.SelectedIndex);
             }
         }
@@ -756,15 +756,15 @@ namespace newton2
             if (!ParametersGroup.IsMouseOver)
             {
                 // Only one over the DDL's can be open.
-                DetailsExpander.IsExpanded = false;
+                ParametersExpander.IsExpanded = false;
                 MultiExpander.IsExpanded = false;
             }
         }
         // Closes the details expander.
         void CollapseDetailsExpander(object sender, RoutedEventArgs e)
         {
-            if (DetailsExpander.IsExpanded)
-                DetailsExpander.IsExpanded = false;
+            if (ParametersExpander.IsExpanded)
+                ParametersExpander.IsExpanded = false;
         }
         // Closes the multi expander.
         void CollapseMultiExpander(object sender, RoutedEventArgs e)
@@ -792,25 +792,25 @@ namespace newton2
             // Kind changes made while updates are suppressed, such as those from undo, are not
             // recorded again.
             if (!suppressUpdates)
-                RecordChange(new ElementDescriptor(EditKind.SectionKind, oldType, ndType));
+                RecordChange(new ElementDescriptor(EditKind.Refresh, oldType, ndType));
 
             switch(ndType)
             {
                 case 0:
-                    Sections[index].Kind = Priority.SingleZone;
+                    Sections[index].Kind = Priority.nodePressure;
                     ShowSingleSection(ref Sections, index);
                     break;
                 case 1:
-                    Sections[index].Kind = Priority.MultiZone;
+                    Sections[index].Kind = Priority.nodeForce;
                     ShowMultiTracks(index, ref Sections);
                     ShowMultiSection(ref Sections, index, 0, 0, 0);
                     break;
                 case 2:
-                    Sections[index].Kind = Priority.Straight;
+                    Sections[index].Kind = Priority.bar;
                     ShowStraightSection(ref Sections, index);
                     break;
                 case 3:
-                    Sections[index].Kind = Priority.Curved;
+                    Sections[index].Kind = Priority.curveBar;
                     ShowCurvedSection(ref Sections, index);
                     break;
             }
@@ -894,8 +894,8 @@ namespace newton2
                 return;
 
             int index = SectionList.SelectedIndex;
-            RecordChange(new ElementDescriptor(EditKind.Unit, index, -1, Sections[index].SingleZone.Time,
-                (ItemKind)Sections[index].SingleZone.Unit, (ItemKind)TimeUnitCombo.SelectedIndex));
+            RecordChange(new ElementDescriptor(EditKind.Element, index, -1, Sections[index].SingleZone.Time,
+                (ItemKind)Sections[index].SingleZone.Mode, (ItemKind)TimeUnitCombo.SelectedIndex));
             // Changing the unit switches the section's mode while the time value stays as entered.
             Sections[index].Mode((Toggle)TimeUnitCombo.SelectedIndex);
             RefreshSections(ref Sections, index, PixelScale);
@@ -974,10 +974,10 @@ namespace newton2
                 int index = SectionList.SelectedIndex;
                 // Shift sets roll to the negated point offset converted to degrees, while the
                 // record stores the same value in radians.
-                double to = -(Sections[index].ThirdPoint().Offset / 0.017453292519943295);
+                double to = -(Sections[index].ThirdPoint().Initial / 0.017453292519943295);
 
                 ConnectorSet state = BuildBodyState(ref Sections, index);
-                state.FirstRange.After.Value = -Sections[index].ThirdPoint().Offset;
+                state.FirstRange.After.Value = -Sections[index].ThirdPoint().Initial;
                 RecordChange(new ElementDescriptor(index, state));
 
                 DoubleAnimation g1 = new DoubleAnimation(RollSlider.Value, to, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -1004,9 +1004,9 @@ namespace newton2
         void RollCurve_Click(object sender, MouseButtonEventArgs e)
         {
             int oindex = SectionList.SelectedIndex;
-            double minimum = Sections[oindex].SingleZone.Roll.Minimum;
-            double maximum = Sections[oindex].SingleZone.Roll.Maximum;
-            double neutral = Sections[oindex].SingleZone.Roll.Neutral;
+            double minimum = Sections[oindex].SingleZone.Roll.Shift;
+            double maximum = Sections[oindex].SingleZone.Roll.Skew;
+            double neutral = Sections[oindex].SingleZone.Roll.Scale;
 
             ConnectorSet state = BuildBodyState(ref Sections, oindex);
             suppressUpdates = true;
@@ -1016,10 +1016,10 @@ namespace newton2
                 RollUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.Show(state.FirstRange.Before.Points, CurveKind.Roll, minimum, maximum, neutral, oindex, -1);
+            timewarpTransition.ShowTransition(state.FirstRange.Before.Style, CurveKind.First, minimum, maximum, neutral, oindex, -1);
             // The After side is copied once the curve editor has closed, so it holds the edited
             // roll.
-            state.FirstRange.After = Sections[oindex].SingleZone.Roll.Copy();
+            state.FirstRange.After = Sections[oindex].SingleZone.Roll.Clone();
             RecordChange(new ElementDescriptor(oindex, state));
         }
 
@@ -1100,9 +1100,9 @@ namespace newton2
                 int index = SectionList.SelectedIndex;
                 // Shift sets the slider to one plus the offset in g, and the recorded value is the
                 // matching m/s² value.
-                double to = 1 + (Sections[index].FourthPoint().Offset / -9.80665);
+                double to = 1 + (Sections[index].FourthPoint().Initial / -9.80665);
 
-                double value = -Sections[index].FourthPoint().Offset - -9.80665;
+                double value = -Sections[index].FourthPoint().Initial - -9.80665;
                 ConnectorSet state = BuildBodyState(ref Sections, index);
                 state.SecondRange.After.Value = value;
                 RecordChange(new ElementDescriptor(index, state));
@@ -1133,9 +1133,9 @@ namespace newton2
         void NormalCurve_Click(object sender, MouseButtonEventArgs e)
         {
             int oindex = SectionList.SelectedIndex;
-            double minimum = Sections[oindex].SingleZone.Normal.Minimum;
-            double maximum = Sections[oindex].SingleZone.Normal.Maximum;
-            double neutral = Sections[oindex].SingleZone.Normal.Neutral;
+            double minimum = Sections[oindex].SingleZone.Normal.Shift;
+            double maximum = Sections[oindex].SingleZone.Normal.Skew;
+            double neutral = Sections[oindex].SingleZone.Normal.Scale;
 
             ConnectorSet state = BuildBodyState(ref Sections, oindex);
             suppressUpdates = true;
@@ -1143,8 +1143,8 @@ namespace newton2
                 NormalUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.Show(state.SecondRange.Before.Points, CurveKind.Normal, minimum, maximum, neutral, oindex, -1);
-            state.SecondRange.After = Sections[oindex].SingleZone.Normal.Copy();
+            timewarpTransition.ShowTransition(state.SecondRange.Before.Style, CurveKind.Second, minimum, maximum, neutral, oindex, -1);
+            state.SecondRange.After = Sections[oindex].SingleZone.Normal.Clone();
             RecordChange(new ElementDescriptor(oindex, state));
         }
 

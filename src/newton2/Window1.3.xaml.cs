@@ -41,17 +41,17 @@ namespace newton2
 				// these clicks records the whole change as one step.
 				recordEdits = false;
 				int section = SectionList.SelectedIndex;
-				double target = Sections[section].FifthPoint().Value / -9.80665;
+				double target = Sections[section].FifthPoint().Initial / -9.80665;
 
 				var edit = BuildBodyState(ref Sections, section);
-				edit.ThirdRange.After.Value = -Sections[section].FifthPoint().Value;
-				RecordChange(new EditRecord(section, edit));
+				edit.ThirdRange.After.Value = -Sections[section].FifthPoint().Initial;
+				RecordChange(new ElementDescriptor(section, edit));
 
 				// FillBehavior.Stop releases the property when the animation ends. The base value
 				// is set to the target just below, so the slider stays there instead of snapping
 				// back to its old value.
 				DoubleAnimation animation = new DoubleAnimation(LateralSlider.Value, target, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				LateralSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				// While the animation runs it hides this base value. Without this line the slider
 				// would return to its start value after 250 ms.
@@ -63,10 +63,10 @@ namespace newton2
 				int section = SectionList.SelectedIndex;
 				var edit = BuildBodyState(ref Sections, section);
 				edit.ThirdRange.After.Value = 0;
-				RecordChange(new EditRecord(section, edit));
+				RecordChange(new ElementDescriptor(section, edit));
 
 				DoubleAnimation animation = new DoubleAnimation(LateralSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				LateralSlider.BeginAnimation(Slider.ValueProperty, animation);
 				LateralSlider.Value = 0;
 			}
@@ -84,9 +84,9 @@ namespace newton2
 
 			int section = SectionList.SelectedIndex;
 			var edit = BuildBodyState(ref Sections, section);
-			edit.ThirdRange.After.Easing = (EasingType)LateralUnitCombo.SelectedIndex;
-			RecordChange(new EditRecord(section, edit));
-			Sections[section].SingleZone.Key.Easing = (EasingType)LateralUnitCombo.SelectedIndex;
+			edit.ThirdRange.After.Kind = (ItemKind)LateralUnitCombo.SelectedIndex;
+			RecordChange(new ElementDescriptor(section, edit));
+			Sections[section].SingleZone.Lateral.Kind = (ItemKind)LateralUnitCombo.SelectedIndex;
 
 			RefreshSections(ref Sections, section, PixelScale);
 		}
@@ -98,9 +98,9 @@ namespace newton2
 		void ApplyFirstTransitionPreset(object sender, MouseButtonEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
-			double center = Sections[section].SingleZone.Key.Center;
-			double tension = Sections[section].SingleZone.Key.Tension;
-			double span = Sections[section].SingleZone.Key.Span;
+			double center = Sections[section].SingleZone.Lateral.Shift;
+			double tension = Sections[section].SingleZone.Lateral.Skew;
+			double span = Sections[section].SingleZone.Lateral.Scale;
 			// Snapshot is taken before the editor runs, so its Before side holds the unedited
 			// curve.
 			var edit = BuildBodyState(ref Sections, section);
@@ -111,11 +111,11 @@ namespace newton2
 				LateralUnitCombo.SelectedIndex = 8;
 			suppressUpdates = false;
 
-			timewarpTransition.ShowTransition(edit.ThirdRange.Before.Curve, TransitionKind.Lateral, center, tension, span, section, -1);
+			timewarpTransition.ShowTransition(edit.ThirdRange.Before.Style, CurveKind.Third, center, tension, span, section, -1);
 			// The key is read again after ShowTransition, so the After side holds whatever the
 			// editor wrote into it.
-			edit.ThirdRange.After = Sections[section].SingleZone.Key.Copy();
-			RecordChange(new EditRecord(section, edit));
+			edit.ThirdRange.After = Sections[section].SingleZone.Lateral.Clone();
+			RecordChange(new ElementDescriptor(section, edit));
 		}
 
 		/// <summary>
@@ -168,7 +168,7 @@ namespace newton2
 			// Keys store roll in radians and the UI shows degrees; 1.5707963 rad is shown as 90.
 			MultiRollInput.ValueNoEvent = Sections[section].MultiZone.FirstTrack.Keyframes[first].Key.Value / 0.017453292519943295;
 			MultiRollSlider.Value = MultiRollInput.Value;
-			MultiRollUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.FirstTrack.Keyframes[first].Key.Easing;
+			MultiRollUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.FirstTrack.Keyframes[first].Key.Kind;
 
 			UpdateDetailLabels(section, first, second, third);
 			suppressUpdates = false;
@@ -178,7 +178,7 @@ namespace newton2
 		void AddFirstTrackKeyframe(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
-			InsertFirstKeyframe(section, FirstPointList.Items.Count);
+			InsertFirstSlice(section, FirstPointList.Items.Count);
 		}
 
 		/// <summary>
@@ -189,7 +189,7 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.RemoveKeyframe, ChangeKind.FirstTrack, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.FirstTrack.Keyframes.RemoveAt(index);
 			FirstPointList.Items.Refresh();
 			// Selection moves to the previous key. When the first key was removed it stays at
@@ -216,7 +216,7 @@ namespace newton2
 			if (suppressUpdates) return;
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new EditRecord(ChangeKind.FirstTrack, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, double.NaN, (EasingType)MultiRollUnitCombo.SelectedIndex);
+			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new ElementDescriptor(EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, double.NaN, (ItemKind)MultiRollUnitCombo.SelectedIndex);
 
 			MultiRollInput.ValueNoEvent = MultiRollSlider.Value;
 
@@ -242,10 +242,10 @@ namespace newton2
 				// The Shift target is the negated sample roll, converted to degrees. The recorded
 				// after-value is the same angle left in radians, so the model and the slider agree
 				// once the animation settles.
-				double target = -(Sections[section].MultiZone.FirstTrack.Keyframes[index].Sample.Value / 0.017453292519943295);
-				RecordChange(new EditRecord(ChangeKind.FirstTrack, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.FirstTrack.Keyframes[index].Sample.Value, (EasingType)MultiRollUnitCombo.SelectedIndex));
+				double target = -(Sections[section].MultiZone.FirstTrack.Keyframes[index].Position.Initial / 0.017453292519943295);
+				RecordChange(new ElementDescriptor(EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.FirstTrack.Keyframes[index].Position.Initial, (ItemKind)MultiRollUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiRollSlider.Value, target, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiRollSlider.Value = target;
 			}
@@ -254,9 +254,9 @@ namespace newton2
 				recordEdits = false;
 				int section = SectionList.SelectedIndex;
 				int index = FirstPointList.SelectedIndex;
-				RecordChange(new EditRecord(ChangeKind.FirstTrack, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, 0, (EasingType)MultiRollUnitCombo.SelectedIndex));
+				RecordChange(new ElementDescriptor(EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, 0.0, (ItemKind)MultiRollUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiRollSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiRollSlider.Value = 0;
 			}
@@ -265,7 +265,7 @@ namespace newton2
 		/// Typed roll values are recorded immediately as a complete before/after pair, unlike
 		/// slider drags.
 		/// </summary>
-		void numMultiRoll_ValueChanged(object sender, ValueChangedArgs e)
+		void numMultiRoll_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
@@ -279,7 +279,7 @@ namespace newton2
 			MultiRollSlider.Value = MultiRollInput.Value;
 			suppressUpdates = false;
 
-			RecordChange(new EditRecord(ChangeKind.FirstTrack, section, index, oldValue, newValue, (EasingType)MultiRollUnitCombo.SelectedIndex));
+			RecordChange(new ElementDescriptor(EditKind.First, section, index, oldValue, newValue, (ItemKind)MultiRollUnitCombo.SelectedIndex));
 			Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value = newValue;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
@@ -288,8 +288,8 @@ namespace newton2
 			if (suppressUpdates || Sections == null) return;
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.FirstTrack, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Easing, (EasingType)MultiRollUnitCombo.SelectedIndex));
-			Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Easing = (EasingType)MultiRollUnitCombo.SelectedIndex;
+			RecordChange(new ElementDescriptor(EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Kind, (ItemKind)MultiRollUnitCombo.SelectedIndex));
+			Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Kind = (ItemKind)MultiRollUnitCombo.SelectedIndex;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
 		/// <summary>
@@ -300,19 +300,19 @@ namespace newton2
 		{ 
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			double center = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Center;
-			double tension = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Tension;
+			double center = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Shift;
+			double tension = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Skew;
 			double value = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Value;
-			double span = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Span;
-			KeyCurve curve = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Curve;
-			EasingType easing = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Easing;
+			double span = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Scale;
+			Alignment curve = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Style;
+			ItemKind easing = Sections[section].MultiZone.FirstTrack.Keyframes[index].Key.Kind;
 			suppressUpdates = true;
 			if (MultiRollUnitCombo.SelectedIndex != 8) MultiRollUnitCombo.SelectedIndex = 8;
 			suppressUpdates = false;
-			timewarpTransition.ShowTransition(curve, TransitionKind.Roll, center, tension, span, section, index);
+			timewarpTransition.ShowTransition(curve, CurveKind.First, center, tension, span, section, index);
 			// The value is passed as both before and after because the editor changes only the
 			// shape. The new easing is recorded as Custom, matching combo index 8.
-			RecordChange(new EditRecord(ChangeKind.FirstTrack, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, EasingType.Custom, curve, timewarpTransition.GetTransitionKind()));
+			RecordChange(new ElementDescriptor(EditKind.First, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, ItemKind.Transcendental, curve, timewarpTransition.GetTransitionKind()));
 		}
 		/// <summary>
 		/// Moving is done through the insert routine at the current index, or one past it for
@@ -322,13 +322,13 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			InsertFirstKeyframe(section, index);
+			InsertFirstSlice(section, index);
 		}
 		void MoveFirstKeyframeDown(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			InsertFirstKeyframe(section, index + 1);
+			InsertFirstSlice(section, index + 1);
 		}
 
 		void SelectSecondTrackColor(object sender, MouseButtonEventArgs e)
@@ -368,7 +368,7 @@ namespace newton2
 			// 19.6133 is shown as 2.
 			MultiLateralInput.ValueNoEvent = -Sections[section].MultiZone.SecondTrack.Keyframes[second].Key.Value / -9.80665;
 			MultiLateralSlider.Value = MultiLateralInput.Value;
-			MultiLateralUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.SecondTrack.Keyframes[second].Key.Easing;
+			MultiLateralUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.SecondTrack.Keyframes[second].Key.Kind;
 
 			UpdateDetailLabels(section, first, second, third);
 			suppressUpdates = false;
@@ -377,14 +377,14 @@ namespace newton2
 		void AddSecondTrackKeyframe(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
-			InsertSecondKeyframe(section, MomentList.Items.Count);
+			InsertSecondSlice(section, MomentList.Items.Count);
 		}
 
 		void RemoveSecondTrackKeyframe(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.RemoveKeyframe, ChangeKind.SecondTrack, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.SecondTrack.Keyframes.RemoveAt(index);
 			MomentList.Items.Refresh();
 			if (index == 0) MomentList.SelectedIndex = 0;
@@ -402,7 +402,7 @@ namespace newton2
 			if (suppressUpdates) return;
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new EditRecord(ChangeKind.SecondTrack, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, double.NaN, (EasingType)MultiLateralUnitCombo.SelectedIndex);
+			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new ElementDescriptor(EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, double.NaN, (ItemKind)MultiLateralUnitCombo.SelectedIndex);
 			MultiLateralInput.ValueNoEvent = MultiLateralSlider.Value;
 
 			Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value = -MultiLateralInput.Value * -9.80665;
@@ -425,12 +425,12 @@ namespace newton2
 				int index = MomentList.SelectedIndex;
 				// Shift target is 1 plus the sample in g. For a sample of -9.80665 the slider goes
 				// to 2, and 19.6133 m/s² is recorded, the same 2 g in stored units.
-				double target = 1 + Sections[section].MultiZone.SecondTrack.Keyframes[index].Sample.Value / -9.80665;
+				double target = 1 + Sections[section].MultiZone.SecondTrack.Keyframes[index].Position.Initial / -9.80665;
 				// Subtracting -9.80665 adds one g in m/s², matching the 1 + … offset of the slider
 				// target.
-				RecordChange(new EditRecord(ChangeKind.SecondTrack, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.SecondTrack.Keyframes[index].Sample.Value - -9.80665, (EasingType)MultiLateralUnitCombo.SelectedIndex));
+				RecordChange(new ElementDescriptor(EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.SecondTrack.Keyframes[index].Position.Initial - -9.80665, (ItemKind)MultiLateralUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiLateralSlider.Value, target, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiLateralSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiLateralSlider.Value = target;
 			}
@@ -439,14 +439,14 @@ namespace newton2
 				recordEdits = false;
 				int section = SectionList.SelectedIndex;
 				int index = MomentList.SelectedIndex;
-				RecordChange(new EditRecord(ChangeKind.SecondTrack, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, 0, (EasingType)MultiLateralUnitCombo.SelectedIndex));
+				RecordChange(new ElementDescriptor(EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, 0.0, (ItemKind)MultiLateralUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiLateralSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiLateralSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiLateralSlider.Value = 0;
 			}
 		}
-		void numMultiNormal_ValueChanged(object sender, ValueChangedArgs e)
+		void numMultiNormal_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
@@ -457,7 +457,7 @@ namespace newton2
 			MultiLateralSlider.Value = MultiLateralInput.Value;
 			suppressUpdates = false;
 
-			RecordChange(new EditRecord(ChangeKind.SecondTrack, section, index, oldValue, newValue, (EasingType)MultiLateralUnitCombo.SelectedIndex));
+			RecordChange(new ElementDescriptor(EditKind.Second, section, index, oldValue, newValue, (ItemKind)MultiLateralUnitCombo.SelectedIndex));
 			Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value = newValue;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
@@ -466,37 +466,37 @@ namespace newton2
 			if (suppressUpdates || Sections == null) return;
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.SecondTrack, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Easing, (EasingType)MultiLateralUnitCombo.SelectedIndex));
-			Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Easing = (EasingType)MultiLateralUnitCombo.SelectedIndex;
+			RecordChange(new ElementDescriptor(EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Kind, (ItemKind)MultiLateralUnitCombo.SelectedIndex));
+			Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Kind = (ItemKind)MultiLateralUnitCombo.SelectedIndex;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
 		void ApplySecondTransition(object sender, MouseButtonEventArgs e)
 		{ 
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			double center = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Center;
-			double tension = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Tension;
+			double center = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Shift;
+			double tension = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Skew;
 			double value = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Value;
-			double span = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Span;
-			KeyCurve curve = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Curve;
-			EasingType easing = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Easing;
+			double span = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Scale;
+			Alignment curve = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Style;
+			ItemKind easing = Sections[section].MultiZone.SecondTrack.Keyframes[index].Key.Kind;
 			suppressUpdates = true;
 			if (MultiLateralUnitCombo.SelectedIndex != 8) MultiLateralUnitCombo.SelectedIndex = 8;
 			suppressUpdates = false;
-			timewarpTransition.ShowTransition(curve, TransitionKind.Normal, center, tension, span, section, index);
-			RecordChange(new EditRecord(ChangeKind.SecondTrack, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, EasingType.Custom, curve, timewarpTransition.GetTransitionKind()));
+			timewarpTransition.ShowTransition(curve, CurveKind.Second, center, tension, span, section, index);
+			RecordChange(new ElementDescriptor(EditKind.Second, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, ItemKind.Transcendental, curve, timewarpTransition.GetTransitionKind()));
 		}
 		void MoveSecondKeyframeUp(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			InsertSecondKeyframe(section, index);
+			InsertSecondSlice(section, index);
 		}
 		void MoveSecondKeyframeDown(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			InsertSecondKeyframe(section, index + 1);
+			InsertSecondSlice(section, index + 1);
 		}
 
 		/// <summary>
@@ -538,7 +538,7 @@ namespace newton2
 			// Third-track values are also stored in m/s² and shown in g.
 			MultiNormalInput.ValueNoEvent = -Sections[section].MultiZone.ThirdTrack.Keyframes[third].Key.Value / -9.80665;
 			MultiNormalSlider.Value = MultiNormalInput.Value;
-			MultiNormalUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.ThirdTrack.Keyframes[third].Key.Easing;
+			MultiNormalUnitCombo.SelectedIndex = (int)Sections[section].MultiZone.ThirdTrack.Keyframes[third].Key.Kind;
 
 			UpdateDetailLabels(section, first, second, third);
 			suppressUpdates = false;
@@ -548,13 +548,13 @@ namespace newton2
 		void AddThirdTrackKeyframe(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
-			InsertThirdKeyframe(section, LoadList.Items.Count);
+			InsertThirdSlice(section, LoadList.Items.Count);
 		}
 		void RemoveThirdTrackKeyframe(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.RemoveKeyframe, ChangeKind.ThirdTrack, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.ThirdTrack.Keyframes.RemoveAt(index);
 			LoadList.Items.Refresh();
 			if (index == 0) LoadList.SelectedIndex = 0;
@@ -572,7 +572,7 @@ namespace newton2
 			if (suppressUpdates) return;
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new EditRecord(ChangeKind.ThirdTrack, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, double.NaN, (EasingType)MultiNormalUnitCombo.SelectedIndex);
+			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new ElementDescriptor(EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, double.NaN, (ItemKind)MultiNormalUnitCombo.SelectedIndex);
 			MultiNormalInput.ValueNoEvent = MultiNormalSlider.Value;
 
 			Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value = -MultiNormalInput.Value * -9.80665;
@@ -595,10 +595,10 @@ namespace newton2
 				int index = LoadList.SelectedIndex;
 				// Unlike the second track, there is no one-g offset here. The target is just the
 				// sample in g, and the record holds the negated sample.
-				double target = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Sample.Value / -9.80665;
-				RecordChange(new EditRecord(ChangeKind.ThirdTrack, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.ThirdTrack.Keyframes[index].Sample.Value, (EasingType)MultiNormalUnitCombo.SelectedIndex));
+				double target = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Position.Initial / -9.80665;
+				RecordChange(new ElementDescriptor(EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, -Sections[section].MultiZone.ThirdTrack.Keyframes[index].Position.Initial, (ItemKind)MultiNormalUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiNormalSlider.Value, target, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiNormalSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiNormalSlider.Value = target;
 			}
@@ -607,14 +607,14 @@ namespace newton2
 				recordEdits = false;
 				int section = SectionList.SelectedIndex;
 				int index = LoadList.SelectedIndex;
-				RecordChange(new EditRecord(ChangeKind.ThirdTrack, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, 0, (EasingType)MultiNormalUnitCombo.SelectedIndex));
+				RecordChange(new ElementDescriptor(EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, 0.0, (ItemKind)MultiNormalUnitCombo.SelectedIndex));
 				DoubleAnimation animation = new DoubleAnimation(MultiNormalSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-				animation.Completed += OnSliderAnimationCompleted;
+				animation.Completed += EnableRecording;
 				MultiNormalSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 				MultiNormalSlider.Value = 0;
 			}
 		}
-		void numMultiLateral_ValueChanged(object sender, ValueChangedArgs e)
+		void numMultiLateral_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
@@ -625,7 +625,7 @@ namespace newton2
 			MultiNormalSlider.Value = MultiNormalInput.Value;
 			suppressUpdates = false;
 
-			RecordChange(new EditRecord(ChangeKind.ThirdTrack, section, index, oldValue, newValue, (EasingType)MultiNormalUnitCombo.SelectedIndex));
+			RecordChange(new ElementDescriptor(EditKind.Third, section, index, oldValue, newValue, (ItemKind)MultiNormalUnitCombo.SelectedIndex));
 			Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value = newValue;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
@@ -635,8 +635,8 @@ namespace newton2
 			if (suppressUpdates || Sections == null) return;
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			RecordChange(new EditRecord(ChangeKind.ThirdTrack, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Easing, (EasingType)MultiNormalUnitCombo.SelectedIndex));
-			Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Easing = (EasingType)MultiNormalUnitCombo.SelectedIndex;
+			RecordChange(new ElementDescriptor(EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Kind, (ItemKind)MultiNormalUnitCombo.SelectedIndex));
+			Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Kind = (ItemKind)MultiNormalUnitCombo.SelectedIndex;
 			RefreshSections(ref Sections, section, PixelScale);
 		}
 
@@ -644,29 +644,29 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			double center = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Center;
-			double tension = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Tension;
+			double center = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Shift;
+			double tension = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Skew;
 			double value = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Value;
-			double span = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Span;
-			KeyCurve curve = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Curve;
-			EasingType easing = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Easing;
+			double span = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Scale;
+			Alignment curve = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Style;
+			ItemKind easing = Sections[section].MultiZone.ThirdTrack.Keyframes[index].Key.Kind;
 			suppressUpdates = true;
 			if (MultiNormalUnitCombo.SelectedIndex != 8) MultiNormalUnitCombo.SelectedIndex = 8;
 			suppressUpdates = false;
-			timewarpTransition.ShowTransition(curve, TransitionKind.Lateral, center, tension, span, section, index);
-			RecordChange(new EditRecord(ChangeKind.ThirdTrack, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, EasingType.Custom, curve, timewarpTransition.GetTransitionKind()));
+			timewarpTransition.ShowTransition(curve, CurveKind.Third, center, tension, span, section, index);
+			RecordChange(new ElementDescriptor(EditKind.Third, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, ItemKind.Transcendental, curve, timewarpTransition.GetTransitionKind()));
 		}
 		void MoveThirdKeyframeUp(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			InsertThirdKeyframe(section, index);
+			InsertThirdSlice(section, index);
 		}
 		void MoveThirdKeyframeDown(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			InsertThirdKeyframe(section, index + 1);
+			InsertThirdSlice(section, index + 1);
 		}
 
 		/// <summary>
@@ -691,37 +691,37 @@ namespace newton2
 			double secondTime = Sections[section].MultiZone.SecondTrack.Keyframes[second].Time;
 			double thirdTime = Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time;
 
-			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new EditRecord(section, first, firstTime, double.NaN, second, secondTime, double.NaN, third, thirdTime, double.NaN, (EasingType)CurveTypeCombo.SelectedIndex);
+			if (activeUndoRecord == null && recordEdits) activeUndoRecord = new ElementDescriptor(section, first, firstTime, double.NaN, second, secondTime, double.NaN, third, thirdTime, double.NaN, (ItemKind)CurveTypeCombo.SelectedIndex);
 			switch (track)
 			{
 				case 0:
 					Sections[section].MultiZone.FirstTrack.Keyframes[first].Time = time;
 					// Position is the time in pixels. With PixelScale 100, a time of 0.46 gives a
 					// position of 46.
-					Sections[section].MultiZone.FirstTrack.Keyframes[first].Position = (int)Math.Round(time * PixelScale);
+					Sections[section].MultiZone.FirstTrack.Keyframes[first].StepCount = (int)Math.Round(time * PixelScale);
 					FirstPointList.Items.Refresh();
 					break;
 				case 1:
 					Sections[section].MultiZone.SecondTrack.Keyframes[second].Time = time;
-					Sections[section].MultiZone.SecondTrack.Keyframes[second].Position = (int)Math.Round(time * PixelScale);
+					Sections[section].MultiZone.SecondTrack.Keyframes[second].StepCount = (int)Math.Round(time * PixelScale);
 					MomentList.Items.Refresh();
 					break;
 				case 2:
 					Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time = time;
-					Sections[section].MultiZone.ThirdTrack.Keyframes[third].Position = (int)Math.Round(time * PixelScale);
+					Sections[section].MultiZone.ThirdTrack.Keyframes[third].StepCount = (int)Math.Round(time * PixelScale);
 					LoadList.Items.Refresh();
 					break;
 			}
 
 			// Runs after the time write, so it sees the moved key.
-			toggleHistoryItemVisibility(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+			AlignSelectedTimes(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
 			RefreshSections(ref Sections, section, PixelScale);
 		}
 		/// <summary>
 		/// Typed time edit, and also the resync after a key is removed. Old times are read before
 		/// the write, so the record holds a before/after pair for each track.
 		/// </summary>
-		void numMultiTime_ValueChanged(object sender, ValueChangedArgs e)
+		void numMultiTime_ValueChanged(object sender, ValueChangedEventArgs e)
 		{
 			if (Sections == null) return;
 			int track = (int)FirstPointSlider.Tag;
@@ -745,22 +745,22 @@ namespace newton2
 			{
 				case 0:
 					Sections[section].MultiZone.FirstTrack.Keyframes[first].Time = nudMultiTimeValue;
-					Sections[section].MultiZone.FirstTrack.Keyframes[first].Position = (int)Math.Round(nudMultiTimeValue * PixelScale);
+					Sections[section].MultiZone.FirstTrack.Keyframes[first].StepCount = (int)Math.Round(nudMultiTimeValue * PixelScale);
 					FirstPointList.Items.Refresh();
 					break;
 				case 1:
 					Sections[section].MultiZone.SecondTrack.Keyframes[second].Time = nudMultiTimeValue;
-					Sections[section].MultiZone.SecondTrack.Keyframes[second].Position = (int)Math.Round(nudMultiTimeValue * PixelScale);
+					Sections[section].MultiZone.SecondTrack.Keyframes[second].StepCount = (int)Math.Round(nudMultiTimeValue * PixelScale);
 					MomentList.Items.Refresh();
 					break;
 				case 2:
 					Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time = nudMultiTimeValue;
-					Sections[section].MultiZone.ThirdTrack.Keyframes[third].Position = (int)Math.Round(nudMultiTimeValue * PixelScale);
+					Sections[section].MultiZone.ThirdTrack.Keyframes[third].StepCount = (int)Math.Round(nudMultiTimeValue * PixelScale);
 					LoadList.Items.Refresh();
 					break;
 			}
 
-			toggleHistoryItemVisibility(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+			AlignSelectedTimes(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
 
 			// Times are read again after the visibility update, so the record holds whatever
 			// values the tracks end with.
@@ -768,7 +768,7 @@ namespace newton2
 			newSecondTime = Sections[section].MultiZone.SecondTrack.Keyframes[second].Time;
 			newThirdTime = Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time;
 
-			RecordChange(new EditRecord(section, first, firstTime, newFirstTime, second, secondTime, newSecondTime, third, thirdTime, newThirdTime, (EasingType)CurveTypeCombo.SelectedIndex));
+			RecordChange(new ElementDescriptor(section, first, firstTime, newFirstTime, second, secondTime, newSecondTime, third, thirdTime, newThirdTime, (ItemKind)CurveTypeCombo.SelectedIndex));
 			RefreshSections(ref Sections, section, PixelScale);
 			suppressUpdates = false;
 		}
@@ -811,7 +811,7 @@ namespace newton2
 			double thirdTime = Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time;
 
 			DoubleAnimation animation = new DoubleAnimation(FirstPointSlider.Value, 1, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-			animation.Completed += OnSliderAnimationCompleted;
+			animation.Completed += EnableRecording;
 			FirstPointSlider.BeginAnimation(Slider.ValueProperty, animation);
 			// Setting the base value runs the slider handler, which writes the new time. The times
 			// read next therefore already hold it, while recordEdits stays false, so no drag
@@ -822,7 +822,7 @@ namespace newton2
 			double newSecondTime = Sections[section].MultiZone.SecondTrack.Keyframes[second].Time;
 			double newThirdTime = Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time;
 
-			RecordChange(new EditRecord(section, first, firstTime, newFirstTime, second, secondTime, newSecondTime, third, thirdTime, newThirdTime, (EasingType)CurveTypeCombo.SelectedIndex));
+			RecordChange(new ElementDescriptor(section, first, firstTime, newFirstTime, second, secondTime, newSecondTime, third, thirdTime, newThirdTime, (ItemKind)CurveTypeCombo.SelectedIndex));
 		}
 	}
 }

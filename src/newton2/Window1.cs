@@ -194,7 +194,7 @@ namespace newton2
                 ViewToggleTop.IsChecked = false;
             }
 
-            Preview.SetViewMode(CameraView.Isometric);
+            Preview.SetViewMode(CameraView.Front);
             // The slider is set from the camera's current ortho width. OnZoomSliderChanged then
             // writes back the same width instead of changing the zoom.
             ZoomSlider.Value = Preview.GetOrthoWidth();
@@ -272,7 +272,7 @@ namespace newton2
                 ViewToggleTop.IsChecked = false;
             }
 
-            Preview.SetViewMode(CameraView.Section);
+            Preview.SetViewMode(CameraView.Side);
             ZoomSlider.Value = Preview.GetOrthoWidth();
 
             if (!ZoomSlider.IsVisible)
@@ -323,13 +323,13 @@ namespace newton2
 
             switch (derivativePanel.phase)
             {
-                case TransitionKind.Point:
+                case CurveKind.First:
                     derivativePanel.RenderSelection(selIndex, FirstPointList.SelectedIndex);
                     break;
-                case TransitionKind.Moment:
+                case CurveKind.Second:
                     derivativePanel.RenderSelection(selIndex, MomentList.SelectedIndex);
                     break;
-                case TransitionKind.Load:
+                case CurveKind.Third:
                     derivativePanel.RenderSelection(selIndex, LoadList.SelectedIndex);
                     break;
             }
@@ -438,9 +438,9 @@ namespace newton2
             var selIndex = SectionList.SelectedIndex;
             SimulationParams sel = BuildFullState(ref Sections, selIndex);
 
-            double startValue = sel.Nodes.Parameters.StartValue;
-            double endValue = sel.Nodes.Parameters.EndValue;
-            double length = sel.Nodes.Parameters.Length;
+            double startValue = sel.Nodes.Before.Shift;
+            double endValue = sel.Nodes.Before.Skew;
+            double length = sel.Nodes.Before.Scale;
 
             // The flag is raised while the combo box is changed from code, so the selection change
             // is not handled as a user edit.
@@ -453,13 +453,13 @@ namespace newton2
 
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(sel.Nodes.Parameters.Transition, TransitionKind.Point, startValue, endValue, length, selIndex, -1);
+            timewarpTransition.ShowTransition(sel.Nodes.Before.Style, CurveKind.First, startValue, endValue, length, selIndex, -1);
 
             // The period is copied from the section's motion into the state, and then the edit is
             // recorded for undo.
-            sel.Nodes.Period = Sections[selIndex].Curved.Motion.GetPeriod();
+            sel.Nodes.After = Sections[selIndex].Curved.Roll.Clone();
 
-            RecordChange(new EditRecord(selIndex, sel));
+            RecordChange(new ElementDescriptor(selIndex, sel));
         }
 
         private void ResizeLeftPaneOnDrag(object sender, MouseEventArgs e)
@@ -644,14 +644,14 @@ namespace newton2
 
         private void MoveSectionUp(object sender, RoutedEventArgs e)
         {
-            SwapWithPrevious(SectionList.SelectedIndex);
+            InsertSection(SectionList.SelectedIndex);
         }
 
         private void MoveSectionDown(object sender, RoutedEventArgs e)
         {
             // Moving down swaps the next item with the selected one, which uses the same swap
             // routine as moving up.
-            SwapWithPrevious(SectionList.SelectedIndex + 1);
+            InsertSection(SectionList.SelectedIndex + 1);
         }
 
         private void BlockControlClick(object sender, MouseButtonEventArgs e)

@@ -13,97 +13,314 @@ using System.Windows.Forms;
 using newton2;
 namespace newton2 {
     public sealed partial class Window1 : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+        internal Window1 MainWindow;
+        internal System.Windows.Controls.Grid RootGrid;
+        internal System.Windows.Controls.Border ViewBorder;
+        internal System.Windows.Controls.Grid ViewGrid;
+        internal System.Windows.Controls.Button ResetViewButton;
+        internal System.Windows.Controls.Grid ToolbarGrid;
+        internal PreviewPort Preview;
+        internal System.Windows.Controls.Button ActionButton;
+        internal System.Windows.Controls.Button RedoButton;
+        internal System.Windows.Controls.Button ZoomButton;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleFront;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleSide;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleTop;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleIso;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleSection;
+        internal System.Windows.Controls.Slider ZoomSlider;
+        internal System.Windows.Controls.Canvas OverlayCanvas;
+        internal System.Windows.Controls.Expander RenderOptionsExpander;
+        internal System.Windows.Controls.CheckBox ShadowsCheckBox;
+        internal System.Windows.Controls.CheckBox FinsCheckBox;
+        internal System.Windows.Controls.RadioButton FinTypeNoneRadio;
+        internal System.Windows.Controls.RadioButton FinTypeOneRadio;
+        internal System.Windows.Controls.RadioButton FinTypeTwoRadio;
+        internal System.Windows.Controls.CheckBox PositionCheckBox;
+        internal System.Windows.Controls.CheckBox AntiAliasCheckBox;
+        internal System.Windows.Controls.Grid ParameterGrid;
+        internal System.Windows.Controls.GroupBox SectionGroup;
+        internal System.Windows.Controls.ListBox SectionList;
+        internal System.Windows.Controls.Button AddSectionButton;
+        internal System.Windows.Controls.Button RemoveSectionButton;
+        internal System.Windows.Controls.Button MoveUpButton;
+        internal System.Windows.Controls.Button MoveDownButton;
+        internal System.Windows.Controls.Button DuplicateButton;
+        internal System.Windows.Controls.GroupBox ParametersGroup;
+        internal System.Windows.Controls.Expander ParametersExpander;
+        internal System.Windows.Controls.StackPanel GravityPanel;
+        internal NumericUpDownMini LateralInput;
+        internal NumericUpDownMini RollInput;
+        internal NumericUpDownMini PitchInput;
+        internal NumericUpDownMini GravityInput;
+        internal NumericUpDownMini NormalInput;
+        internal NumericUpDownMini SingleTimeInput;
+        internal NumericUpDownMini MultiTimeInput;
+        internal NumericUpDownMini MultiLoadInput;
+        internal System.Windows.Controls.StackPanel SingleValuesPanel;
+        internal System.Windows.Controls.Label TimeValueLabel;
+        internal System.Windows.Controls.Label TimeUnitLabel;
+        internal System.Windows.Controls.Label RollValueLabel;
+        internal System.Windows.Controls.Label RollUnitLabel;
+        internal System.Windows.Controls.Label NormalValueLabel;
+        internal System.Windows.Controls.Label NormalUnitLabel;
+        internal System.Windows.Controls.Label LateralValueLabel;
+        internal System.Windows.Controls.Label LateralUnitLabel;
+        internal System.Windows.Controls.Expander MultiExpander;
+        internal System.Windows.Controls.StackPanel MultiPanel;
+        internal System.Windows.Controls.Label TimeGroupLabel;
+        internal System.Windows.Controls.Label RollGroupLabel;
+        internal System.Windows.Controls.Label NormalGroupLabel;
+        internal System.Windows.Controls.StackPanel StraightPanel;
+        internal NumericUpDownMini DampingInput;
+        internal NumericUpDownMini GravityScaleInput;
+        internal System.Windows.Controls.ComboBox UnitsComboBox;
+        internal System.Windows.Controls.TabControl MainTabs;
+        internal System.Windows.Controls.TabItem SingleTab;
+        internal System.Windows.Controls.Grid SectionTabGrid;
+        internal System.Windows.Controls.Slider TimeSlider;
+        internal System.Windows.Controls.Label TimeSliderLabel;
+        internal NumericUpDown TimeInput;
+        internal System.Windows.Controls.Label UnitLabel;
+        internal System.Windows.Controls.ComboBox TimeUnitCombo;
+        internal System.Windows.Controls.Grid TimeGrid;
+        internal System.Windows.Controls.ColumnDefinition LabelColumn;
+        internal System.Windows.Controls.ColumnDefinition ValueColumn;
+        internal System.Windows.Controls.ColumnDefinition UnitColumn;
+        internal System.Windows.Controls.GroupBox RollGroup;
+        internal System.Windows.Controls.Slider RollSlider;
+        internal NumericUpDownMini RollInputMini;
+        internal System.Windows.Controls.Label RollLabel;
+        internal System.Windows.Controls.ComboBox RollUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem RollUnitItem;
+        internal System.Windows.Controls.TextBlock RollUnitText;
+        internal System.Windows.Controls.GroupBox LateralGroup;
+        internal System.Windows.Controls.Slider LateralSlider;
+        internal NumericUpDownMini LateralInputMini;
+        internal System.Windows.Controls.Label LateralLabel;
+        internal System.Windows.Controls.ComboBox LateralUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem LateralUnitItem;
+        internal System.Windows.Controls.GroupBox NormalGroup;
+        internal System.Windows.Controls.Slider NormalSlider;
+        internal NumericUpDownMini NormalInputMini;
+        internal System.Windows.Controls.Label NormalLabel;
+        internal System.Windows.Controls.ComboBox NormalUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem NormalUnitItem;
+        internal System.Windows.Controls.TextBlock NormalUnitText;
+        internal System.Windows.Controls.TextBlock NormalHintText;
+        internal System.Windows.Controls.TabItem MultiTab;
+        internal System.Windows.Controls.Grid MultiGrid;
+        internal System.Windows.Controls.Slider FirstPointSlider;
+        internal System.Windows.Controls.Label MultiTimeLabel;
+        internal NumericUpDown FirstPointNumeric;
+        internal System.Windows.Controls.Label MultiUnitLabel;
+        internal System.Windows.Controls.ComboBox CurveTypeCombo;
+        internal System.Windows.Controls.Border MultiBorder;
+        internal System.Windows.Controls.Grid MultiLayoutGrid;
+        internal System.Windows.Controls.ColumnDefinition MultiLabelColumn;
+        internal System.Windows.Controls.ColumnDefinition MultiValueColumn;
+        internal System.Windows.Controls.ColumnDefinition MultiUnitColumn;
+        internal System.Windows.Controls.GroupBox MultiRollGroup;
+        internal NumericUpDownMini MultiRollInput;
+        internal System.Windows.Controls.Slider MultiRollSlider;
+        internal System.Windows.Controls.Label MultiRollLabel;
+        internal System.Windows.Controls.ComboBox MultiRollUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem MultiRollUnitItem;
+        internal System.Windows.Controls.GroupBox MultiNormalGroup;
+        internal NumericUpDownMini MultiNormalInput;
+        internal System.Windows.Controls.Slider MultiNormalSlider;
+        internal System.Windows.Controls.Label MultiNormalLabel;
+        internal System.Windows.Controls.ComboBox MultiNormalUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem MultiNormalUnitItem;
+        internal System.Windows.Controls.GroupBox MultiLateralGroup;
+        internal NumericUpDownMini MultiLateralInput;
+        internal System.Windows.Controls.Slider MultiLateralSlider;
+        internal System.Windows.Controls.Label MultiLateralLabel;
+        internal System.Windows.Controls.ComboBox MultiLateralUnitCombo;
+        internal System.Windows.Controls.ComboBoxItem MultiLateralUnitItem;
+        internal System.Windows.Controls.TextBlock MultiRollUnitText;
+        internal System.Windows.Controls.TextBlock MultiNormalUnitText;
+        internal System.Windows.Controls.TextBlock MultiLateralUnitText;
+        internal System.Windows.Controls.Grid ElementsGrid;
+        internal System.Windows.Controls.ScrollViewer ElementsScroll;
+        internal System.Windows.Controls.StackPanel ElementsPanel;
+        internal System.Windows.Controls.ListBox FirstPointList;
+        internal System.Windows.Controls.ListBox MomentList;
+        internal System.Windows.Controls.ListBox LoadList;
+        internal System.Windows.Controls.Grid ElementButtonsGrid;
+        internal System.Windows.Controls.StackPanel ForceButtonsPanel;
+        internal System.Windows.Controls.Button AddForceButton;
+        internal System.Windows.Controls.Button AddMomentButton;
+        internal System.Windows.Controls.Button AddLoadButton;
+        internal System.Windows.Controls.StackPanel LabelsPanel;
+        internal System.Windows.Controls.Label ForceCountLabel;
+        internal System.Windows.Controls.Label MomentCountLabel;
+        internal System.Windows.Controls.Label LoadCountLabel;
+        internal System.Windows.Controls.Grid ButtonsGrid;
+        internal System.Windows.Controls.StackPanel DeleteButtonsPanel;
+        internal System.Windows.Controls.Button DeleteForceButton;
+        internal System.Windows.Controls.Button DeleteMomentButton;
+        internal System.Windows.Controls.Button DeleteLoadButton;
+        internal System.Windows.Controls.StackPanel OptionsPanel;
+        internal System.Windows.Controls.CheckBox FirstLockCheck;
+        internal System.Windows.Controls.CheckBox MomentAutoCheck;
+        internal System.Windows.Controls.CheckBox LoadAutoCheck;
+        internal System.Windows.Controls.TabItem StraightTab;
+        internal System.Windows.Controls.Grid StraightGrid;
+        internal System.Windows.Controls.Slider StraightLengthSlider;
+        internal System.Windows.Controls.Label StraightLengthLabel;
+        internal NumericUpDown StraightLengthInput;
+        internal System.Windows.Controls.Label StraightRollLabel;
+        internal System.Windows.Controls.RadioButton StraightRadioA;
+        internal System.Windows.Controls.RadioButton StraightRadioB;
+        internal NumericUpDownMini StraightLeftInput;
+        internal NumericUpDownMini StraightRollInput;
+        internal System.Windows.Controls.Slider StraightRollSlider;
+        internal System.Windows.Controls.ComboBox StraightTypeCombo;
+        internal System.Windows.Controls.ComboBoxItem StraightUnitItem;
+        internal System.Windows.Controls.TextBlock StraightUnitText;
+        internal System.Windows.Controls.TabItem CurvedTab;
+        internal System.Windows.Controls.Grid CurvedGrid;
+        internal System.Windows.Controls.Slider CurveAngleSlider;
+        internal System.Windows.Controls.Label CurvedAngleLabel;
+        internal NumericUpDown CurveAngleNumeric;
+        internal System.Windows.Controls.Label CurvedInputLabel;
+        internal System.Windows.Controls.RadioButton CurvedRadioA;
+        internal System.Windows.Controls.RadioButton CurvedRadioB;
+        internal NumericUpDownMini CurveSpeedMini;
+        internal System.Windows.Controls.Grid CurvedRadiusGrid;
+        internal System.Windows.Controls.Slider CurveLeadInSlider;
+        internal System.Windows.Controls.Label CurvedInputAngleLabel;
+        internal NumericUpDown CurveLeadInNumeric;
+        internal System.Windows.Controls.Label CurvedOutputLabel;
+        internal System.Windows.Controls.Slider CurveLeadOutSlider;
+        internal NumericUpDown CurveLeadOutNumeric;
+        internal System.Windows.Controls.ComboBox CurveLeadInTypeCombo;
+        internal System.Windows.Controls.ComboBox CurveLeadOutTypeCombo;
+        internal System.Windows.Controls.Grid CurvedRadiusPanel;
+        internal System.Windows.Controls.Slider CurveRadiusSlider;
+        internal System.Windows.Controls.Label CurvedRadiusLabel;
+        internal NumericUpDown CurveRadiusNumeric;
+        internal NumericUpDown CurveDirectionNumeric;
+        internal System.Windows.Controls.Slider CurveDirectionSlider;
+        internal System.Windows.Controls.Grid CurvedRollGrid;
+        internal System.Windows.Controls.TextBlock CurvedRollText;
+        internal NumericUpDownMini CurveRollMini;
+        internal System.Windows.Controls.Slider CurveRollSlider;
+        internal System.Windows.Controls.ComboBox CurveRollTypeCombo;
+        internal System.Windows.Controls.ComboBoxItem CurvedRollUnitItem;
+        internal System.Windows.Controls.Label CurvedRollLabel;
+        internal System.Windows.Controls.Label CurvedUnitLabelA;
+        internal System.Windows.Controls.Label CurvedUnitLabelB;
+        internal System.Windows.Controls.TextBlock CurvedUnitTextA;
+        internal System.Windows.Controls.TextBlock CurvedUnitTextB;
+
+        private bool componentLoaded;
+
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (componentLoaded) {
+                return;
+            }
+            componentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/newton2;component/window1.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
         private void ApplyRecordedEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             SectionList.SelectedIndex = record.Id;
             switch(record.Kind)
             {
-                case EditKind.bj:
+                case EditKind.First:
                     if(record.GroupId > -1)
                     {
-                        MultiRollInput.ValueNoEvent = record.PrimaryPair.cc.Rotation / 0.017453292519943295D;
+                        MultiRollInput.ValueNoEvent = record.PrimaryPair.Before.Value / 0.017453292519943295D;
                         MultiRollSlider.Value = MultiRollInput.Value;
-                        MultiRollUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].ga = record.PrimaryPair.cc;
+                        MultiRollUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.Before;
                     }
                     else
                     {
-                        RollInputMini.ValueNoEvent = record.PrimaryPair.cc.Rotation / 0.017453292519943295D;
+                        RollInputMini.ValueNoEvent = record.PrimaryPair.Before.Value / 0.017453292519943295D;
                         RollSlider.Value = RollInputMini.Value;
-                        RollUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].SingleZone.nq = record.PrimaryPair.cc;
+                        RollUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].SingleZone.Roll = record.PrimaryPair.Before;
                     }
                     break;
-                case EditKind.bk:
+                case EditKind.Second:
                     if(record.GroupId > -1)
                     {
-                        MultiLateralInput.ValueNoEvent = -record.PrimaryPair.cc.Rotation / -9.80665D;
+                        MultiLateralInput.ValueNoEvent = -record.PrimaryPair.Before.Value / -9.80665D;
                         MultiLateralSlider.Value = MultiLateralInput.Value;
-                        MultiLateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].MultiZone.kv.jz[record.GroupId].ga = record.PrimaryPair.cc;
+                        MultiLateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.Before;
                     }
                     else
                     {
-                        NormalInputMini.ValueNoEvent = -record.PrimaryPair.cc.Rotation / -9.80665D;
+                        NormalInputMini.ValueNoEvent = -record.PrimaryPair.Before.Value / -9.80665D;
                         NormalSlider.Value = NormalInputMini.Value;
-                        NormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].SingleZone.nr = record.PrimaryPair.cc;
+                        NormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].SingleZone.Normal = record.PrimaryPair.Before;
                     }
                     break;
-                case EditKind.bl:
+                case EditKind.Third:
                     if(record.GroupId > -1)
                     {
-                        MultiNormalInput.ValueNoEvent = -record.PrimaryPair.cc.Rotation / -9.80665D;
+                        MultiNormalInput.ValueNoEvent = -record.PrimaryPair.Before.Value / -9.80665D;
                         MultiNormalSlider.Value = MultiNormalInput.Value;
-                        MultiNormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].MultiZone.kw.jz[record.GroupId].ga = record.PrimaryPair.cc;
+                        MultiNormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.Before;
                     }
                     else
                     {
-                        LateralInputMini.ValueNoEvent = -record.PrimaryPair.cc.Rotation / -9.80665D;
+                        LateralInputMini.ValueNoEvent = -record.PrimaryPair.Before.Value / -9.80665D;
                         LateralSlider.Value = LateralInputMini.Value;
-                        LateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].SingleZone.ns = record.PrimaryPair.cc;
+                        LateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].SingleZone.Lateral = record.PrimaryPair.Before;
                     }
                     break;
-                case EditKind.bg:
+                case EditKind.Element:
                     if(record.GroupId > -1)
                     {
                         int selectedTrack = (int)FirstPointSlider.Tag;
                         switch(selectedTrack)
                         {
                             case 0:
-                                FirstPointNumeric.ValueNoEvent = record.PrimaryPair.cc.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.PrimaryPair.Before.Value;
                             break;
                             case 1:
-                                FirstPointNumeric.ValueNoEvent = record.SecondaryPair.cc.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.SecondaryPair.Before.Value;
                             break;
                             case 2:
-                                FirstPointNumeric.ValueNoEvent = record.TertiaryPair.cc.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.TertiaryPair.Before.Value;
                             break;
                         }
 
                         FirstPointSlider.Value = FirstPointNumeric.Value;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].gc = record.PrimaryPair.cc.Rotation;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].gb = (int)(record.PrimaryPair.cc.Rotation * PixelScale);
-                        Sections[record.Id].MultiZone.kv.jz[record.SizeX].gc = record.SecondaryPair.cc.Rotation;
-                        Sections[record.Id].MultiZone.kv.jz[record.SizeX].gb = (int)(record.SecondaryPair.cc.Rotation * PixelScale);
-                        Sections[record.Id].MultiZone.kw.jz[record.SizeY].gc = record.TertiaryPair.cc.Rotation;
-                        Sections[record.Id].MultiZone.kw.jz[record.SizeY].gb = (int)(record.TertiaryPair.cc.Rotation * PixelScale);
-                        CurveTypeCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].MultiZone.kp = (Toggle)(record.PrimaryPair.cc.Kind);
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].Time = record.PrimaryPair.Before.Value;
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].StepCount = (int)(record.PrimaryPair.Before.Value * PixelScale);
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.SizeX].Time = record.SecondaryPair.Before.Value;
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.SizeX].StepCount = (int)(record.SecondaryPair.Before.Value * PixelScale);
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.SizeY].Time = record.TertiaryPair.Before.Value;
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.SizeY].StepCount = (int)(record.TertiaryPair.Before.Value * PixelScale);
+                        CurveTypeCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].MultiZone.Mode = (Toggle)(record.PrimaryPair.Before.Kind);
                         FirstPointList.Items.Refresh();
                         MomentList.Items.Refresh();
                         LoadList.Items.Refresh();
                     }
                     else
                     {
-                        TimeInput.ValueNoEvent = record.PrimaryPair.cc.Rotation;
+                        TimeInput.ValueNoEvent = record.PrimaryPair.Before.Value;
                         TimeSlider.Value = TimeInput.Value;
-                        TimeUnitCombo.SelectedIndex = (int)record.PrimaryPair.cc.Kind;
-                        Sections[record.Id].SingleZone.nl = record.PrimaryPair.cc.Rotation;
-                        Sections[record.Id].SingleZone.nk = (Toggle)(record.PrimaryPair.cc.Kind);
+                        TimeUnitCombo.SelectedIndex = (int)record.PrimaryPair.Before.Kind;
+                        Sections[record.Id].SingleZone.Time = record.PrimaryPair.Before.Value;
+                        Sections[record.Id].SingleZone.Mode = (Toggle)(record.PrimaryPair.Before.Kind);
                     }
                     break;
             }
@@ -112,95 +329,95 @@ namespace newton2 {
         }
         private ConnectorSet BuildBodyState(ref System.Collections.Generic.List<Component> segments, int index)
         {
-            double storedTime = segments[index].SingleZone.nl;
+            double storedTime = segments[index].SingleZone.Time;
             double inputTime = TimeInput.Value;
-            Material oldRoll = segments[index].SingleZone.nq.Clone();
+            Material oldRoll = segments[index].SingleZone.Roll.Clone();
             Material newRoll = oldRoll.Clone();
-            Material oldNormal = segments[index].SingleZone.nr.Clone();
+            Material oldNormal = segments[index].SingleZone.Normal.Clone();
             Material newNormal = oldNormal.Clone();
-            Material oldLateral = segments[index].SingleZone.ns.Clone();
+            Material oldLateral = segments[index].SingleZone.Lateral.Clone();
             Material newLateral = oldLateral.Clone();
             Toggle selectedMode = (Toggle)(TimeUnitCombo.SelectedIndex);
-            Toggle storedMode = segments[index].SingleZone.nk;
+            Toggle storedMode = segments[index].SingleZone.Mode;
             return new ConnectorSet(storedTime, inputTime, oldRoll, newRoll, oldNormal, newNormal, oldLateral, newLateral, selectedMode, storedMode);
         }
         private SampleRecord BuildSecondaryState(ref System.Collections.Generic.List<Component> segments, int index)
         {
-            double oldLength = segments[index].Straight.lr * segments[index].Straight.ly;
+            double oldLength = segments[index].Straight.Ratio * segments[index].Straight.Length;
             double newLength = StraightLengthInput.Value;
-            double oldSpeed = segments[index].Straight.ln.jc;
+            double oldSpeed = segments[index].Straight.Scale.Final;
             double newSpeed = StraightLeftInput.Value;
-            bool oldFixed = segments[index].Straight.lx;
+            bool oldFixed = segments[index].Straight.IsReady;
             bool newFixed = StraightRadioA.IsChecked.Value;
-            Material roll = segments[index].Straight.lu.Clone();
+            Material roll = segments[index].Straight.Roll.Clone();
             return new SampleRecord(oldLength, newLength, oldSpeed, newSpeed, oldFixed, newFixed, roll, roll);
         }
         private SimulationParams BuildFullState(ref System.Collections.Generic.List<Component> segments, int index)
         {
-            double oldAngle = segments[index].Curved.ie() / 0.017453292519943295D;
+            double oldAngle = segments[index].Curved.TotalAngle() / 0.017453292519943295D;
             double newAngle = CurveAngleNumeric.Value;
-            double oldLeadIn = segments[index].Curved.ig() / 0.017453292519943295D;
+            double oldLeadIn = segments[index].Curved.StartAngle() / 0.017453292519943295D;
             double newLeadIn = CurveLeadInNumeric.Value;
-            double oldLeadOut = segments[index].Curved.ih() / 0.017453292519943295D;
+            double oldLeadOut = segments[index].Curved.EndAngle() / 0.017453292519943295D;
             double newLeadOut = CurveLeadOutNumeric.Value;
-            double oldRadius = segments[index].Curved.id();
+            double oldRadius = segments[index].Curved.Resolution();
             double newRadius = CurveRadiusNumeric.Value;
-            double oldDirection = -segments[index].Curved.ho / 0.017453292519943295D;
+            double oldDirection = -segments[index].Curved.Stiffness / 0.017453292519943295D;
             double newDirection = CurveDirectionNumeric.Value;
-            double oldSpeed = segments[index].Curved.he.jc;
+            double oldSpeed = segments[index].Curved.ScalePoint.Final;
             double newSpeed = CurveSpeedMini.Value;
-            bool oldFixed = segments[index].Curved.hr;
+            bool oldFixed = segments[index].Curved.IsReady;
             bool newFixed = CurvedRadioA.IsChecked.Value;
-            ItemKind oldLeadInType = segments[index].Curved.hm.Kind;
+            ItemKind oldLeadInType = segments[index].Curved.SecondaryMaterial.Kind;
             ItemKind newLeadInType = (ItemKind)(CurveLeadInTypeCombo.SelectedIndex);
-            ItemKind oldLeadOutType = segments[index].Curved.hn.Kind;
+            ItemKind oldLeadOutType = segments[index].Curved.TertiaryMaterial.Kind;
             ItemKind newLeadOutType = (ItemKind)(CurveLeadOutTypeCombo.SelectedIndex);
-            Material roll = segments[index].Curved.hl.Clone();
+            Material roll = segments[index].Curved.Roll.Clone();
             return new SimulationParams(oldAngle, newAngle, oldLeadIn, newLeadIn, oldLeadOut, newLeadOut, oldRadius, newRadius, oldDirection, newDirection, oldSpeed, newSpeed, oldFixed, newFixed, oldLeadInType, newLeadInType, oldLeadOutType, newLeadOutType, roll, roll);
         }
         private void PushVectorInputs(ref ElementDescriptor record)
         {
-            record.ParamData.Origin.jc = CurveAngleSlider.Value;
-            record.ParamData.Extent.jc = CurveLeadInSlider.Value;
-            record.ParamData.Offset.jc = -CurveLeadOutSlider.Value;
+            record.ParamData.Origin.Final = CurveAngleSlider.Value;
+            record.ParamData.Extent.Final = CurveLeadInSlider.Value;
+            record.ParamData.Offset.Final = -CurveLeadOutSlider.Value;
         }
         private void ApplyPointEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             int sectionIndex = record.Id;
-            int firstIndex = record.GridData.df;
-            int secondIndex = record.GridData.dg;
-            double firstValue = record.GridData.dh.jb;
-            double secondValue = record.GridData.di.jb;
+            int firstIndex = record.GridData.Rows;
+            int secondIndex = record.GridData.Columns;
+            double firstValue = record.GridData.MinCorner.Initial;
+            double secondValue = record.GridData.MaxCorner.Initial;
             if(SectionList.SelectedIndex != sectionIndex)
             {
                 SectionList.SelectedIndex = sectionIndex;
             }
             switch(record.SecondaryKind)
             {
-                case EditKind.bj:
-                    Sections[sectionIndex].MultiZone.ku.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.ku.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.ku.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.ku.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.First:
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     FirstPointList.SelectedIndex = firstIndex;
                     SelectFirstTrackColor(null, null);
                     FirstPointList.Items.Refresh();
                     break;
-                case EditKind.bk:
-                    Sections[sectionIndex].MultiZone.kv.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.kv.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.kv.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.kv.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.Second:
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     MomentList.SelectedIndex = firstIndex;
                     SelectSecondTrackColor(null, null);
                     MomentList.Items.Refresh();
                     break;
-                case EditKind.bl:
-                    Sections[sectionIndex].MultiZone.kw.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.kw.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.kw.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.kw.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.Third:
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     LoadList.SelectedIndex = firstIndex;
                     SelectThirdTrackColor(null, null);
                     LoadList.Items.Refresh();
@@ -213,39 +430,39 @@ namespace newton2 {
         {
             suppressUpdates = true;
             int sectionIndex = record.Id;
-            int firstIndex = record.GridData.df;
-            int secondIndex = record.GridData.dg;
-            double firstValue = record.GridData.dh.jc;
-            double secondValue = record.GridData.di.jc;
+            int firstIndex = record.GridData.Rows;
+            int secondIndex = record.GridData.Columns;
+            double firstValue = record.GridData.MinCorner.Final;
+            double secondValue = record.GridData.MaxCorner.Final;
             if(SectionList.SelectedIndex != sectionIndex)
             {
                 SectionList.SelectedIndex = sectionIndex;
             }
             switch(record.SecondaryKind)
             {
-                case EditKind.bj:
-                    Sections[sectionIndex].MultiZone.ku.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.ku.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.ku.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.ku.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.First:
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.FirstTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     FirstPointList.SelectedIndex = firstIndex;
                     SelectFirstTrackColor(null, null);
                     FirstPointList.Items.Refresh();
                     break;
-                case EditKind.bk:
-                    Sections[sectionIndex].MultiZone.kv.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.kv.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.kv.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.kv.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.Second:
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.SecondTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     MomentList.SelectedIndex = firstIndex;
                     SelectSecondTrackColor(null, null);
                     MomentList.Items.Refresh();
                     break;
-                case EditKind.bl:
-                    Sections[sectionIndex].MultiZone.kw.jz[firstIndex].gc = firstValue;
-                    Sections[sectionIndex].MultiZone.kw.jz[secondIndex].gc = secondValue;
-                    Sections[sectionIndex].MultiZone.kw.jz[firstIndex].gb = (int)System.Math.Round(firstValue * PixelScale);
-                    Sections[sectionIndex].MultiZone.kw.jz[secondIndex].gb = (int)System.Math.Round(secondValue * PixelScale);
+                case EditKind.Third:
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[firstIndex].Time = firstValue;
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[secondIndex].Time = secondValue;
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[firstIndex].StepCount = (int)System.Math.Round(firstValue * PixelScale);
+                    Sections[sectionIndex].MultiZone.ThirdTrack.Keyframes[secondIndex].StepCount = (int)System.Math.Round(secondValue * PixelScale);
                     LoadList.SelectedIndex = firstIndex;
                     SelectThirdTrackColor(null, null);
                     LoadList.Items.Refresh();
@@ -261,21 +478,21 @@ namespace newton2 {
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            TimeSlider.Value = record.SetData.Origin.jb;
+            TimeSlider.Value = record.SetData.Origin.Initial;
             TimeInput.ValueNoEvent = TimeSlider.Value;
-            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.cg;
-            RollSlider.Value = record.SetData.FirstRange.cc.Rotation / 0.017453292519943295D;
+            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.Primary;
+            RollSlider.Value = record.SetData.FirstRange.Before.Value / 0.017453292519943295D;
             RollInputMini.ValueNoEvent = RollSlider.Value;
-            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.cc.Kind;
-            Sections[record.Id].SingleZone.nq = record.SetData.FirstRange.cc.Clone();
-            NormalSlider.Value = -record.SetData.SecondRange.cc.Rotation / -9.80665D;
+            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.Before.Kind;
+            Sections[record.Id].SingleZone.Roll = record.SetData.FirstRange.Before.Clone();
+            NormalSlider.Value = -record.SetData.SecondRange.Before.Value / -9.80665D;
             NormalInputMini.ValueNoEvent = NormalSlider.Value;
-            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.cc.Kind;
-            Sections[record.Id].SingleZone.nr = record.SetData.SecondRange.cc.Clone();
-            LateralSlider.Value = -record.SetData.ThirdRange.cc.Rotation / -9.80665D;
+            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.Before.Kind;
+            Sections[record.Id].SingleZone.Normal = record.SetData.SecondRange.Before.Clone();
+            LateralSlider.Value = -record.SetData.ThirdRange.Before.Value / -9.80665D;
             LateralInputMini.ValueNoEvent = LateralSlider.Value;
-            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.cc.Kind;
-            Sections[record.Id].SingleZone.ns = record.SetData.ThirdRange.cc.Clone();
+            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.Before.Kind;
+            Sections[record.Id].SingleZone.Lateral = record.SetData.ThirdRange.Before.Clone();
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -286,21 +503,21 @@ namespace newton2 {
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            TimeSlider.Value = record.SetData.Origin.jc;
+            TimeSlider.Value = record.SetData.Origin.Final;
             TimeInput.ValueNoEvent = TimeSlider.Value;
-            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.ch;
-            RollSlider.Value = record.SetData.FirstRange.cd.Rotation / 0.017453292519943295D;
+            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.Secondary;
+            RollSlider.Value = record.SetData.FirstRange.After.Value / 0.017453292519943295D;
             RollInputMini.ValueNoEvent = RollSlider.Value;
-            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.cd.Kind;
-            Sections[record.Id].SingleZone.nq = record.SetData.FirstRange.cd.Clone();
-            NormalSlider.Value = -record.SetData.SecondRange.cd.Rotation / -9.80665D;
+            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.After.Kind;
+            Sections[record.Id].SingleZone.Roll = record.SetData.FirstRange.After.Clone();
+            NormalSlider.Value = -record.SetData.SecondRange.After.Value / -9.80665D;
             NormalInputMini.ValueNoEvent = NormalSlider.Value;
-            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.cd.Kind;
-            Sections[record.Id].SingleZone.nr = record.SetData.SecondRange.cd.Clone();
-            LateralSlider.Value = -record.SetData.ThirdRange.cd.Rotation / -9.80665D;
+            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.After.Kind;
+            Sections[record.Id].SingleZone.Normal = record.SetData.SecondRange.After.Clone();
+            LateralSlider.Value = -record.SetData.ThirdRange.After.Value / -9.80665D;
             LateralInputMini.ValueNoEvent = LateralSlider.Value;
-            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.cd.Kind;
-            Sections[record.Id].SingleZone.ns = record.SetData.ThirdRange.cd.Clone();
+            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.After.Kind;
+            Sections[record.Id].SingleZone.Lateral = record.SetData.ThirdRange.After.Clone();
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -311,12 +528,12 @@ namespace newton2 {
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            StraightLengthSlider.Value = record.ProbeData.Position.jb;
-            StraightRollSlider.Value = record.ProbeData.Bounds.cc.Rotation / 0.017453292519943295D;
-            Sections[record.Id].Straight.lu = record.ProbeData.Bounds.cc.Clone();
-            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.cc.Kind;
-            StraightLeftInput.Value = record.ProbeData.Velocity.jb;
-            Sections[record.Id].Straight.ln.jc = StraightLeftInput.Value;
+            StraightLengthSlider.Value = record.ProbeData.Position.Initial;
+            StraightRollSlider.Value = record.ProbeData.Bounds.Before.Value / 0.017453292519943295D;
+            Sections[record.Id].Straight.Roll = record.ProbeData.Bounds.Before.Clone();
+            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.Before.Kind;
+            StraightLeftInput.Value = record.ProbeData.Velocity.Initial;
+            Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
             if(record.ProbeData.Flags.StartFixed)
             {
                 StraightRadioA.IsChecked = new System.Nullable<bool>(true);
@@ -327,7 +544,7 @@ namespace newton2 {
                 StraightRadioB.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = true;
             }
-            Sections[record.Id].Straight.lx = record.ProbeData.Flags.StartFixed;
+            Sections[record.Id].Straight.IsReady = record.ProbeData.Flags.StartFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -338,12 +555,12 @@ namespace newton2 {
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            StraightLengthSlider.Value = record.ProbeData.Position.jc;
-            StraightRollSlider.Value = record.ProbeData.Bounds.cd.Rotation / 0.017453292519943295D;
-            Sections[record.Id].Straight.lu = record.ProbeData.Bounds.cd.Clone();
-            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.cd.Kind;
-            StraightLeftInput.Value = record.ProbeData.Velocity.jc;
-            Sections[record.Id].Straight.ln.jc = StraightLeftInput.Value;
+            StraightLengthSlider.Value = record.ProbeData.Position.Final;
+            StraightRollSlider.Value = record.ProbeData.Bounds.After.Value / 0.017453292519943295D;
+            Sections[record.Id].Straight.Roll = record.ProbeData.Bounds.After.Clone();
+            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.After.Kind;
+            StraightLeftInput.Value = record.ProbeData.Velocity.Final;
+            Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
             if(record.ProbeData.Flags.EndFixed)
             {
                 StraightRadioA.IsChecked = new System.Nullable<bool>(true);
@@ -354,7 +571,7 @@ namespace newton2 {
                 StraightRadioB.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = true;
             }
-            Sections[record.Id].Straight.lx = record.ProbeData.Flags.EndFixed;
+            Sections[record.Id].Straight.IsReady = record.ProbeData.Flags.EndFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -365,22 +582,22 @@ namespace newton2 {
                 SectionList.SelectedIndex = record.Id;
             }
             curveRecording = false;
-            CurveAngleSlider.Value = record.ParamData.Origin.jb;
-            CurveLeadInSlider.Value = record.ParamData.Extent.jb;
-            CurveLeadOutSlider.Value = -record.ParamData.Offset.jb;
-            CurveRadiusSlider.Value = record.ParamData.Scale.jb;
-            CurveRollSlider.Value = record.ParamData.Nodes.cc.Rotation / 0.017453292519943295D;
-            CurveDirectionSlider.Value = record.ParamData.Bias.jb;
+            CurveAngleSlider.Value = record.ParamData.Origin.Initial;
+            CurveLeadInSlider.Value = record.ParamData.Extent.Initial;
+            CurveLeadOutSlider.Value = -record.ParamData.Offset.Initial;
+            CurveRadiusSlider.Value = record.ParamData.Scale.Initial;
+            CurveRollSlider.Value = record.ParamData.Nodes.Before.Value / 0.017453292519943295D;
+            CurveDirectionSlider.Value = record.ParamData.Bias.Initial;
             curveRecording = true;
             suppressUpdates = true;
-            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.ca;
-            Sections[record.Id].Curved.hm.Kind = record.ParamData.PrimaryPair.ca;
-            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.ca;
-            Sections[record.Id].Curved.hn.Kind = record.ParamData.SecondaryPair.ca;
-            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.cc.Kind;
-            Sections[record.Id].Curved.hl = record.ParamData.Nodes.cc.Clone();
-            CurveSpeedMini.Value = record.ParamData.Tolerance.jb;
-            Sections[record.Id].Curved.he.jc = CurveSpeedMini.Value;
+            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.Start;
+            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.ParamData.PrimaryPair.Start;
+            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.Start;
+            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.ParamData.SecondaryPair.Start;
+            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.Before.Kind;
+            Sections[record.Id].Curved.Roll = record.ParamData.Nodes.Before.Clone();
+            CurveSpeedMini.Value = record.ParamData.Tolerance.Initial;
+            Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             if(record.ParamData.Options.StartFixed)
             {
                 CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
@@ -391,7 +608,7 @@ namespace newton2 {
                 CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = true;
             }
-            Sections[record.Id].Curved.hr = record.ParamData.Options.StartFixed;
+            Sections[record.Id].Curved.IsReady = record.ParamData.Options.StartFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -402,22 +619,22 @@ namespace newton2 {
                 SectionList.SelectedIndex = record.Id;
             }
             curveRecording = false;
-            CurveAngleSlider.Value = record.ParamData.Origin.jc;
-            CurveLeadInSlider.Value = record.ParamData.Extent.jc;
-            CurveLeadOutSlider.Value = -record.ParamData.Offset.jc;
-            CurveRadiusSlider.Value = record.ParamData.Scale.jc;
-            CurveRollSlider.Value = record.ParamData.Nodes.cd.Rotation / 0.017453292519943295D;
-            CurveDirectionSlider.Value = record.ParamData.Bias.jc;
+            CurveAngleSlider.Value = record.ParamData.Origin.Final;
+            CurveLeadInSlider.Value = record.ParamData.Extent.Final;
+            CurveLeadOutSlider.Value = -record.ParamData.Offset.Final;
+            CurveRadiusSlider.Value = record.ParamData.Scale.Final;
+            CurveRollSlider.Value = record.ParamData.Nodes.After.Value / 0.017453292519943295D;
+            CurveDirectionSlider.Value = record.ParamData.Bias.Final;
             curveRecording = true;
             suppressUpdates = true;
-            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.cb;
-            Sections[record.Id].Curved.hm.Kind = record.ParamData.PrimaryPair.cb;
-            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.cb;
-            Sections[record.Id].Curved.hn.Kind = record.ParamData.SecondaryPair.cb;
-            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.cd.Kind;
-            Sections[record.Id].Curved.hl = record.ParamData.Nodes.cd.Clone();
-            CurveSpeedMini.Value = record.ParamData.Tolerance.jc;
-            Sections[record.Id].Curved.he.jc = CurveSpeedMini.Value;
+            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.End;
+            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.ParamData.PrimaryPair.End;
+            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.End;
+            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.ParamData.SecondaryPair.End;
+            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.After.Kind;
+            Sections[record.Id].Curved.Roll = record.ParamData.Nodes.After.Clone();
+            CurveSpeedMini.Value = record.ParamData.Tolerance.Final;
+            Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             if(record.ParamData.Options.EndFixed)
             {
                 CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
@@ -428,7 +645,7 @@ namespace newton2 {
                 CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = true;
             }
-            Sections[record.Id].Curved.hr = record.ParamData.Options.EndFixed;
+            Sections[record.Id].Curved.IsReady = record.ParamData.Options.EndFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
@@ -438,91 +655,91 @@ namespace newton2 {
             SectionList.SelectedIndex = record.Id;
             switch(record.Kind)
             {
-                case EditKind.bj:
+                case EditKind.First:
                     if(record.GroupId > -1)
                     {
-                        MultiRollInput.ValueNoEvent = record.PrimaryPair.cd.Rotation / 0.017453292519943295D;
+                        MultiRollInput.ValueNoEvent = record.PrimaryPair.After.Value / 0.017453292519943295D;
                         MultiRollSlider.Value = MultiRollInput.Value;
-                        MultiRollUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].ga = record.PrimaryPair.cd;
+                        MultiRollUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.After;
                     }
                     else
                     {
-                        RollInputMini.ValueNoEvent = record.PrimaryPair.cd.Rotation / 0.017453292519943295D;
+                        RollInputMini.ValueNoEvent = record.PrimaryPair.After.Value / 0.017453292519943295D;
                         RollSlider.Value = RollInputMini.Value;
-                        RollUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].SingleZone.nq = record.PrimaryPair.cd;
+                        RollUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].SingleZone.Roll = record.PrimaryPair.After;
                     }
                     break;
-                case EditKind.bk:
+                case EditKind.Second:
                     if(record.GroupId > -1)
                     {
-                        MultiLateralInput.ValueNoEvent = -record.PrimaryPair.cd.Rotation / -9.80665D;
+                        MultiLateralInput.ValueNoEvent = -record.PrimaryPair.After.Value / -9.80665D;
                         MultiLateralSlider.Value = MultiLateralInput.Value;
-                        MultiLateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].MultiZone.kv.jz[record.GroupId].ga = record.PrimaryPair.cd;
+                        MultiLateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.After;
                     }
                     else
                     {
-                        NormalInputMini.ValueNoEvent = -record.PrimaryPair.cd.Rotation / -9.80665D;
+                        NormalInputMini.ValueNoEvent = -record.PrimaryPair.After.Value / -9.80665D;
                         NormalSlider.Value = NormalInputMini.Value;
-                        NormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].SingleZone.nr = record.PrimaryPair.cd;
+                        NormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].SingleZone.Normal = record.PrimaryPair.After;
                     }
                     break;
-                case EditKind.bl:
+                case EditKind.Third:
                     if(record.GroupId > -1)
                     {
-                        MultiNormalInput.ValueNoEvent = -record.PrimaryPair.cd.Rotation / -9.80665D;
+                        MultiNormalInput.ValueNoEvent = -record.PrimaryPair.After.Value / -9.80665D;
                         MultiNormalSlider.Value = MultiNormalInput.Value;
-                        MultiNormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].MultiZone.kw.jz[record.GroupId].ga = record.PrimaryPair.cd;
+                        MultiNormalUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.GroupId].Key = record.PrimaryPair.After;
                     }
                     else
                     {
-                        LateralInputMini.ValueNoEvent = -record.PrimaryPair.cd.Rotation / -9.80665D;
+                        LateralInputMini.ValueNoEvent = -record.PrimaryPair.After.Value / -9.80665D;
                         LateralSlider.Value = LateralInputMini.Value;
-                        LateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].SingleZone.ns = record.PrimaryPair.cd;
+                        LateralUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].SingleZone.Lateral = record.PrimaryPair.After;
                     }
                     break;
-                case EditKind.bg:
+                case EditKind.Element:
                     if(record.GroupId > -1)
                     {
                         int selectedTrack = (int)FirstPointSlider.Tag;
                         switch(selectedTrack)
                         {
                             case 0:
-                                FirstPointNumeric.ValueNoEvent = record.PrimaryPair.cd.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.PrimaryPair.After.Value;
                             break;
                             case 1:
-                                FirstPointNumeric.ValueNoEvent = record.SecondaryPair.cd.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.SecondaryPair.After.Value;
                             break;
                             case 2:
-                                FirstPointNumeric.ValueNoEvent = record.TertiaryPair.cd.Rotation;
+                                FirstPointNumeric.ValueNoEvent = record.TertiaryPair.After.Value;
                             break;
                         }
 
                         FirstPointSlider.Value = FirstPointNumeric.Value;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].gc = record.PrimaryPair.cd.Rotation;
-                        Sections[record.Id].MultiZone.ku.jz[record.GroupId].gb = (int)(record.PrimaryPair.cd.Rotation * PixelScale);
-                        Sections[record.Id].MultiZone.kv.jz[record.SizeX].gc = record.SecondaryPair.cd.Rotation;
-                        Sections[record.Id].MultiZone.kv.jz[record.SizeX].gb = (int)(record.SecondaryPair.cd.Rotation * PixelScale);
-                        Sections[record.Id].MultiZone.kw.jz[record.SizeY].gc = record.TertiaryPair.cd.Rotation;
-                        Sections[record.Id].MultiZone.kw.jz[record.SizeY].gb = (int)(record.TertiaryPair.cd.Rotation * PixelScale);
-                        CurveTypeCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].MultiZone.kp = (Toggle)(record.PrimaryPair.cd.Kind);
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].Time = record.PrimaryPair.After.Value;
+                        Sections[record.Id].MultiZone.FirstTrack.Keyframes[record.GroupId].StepCount = (int)(record.PrimaryPair.After.Value * PixelScale);
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.SizeX].Time = record.SecondaryPair.After.Value;
+                        Sections[record.Id].MultiZone.SecondTrack.Keyframes[record.SizeX].StepCount = (int)(record.SecondaryPair.After.Value * PixelScale);
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.SizeY].Time = record.TertiaryPair.After.Value;
+                        Sections[record.Id].MultiZone.ThirdTrack.Keyframes[record.SizeY].StepCount = (int)(record.TertiaryPair.After.Value * PixelScale);
+                        CurveTypeCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].MultiZone.Mode = (Toggle)(record.PrimaryPair.After.Kind);
                         FirstPointList.Items.Refresh();
                         MomentList.Items.Refresh();
                         LoadList.Items.Refresh();
                     }
                     else
                     {
-                        TimeInput.ValueNoEvent = record.PrimaryPair.cd.Rotation;
+                        TimeInput.ValueNoEvent = record.PrimaryPair.After.Value;
                         TimeSlider.Value = TimeInput.Value;
-                        TimeUnitCombo.SelectedIndex = (int)record.PrimaryPair.cd.Kind;
-                        Sections[record.Id].SingleZone.nl = record.PrimaryPair.cd.Rotation;
-                        Sections[record.Id].SingleZone.nk = (Toggle)(record.PrimaryPair.cd.Kind);
+                        TimeUnitCombo.SelectedIndex = (int)record.PrimaryPair.After.Kind;
+                        Sections[record.Id].SingleZone.Time = record.PrimaryPair.After.Value;
+                        Sections[record.Id].SingleZone.Mode = (Toggle)(record.PrimaryPair.After.Kind);
                     }
                     break;
             }
@@ -546,31 +763,31 @@ namespace newton2 {
             ElementDescriptor record = redoStack.Pop();
             switch(record.Kind)
             {
-                case EditKind.bu:
+                case EditKind.Component:
                     UndoSectionRemove(ref record);
                     break;
-                case EditKind.bv:
+                case EditKind.Section:
                     UndoElementInsert(ref record);
                     break;
-                case EditKind.bm:
+                case EditKind.ComponentChange:
                     UndoSectionAdd(ref record);
                     break;
-                case EditKind.bn:
+                case EditKind.SectionChange:
                     UndoElementRemove(ref record);
                     break;
-                case EditKind.bs:
+                case EditKind.Parameters:
                     ApplyVectorCommandsAlt(ref record);
                     break;
-                case EditKind.bq:
+                case EditKind.ConnectorSet:
                     ApplyAbsoluteValuesAlt(ref record);
                     break;
-                case EditKind.br:
+                case EditKind.Probe:
                     ApplyFlagInputsAlt(ref record);
                     break;
-                case EditKind.bp:
+                case EditKind.Refresh:
                     SelectSubRow(ref record);
                     break;
-                case EditKind.bo:
+                case EditKind.Grid:
                     ApplyPointEditAlt(ref record);
                     break;
                 default:
@@ -584,7 +801,7 @@ namespace newton2 {
             }
             if(redoStack.Count == 0)
             {
-                RunButton.IsEnabled = false;
+                ActionButton.IsEnabled = false;
             }
         }
         private void RecordChange(ElementDescriptor record)
@@ -592,92 +809,92 @@ namespace newton2 {
             undoStack.Push(record);
             RedoButton.IsEnabled = true;
             redoStack.Clear();
-            RunButton.IsEnabled = false;
+            ActionButton.IsEnabled = false;
         }
         private void UpdateSummaryLabels(int index)
         {
-            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().jb, 2), System.Math.Round(Sections[index].NinthPoint().jc, 2));
-            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().jc / 0.017453292519943295D % 360D, 2));
-            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().jc / 0.017453292519943295D % 360D, 2));
-            RollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].SingleZone.nc.jb / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].SingleZone.nc.jc / 0.017453292519943295D % 360D, 3));
-            NormalUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].SingleZone.nd.jb / -9.80665D, 3), System.Math.Round(-Sections[index].SingleZone.nd.jc / -9.80665D, 3));
-            NormalHintText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].SingleZone.ne.jb / -9.80665D, 3), System.Math.Round(-Sections[index].SingleZone.ne.jc / -9.80665D, 3));
+            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().Initial, 2), System.Math.Round(Sections[index].NinthPoint().Final, 2));
+            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().Final / 0.017453292519943295D % 360D, 2));
+            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().Final / 0.017453292519943295D % 360D, 2));
+            RollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].SingleZone.Control.Initial / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].SingleZone.Control.Final / 0.017453292519943295D % 360D, 3));
+            NormalUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].SingleZone.Centre.Initial / -9.80665D, 3), System.Math.Round(-Sections[index].SingleZone.Centre.Final / -9.80665D, 3));
+            NormalHintText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].SingleZone.Top.Initial / -9.80665D, 3), System.Math.Round(-Sections[index].SingleZone.Top.Final / -9.80665D, 3));
             if(PositionCheckBox.IsChecked.Value)
             {
-                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().jb, 3), System.Math.Round(Sections[index].SixthPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().jb, 3), System.Math.Round(Sections[index].SeventhPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().jb, 3), System.Math.Round(Sections[index].EighthPoint().jc, 3));
+                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().Initial, 3), System.Math.Round(Sections[index].SixthPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().Initial, 3), System.Math.Round(Sections[index].SeventhPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().Initial, 3), System.Math.Round(Sections[index].EighthPoint().Final, 3));
             }
             if(derivativePanelOpen)
             {
-                derivativePanel.ss(index, -1);
+                derivativePanel.RenderSelection(index, -1);
             }
         }
         private void UpdateDetailLabels(int index, int firstIndex, int secondIndex, int thirdIndex)
         {
-            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().jb, 2), System.Math.Round(Sections[index].NinthPoint().jc, 2));
-            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().jc / 0.017453292519943295D % 360D, 2));
-            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().jc / 0.017453292519943295D % 360D, 2));
+            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().Initial, 2), System.Math.Round(Sections[index].NinthPoint().Final, 2));
+            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().Final / 0.017453292519943295D % 360D, 2));
+            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().Final / 0.017453292519943295D % 360D, 2));
             if((int)Sections[index].Mode() == 0)
             {
-                MultiRollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].MultiZone.ku.jz[firstIndex].gd.jb / 0.017453292519943295D % 360D, 3), System.Math.Round(Sections[index].MultiZone.ku.jz[firstIndex].gd.jc / 0.017453292519943295D % 360D, 3));
+                MultiRollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Position.Initial / 0.017453292519943295D % 360D, 3), System.Math.Round(Sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Position.Final / 0.017453292519943295D % 360D, 3));
             }
             else
             {
-                MultiRollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].MultiZone.ku.jz[firstIndex].ge / 0.017453292519943295D % 360D, 3), System.Math.Round(Sections[index].MultiZone.ku.jz[firstIndex].gf / 0.017453292519943295D % 360D, 3));
+                MultiRollUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Extent / 0.017453292519943295D % 360D, 3), System.Math.Round(Sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Margin / 0.017453292519943295D % 360D, 3));
             }
-            MultiNormalUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].MultiZone.kv.jz[secondIndex].gd.jb / -9.80665D, 3), System.Math.Round(-Sections[index].MultiZone.kv.jz[secondIndex].gd.jc / -9.80665D, 3));
-            MultiLateralUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].MultiZone.kw.jz[thirdIndex].gd.jb / -9.80665D, 3), System.Math.Round(-Sections[index].MultiZone.kw.jz[thirdIndex].gd.jc / -9.80665D, 3));
+            MultiNormalUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].MultiZone.SecondTrack.Keyframes[secondIndex].Position.Initial / -9.80665D, 3), System.Math.Round(-Sections[index].MultiZone.SecondTrack.Keyframes[secondIndex].Position.Final / -9.80665D, 3));
+            MultiLateralUnitText.Text = string.Format("({0}, {1}) g", System.Math.Round(-Sections[index].MultiZone.ThirdTrack.Keyframes[thirdIndex].Position.Initial / -9.80665D, 3), System.Math.Round(-Sections[index].MultiZone.ThirdTrack.Keyframes[thirdIndex].Position.Final / -9.80665D, 3));
             if(PositionCheckBox.IsChecked.Value)
             {
-                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().jb, 3), System.Math.Round(Sections[index].SixthPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().jb, 3), System.Math.Round(Sections[index].SeventhPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().jb, 3), System.Math.Round(Sections[index].EighthPoint().jc, 3));
+                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().Initial, 3), System.Math.Round(Sections[index].SixthPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().Initial, 3), System.Math.Round(Sections[index].SeventhPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().Initial, 3), System.Math.Round(Sections[index].EighthPoint().Final, 3));
             }
             if(derivativePanelOpen)
             {
-                switch(derivativePanel.sc)
+                switch(derivativePanel.phase)
                 {
-                    case CurveKind.boom:
-                        derivativePanel.ss(index, firstIndex);
+                    case CurveKind.First:
+                        derivativePanel.RenderSelection(index, firstIndex);
                     break;
-                    case CurveKind.stick:
-                        derivativePanel.ss(index, secondIndex);
+                    case CurveKind.Second:
+                        derivativePanel.RenderSelection(index, secondIndex);
                     break;
-                    case CurveKind.bucket:
-                        derivativePanel.ss(index, thirdIndex);
+                    case CurveKind.Third:
+                        derivativePanel.RenderSelection(index, thirdIndex);
                     break;
                 }
             }
         }
         private void UpdateNormalLabels(int index)
         {
-            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().jb, 2), System.Math.Round(Sections[index].NinthPoint().jc, 2));
-            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().jc / 0.017453292519943295D % 360D, 2));
-            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().jc / 0.017453292519943295D % 360D, 2));
-            StraightUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].Straight.lh.jb / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].Straight.lh.jc / 0.017453292519943295D % 360D, 3));
-            StraightUnitText.Text += string.Format(" · Normal: ({0}, {1}) g · ", System.Math.Round(-Sections[index].FourthPoint().jb / -9.80665D, 3), System.Math.Round(-Sections[index].FourthPoint().jc / -9.80665D, 3));
-            StraightUnitText.Text += string.Format("Lateral: ({0}, {1}) g", System.Math.Round(-Sections[index].FifthPoint().jb / -9.80665D, 3), System.Math.Round(-Sections[index].FifthPoint().jc / -9.80665D, 3));
+            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().Initial, 2), System.Math.Round(Sections[index].NinthPoint().Final, 2));
+            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().Final / 0.017453292519943295D % 360D, 2));
+            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().Final / 0.017453292519943295D % 360D, 2));
+            StraightUnitText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].Straight.Control.Initial / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].Straight.Control.Final / 0.017453292519943295D % 360D, 3));
+            StraightUnitText.Text += string.Format(" · Normal: ({0}, {1}) g · ", System.Math.Round(-Sections[index].FourthPoint().Initial / -9.80665D, 3), System.Math.Round(-Sections[index].FourthPoint().Final / -9.80665D, 3));
+            StraightUnitText.Text += string.Format("Lateral: ({0}, {1}) g", System.Math.Round(-Sections[index].FifthPoint().Initial / -9.80665D, 3), System.Math.Round(-Sections[index].FifthPoint().Final / -9.80665D, 3));
             if(PositionCheckBox.IsChecked.Value)
             {
-                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().jb, 3), System.Math.Round(Sections[index].SixthPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().jb, 3), System.Math.Round(Sections[index].SeventhPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().jb, 3), System.Math.Round(Sections[index].EighthPoint().jc, 3));
+                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().Initial, 3), System.Math.Round(Sections[index].SixthPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().Initial, 3), System.Math.Round(Sections[index].SeventhPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().Initial, 3), System.Math.Round(Sections[index].EighthPoint().Final, 3));
             }
         }
         private void UpdateLateralLabels(int index)
         {
-            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().jb, 2), System.Math.Round(Sections[index].NinthPoint().jc, 2));
-            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().jc / 0.017453292519943295D % 360D, 2));
-            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().jb / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().jc / 0.017453292519943295D % 360D, 2));
-            CurvedRollText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].Curved.gy.jb / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].Curved.gy.jc / 0.017453292519943295D % 360D, 3));
-            CurvedRollText.Text += string.Format(" · Normal: ({0}, {1}) g · ", System.Math.Round(-Sections[index].FourthPoint().jb / -9.80665D, 3), System.Math.Round(-Sections[index].FourthPoint().jc / -9.80665D, 3));
-            CurvedRollText.Text += string.Format("Lateral: ({0}, {1}) g", System.Math.Round(-Sections[index].FifthPoint().jb / -9.80665D, 3), System.Math.Round(-Sections[index].FifthPoint().jc / -9.80665D, 3));
+            CurvedUnitTextA.Text = string.Format("Speed: ({0}, {1}) m/s · ", System.Math.Round(Sections[index].NinthPoint().Initial, 2), System.Math.Round(Sections[index].NinthPoint().Final, 2));
+            CurvedUnitTextA.Text += string.Format("Yaw: ({0}, {1})° · ", System.Math.Round(Sections[index].FirstPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].FirstPoint().Final / 0.017453292519943295D % 360D, 2));
+            CurvedUnitTextA.Text += string.Format("Pitch: ({0}, {1})°", System.Math.Round(Sections[index].SecondPoint().Initial / 0.017453292519943295D % 360D, 2), System.Math.Round(Sections[index].SecondPoint().Final / 0.017453292519943295D % 360D, 2));
+            CurvedRollText.Text = string.Format("({0}, {1})°", System.Math.Round(Sections[index].Curved.ControlPoint.Initial / 0.017453292519943295D % 360D, 3), System.Math.Round(-Sections[index].Curved.ControlPoint.Final / 0.017453292519943295D % 360D, 3));
+            CurvedRollText.Text += string.Format(" · Normal: ({0}, {1}) g · ", System.Math.Round(-Sections[index].FourthPoint().Initial / -9.80665D, 3), System.Math.Round(-Sections[index].FourthPoint().Final / -9.80665D, 3));
+            CurvedRollText.Text += string.Format("Lateral: ({0}, {1}) g", System.Math.Round(-Sections[index].FifthPoint().Initial / -9.80665D, 3), System.Math.Round(-Sections[index].FifthPoint().Final / -9.80665D, 3));
             if(PositionCheckBox.IsChecked.Value)
             {
-                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().jb, 3), System.Math.Round(Sections[index].SixthPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().jb, 3), System.Math.Round(Sections[index].SeventhPoint().jc, 3));
-                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().jb, 3), System.Math.Round(Sections[index].EighthPoint().jc, 3));
+                CurvedUnitTextB.Text = string.Format("X: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SixthPoint().Initial, 3), System.Math.Round(Sections[index].SixthPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Y: ({0}, {1}) m  ·  ", System.Math.Round(Sections[index].SeventhPoint().Initial, 3), System.Math.Round(Sections[index].SeventhPoint().Final, 3));
+                CurvedUnitTextB.Text += string.Format("Z: ({0}, {1}) m", System.Math.Round(Sections[index].EighthPoint().Initial, 3), System.Math.Round(Sections[index].EighthPoint().Final, 3));
             }
         }
     }

@@ -61,17 +61,17 @@ public sealed partial class Window1 : Window {
     physics = new Trajectory(GravityScaleInput.Value);
     forceModel = new SceneBuilder(DampingInput.Value);
     Sections = new System.Collections.Generic.List<Component>();
-    Component section = new Component(Priority.Horizontal, 1, PixelScale);
+    Component section = new Component(Priority.nodePressure, 1, PixelScale);
     section.Label = "Section 1";
-    section.Mode(Toggle.Straight);
-    section.SingleZone.Duration = 1;
+    section.Mode(Toggle.Off);
+    section.SingleZone.Time = 1;
     // The step count is duration times scale, e.g. 1 s at scale 1000 gives 1000 steps.
-    section.SingleZone.StepCount = (int)(section.SingleZone.Duration*PixelScale);
-    section.SixthPoint().Value = SingleTimeInput.Value;
-    section.SeventhPoint().Value = MultiTimeInput.Value;
-    section.EighthPoint().Value = MultiLoadInput.Value;
-    section.NinthPoint().Value = LateralInput.Value;
-    section.FourthPoint().Value = -GravityInput.Value*physics.Gravity;
+    section.SingleZone.StepCount = (int)(section.SingleZone.Time*PixelScale);
+    section.SixthPoint().Initial = SingleTimeInput.Value;
+    section.SeventhPoint().Initial = MultiTimeInput.Value;
+    section.EighthPoint().Initial = MultiLoadInput.Value;
+    section.NinthPoint().Initial = LateralInput.Value;
+    section.FourthPoint().Initial = -GravityInput.Value*physics.Gravity;
     Sections.Add(section);
     SyncSectionInputs();
     Preview.Viewport.Children.Add(new System.Windows.Media.Media3D.ModelVisual3D());
@@ -221,45 +221,45 @@ public sealed partial class Window1 : Window {
   private void SyncSectionInputs() {
     if (Sections == null || Sections.Count == 0) return;
     Component section = Sections[0];
-    section.SingleZone.SixthPoint.Value = SingleTimeInput.Value;
-    section.MultiZone.SixthPoint.Value = SingleTimeInput.Value;
-    section.Straight.SixthPoint.Value = SingleTimeInput.Value;
-    section.Curved.SixthPoint.Value = SingleTimeInput.Value;
-    section.SingleZone.SeventhPoint.Value = MultiTimeInput.Value;
-    section.MultiZone.SeventhPoint.Value = MultiTimeInput.Value;
-    section.Straight.SeventhPoint.Value = MultiTimeInput.Value;
-    section.Curved.SeventhPoint.Value = MultiTimeInput.Value;
-    section.SingleZone.EighthPoint.Value = MultiLoadInput.Value;
-    section.MultiZone.EighthPoint.Value = MultiLoadInput.Value;
-    section.Straight.EighthPoint.Value = MultiLoadInput.Value;
-    section.Curved.EighthPoint.Value = MultiLoadInput.Value;
-    section.SingleZone.NinthPoint.Value = LateralInput.Value;
-    section.MultiZone.NinthPoint.Value = LateralInput.Value;
-    section.Straight.NinthPoint.Value = LateralInput.Value;
-    section.Curved.NinthPoint.Value = LateralInput.Value;
+    section.SingleZone.Bottom.Initial = SingleTimeInput.Value;
+    section.MultiZone.Bottom.Initial = SingleTimeInput.Value;
+    section.Straight.Bottom.Initial = SingleTimeInput.Value;
+    section.Curved.BottomPoint.Initial = SingleTimeInput.Value;
+    section.SingleZone.Left.Initial = MultiTimeInput.Value;
+    section.MultiZone.Left.Initial = MultiTimeInput.Value;
+    section.Straight.Left.Initial = MultiTimeInput.Value;
+    section.Curved.LeftPoint.Initial = MultiTimeInput.Value;
+    section.SingleZone.Right.Initial = MultiLoadInput.Value;
+    section.MultiZone.Right.Initial = MultiLoadInput.Value;
+    section.Straight.Right.Initial = MultiLoadInput.Value;
+    section.Curved.RightPoint.Initial = MultiLoadInput.Value;
+    section.SingleZone.Scale.Initial = LateralInput.Value;
+    section.MultiZone.Scale.Initial = LateralInput.Value;
+    section.Straight.Scale.Initial = LateralInput.Value;
+    section.Curved.ScalePoint.Initial = LateralInput.Value;
     // g-inputs are multiplied by 9.80665 to give m/s², e.g. 1 g becomes 9.80665 with the sign set
     // by this expression.
-    section.SingleZone.FourthPoint.Value = -GravityInput.Value*-9.80665;
-    section.MultiZone.FourthPoint.Value = -GravityInput.Value*-9.80665;
-    section.Straight.FourthPoint.Value = -GravityInput.Value*-9.80665;
-    section.Curved.FourthPoint.Value = -GravityInput.Value*-9.80665;
-    section.SingleZone.FifthPoint.Value = NormalInput.Value*-9.80665;
-    section.MultiZone.FifthPoint.Value = NormalInput.Value*-9.80665;
-    section.Straight.FifthPoint.Value = NormalInput.Value*-9.80665;
-    section.Curved.FifthPoint.Value = NormalInput.Value*-9.80665;
+    section.SingleZone.Centre.Initial = -GravityInput.Value*-9.80665;
+    section.MultiZone.Centre.Initial = -GravityInput.Value*-9.80665;
+    section.Straight.Centre.Initial = -GravityInput.Value*-9.80665;
+    section.Curved.CentrePoint.Initial = -GravityInput.Value*-9.80665;
+    section.SingleZone.Top.Initial = NormalInput.Value*-9.80665;
+    section.MultiZone.Top.Initial = NormalInput.Value*-9.80665;
+    section.Straight.Top.Initial = NormalInput.Value*-9.80665;
+    section.Curved.TopPoint.Initial = NormalInput.Value*-9.80665;
     // Degrees are converted to radians, e.g. 90 * 2π/360 = π/2.
-    section.SingleZone.SecondPoint.Value = RollInput.Value*(2*System.Math.PI/360);
-    section.MultiZone.SecondPoint.Value = RollInput.Value*(2*System.Math.PI/360);
-    section.Straight.SecondPoint.Value = RollInput.Value*(2*System.Math.PI/360);
-    section.Curved.SecondPoint.Value = RollInput.Value*(2*System.Math.PI/360);
-    section.SingleZone.ThirdPoint.Value = PitchInput.Value*(2*System.Math.PI/360);
-    section.MultiZone.ThirdPoint.Value = PitchInput.Value*(2*System.Math.PI/360);
-    section.Straight.ThirdPoint.Value = PitchInput.Value*(2*System.Math.PI/360);
-    section.Curved.ThirdPoint.Value = PitchInput.Value*(2*System.Math.PI/360);
-    section.SingleZone.FirstPoint.Value = 0;
-    section.MultiZone.FirstPoint.Value = 0;
-    section.Straight.FirstPoint.Value = 0;
-    section.Curved.FirstPoint.Value = 0;
+    section.SingleZone.End.Initial = RollInput.Value*(2*System.Math.PI/360);
+    section.MultiZone.End.Initial = RollInput.Value*(2*System.Math.PI/360);
+    section.Straight.End.Initial = RollInput.Value*(2*System.Math.PI/360);
+    section.Curved.EndPoint.Initial = RollInput.Value*(2*System.Math.PI/360);
+    section.SingleZone.Control.Initial = PitchInput.Value*(2*System.Math.PI/360);
+    section.MultiZone.Control.Initial = PitchInput.Value*(2*System.Math.PI/360);
+    section.Straight.Control.Initial = PitchInput.Value*(2*System.Math.PI/360);
+    section.Curved.ControlPoint.Initial = PitchInput.Value*(2*System.Math.PI/360);
+    section.SingleZone.Start.Initial = 0;
+    section.MultiZone.Start.Initial = 0;
+    section.Straight.Start.Initial = 0;
+    section.Curved.StartPoint.Initial = 0;
     forceModel.SetDamping(DampingInput.Value);
     physics.Damping = DampingInput.Value;
     Sections[0] = section;
@@ -286,7 +286,7 @@ public sealed partial class Window1 : Window {
 
   private void UpdateSampleValues(ref System.Collections.Generic.List<Component> sections, double scale) {
     foreach (Component segment in sections) {
-      segment.Curved.Rescale(scale);
+      segment.Curved.Radius(scale);
       foreach (TimeSlice first in segment.MultiZone.FirstTrack.Keyframes) {
         // Keyframe step counts are rounded from time times scale, e.g. 0.25 s at scale 10000 gives
         // 2500 steps. Every track must be rescaled whenever PixelScale changes.
@@ -318,16 +318,16 @@ public sealed partial class Window1 : Window {
     // With no selection the preview is still rebuilt, but the per-kind labels are skipped.
     if (selected<0) return;
     switch (sections[selected].Kind) {
-    case Priority.Horizontal:
+    case Priority.nodePressure:
       UpdateSummaryLabels(selected);
       break;
-    case Priority.Straight:
+    case Priority.nodeForce:
       UpdateDetailLabels(selected, FirstPointList.SelectedIndex, MomentList.SelectedIndex, LoadList.SelectedIndex);
       break;
-    case Priority.CurvedRight:
+    case Priority.bar:
       UpdateNormalLabels(selected);
       break;
-    case Priority.CurvedLeft:
+    case Priority.curveBar:
       UpdateLateralLabels(selected);
       break;
     }
@@ -368,7 +368,7 @@ public sealed partial class Window1 : Window {
     undoStack.Clear();
     redoStack.Clear();
     RedoButton.IsEnabled = false;
-    ForwardButton.IsEnabled = false;
+    ActionButton.IsEnabled = false;
     SingleTimeInput.ValueNoEvent = snapshot.SixthPointX;
     MultiTimeInput.ValueNoEvent = snapshot.SeventhPointX;
     MultiLoadInput.ValueNoEvent = snapshot.EighthPointX;
@@ -408,10 +408,10 @@ public sealed partial class Window1 : Window {
     // Step results are reset to empty lists so the refresh below recomputes every section from its
     // inputs instead of reusing stale results.
     for (int i = 0; i<Sections.Count; i++) {
-      Sections[i].SingleZone.Steps = new System.Collections.Generic.List<StepResult>();
-      Sections[i].MultiZone.Steps = new System.Collections.Generic.List<StepResult>();
-      Sections[i].Straight.Steps = new System.Collections.Generic.List<StepResult>();
-      Sections[i].Curved.Steps = new System.Collections.Generic.List<StepResult>();
+      Sections[i].SingleZone.Samples = new System.Collections.Generic.List<StepResult>();
+      Sections[i].MultiZone.Samples = new System.Collections.Generic.List<StepResult>();
+      Sections[i].Straight.Samples = new System.Collections.Generic.List<StepResult>();
+      Sections[i].Curved.Samples = new System.Collections.Generic.List<StepResult>();
     }
     SectionList.ItemsSource = Sections;
     // The panels hold their own reference to the section list, so each must be pointed at the new
@@ -436,31 +436,31 @@ public sealed partial class Window1 : Window {
     // record; the button is disabled when the last record is taken.
     ElementDescriptor record = undoStack.Pop();
     switch (record.Kind) {
-    case EditKind.VisualDelete:
+    case EditKind.Component:
       UndoSectionAdd(ref record);
       break;
-    case EditKind.ControlRollValue:
+    case EditKind.Section:
       UndoElementRemove(ref record);
       break;
-    case EditKind.ControlInformation:
+    case EditKind.ComponentChange:
       UndoSectionRemove(ref record);
       break;
-    case EditKind.ControlSwap:
+    case EditKind.SectionChange:
       UndoElementInsert(ref record);
       break;
-    case EditKind.ControlDelete:
+    case EditKind.Parameters:
       ApplyVectorCommands(ref record);
       break;
-    case EditKind.Control3D:
+    case EditKind.ConnectorSet:
       ApplyAbsoluteValues(ref record);
       break;
-    case EditKind.Control3DPreview:
+    case EditKind.Probe:
       ApplyFlagInputs(ref record);
       break;
-    case EditKind.ControlDialog:
+    case EditKind.Refresh:
       SelectRow(ref record);
       break;
-    case EditKind.ControlAdd:
+    case EditKind.Grid:
       ApplyPointEdit(ref record);
       break;
     default:
@@ -470,7 +470,7 @@ public sealed partial class Window1 : Window {
     // The record is pushed to the redo stack only after it has been applied, so a failing apply
     // leaves it in neither stack.
     redoStack.Push(record);
-    if (!ForwardButton.IsEnabled) ForwardButton.IsEnabled = true;
+    if (!ActionButton.IsEnabled) ActionButton.IsEnabled = true;
     if (undoStack.Count == 0) RedoButton.IsEnabled = false;
   }
   /// <summary>
@@ -506,20 +506,20 @@ public sealed partial class Window1 : Window {
   /// </summary>
   private void UndoElementRemove(ref ElementDescriptor record) {
     switch (record.SecondaryKind) {
-    case EditKind.PreRollNail:
+    case EditKind.First:
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.RemoveAt(record.GroupId);
       FirstPointList.Items.Refresh();
       FirstPointList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
       // With only one keyframe left, the add button is disabled, as the code does for each track.
       if (FirstPointList.Items.Count == 1) AddForceButton.IsEnabled = false;
       break;
-    case EditKind.NormalNail:
+    case EditKind.Second:
       Sections[record.Id].MultiZone.SecondTrack.Keyframes.RemoveAt(record.GroupId);
       MomentList.Items.Refresh();
       MomentList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
       if (MomentList.Items.Count == 1) AddMomentButton.IsEnabled = false;
       break;
-    case EditKind.LateralNail:
+    case EditKind.Third:
       Sections[record.Id].MultiZone.ThirdTrack.Keyframes.RemoveAt(record.GroupId);
       LoadList.Items.Refresh();
       LoadList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
@@ -535,19 +535,19 @@ public sealed partial class Window1 : Window {
   /// </summary>
   private void UndoElementInsert(ref ElementDescriptor record) {
     switch (record.SecondaryKind) {
-    case EditKind.PreRollNail:
+    case EditKind.First:
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.Insert(record.GroupId, record.Section);
       FirstPointList.SelectedIndex = record.GroupId;
       if (!AddForceButton.IsEnabled && !FirstLockCheck.IsChecked.Value) AddForceButton.IsEnabled = true;
       FirstPointList.Items.Refresh();
       break;
-    case EditKind.NormalNail:
+    case EditKind.Second:
       Sections[record.Id].MultiZone.SecondTrack.Keyframes.Insert(record.GroupId, record.Section);
       MomentList.SelectedIndex = record.GroupId;
       if (!AddMomentButton.IsEnabled && !MomentAutoCheck.IsChecked.Value) AddMomentButton.IsEnabled = true;
       MomentList.Items.Refresh();
       break;
-    case EditKind.LateralNail:
+    case EditKind.Third:
       Sections[record.Id].MultiZone.ThirdTrack.Keyframes.Insert(record.GroupId, record.Section);
       LoadList.SelectedIndex = record.GroupId;
       if (!AddLoadButton.IsEnabled && !LoadAutoCheck.IsChecked.Value) AddLoadButton.IsEnabled = true;

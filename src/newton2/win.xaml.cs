@@ -24,12 +24,12 @@ namespace newton2
 
             // The current value at the selected point of each list goes into the undo entry along
             // with the old and new mode, so undo can restore the piece exactly.
-            double o_start = Sections[b_index].MultiZone.ku.jz[grp1_index].gc;
-            double o_outer = Sections[b_index].MultiZone.kv.jz[grp2_index].gc;
-            double o_inner = Sections[b_index].MultiZone.kw.jz[grp3_index].gc;
+            double o_start = Sections[b_index].MultiZone.FirstTrack.Keyframes[grp1_index].Time;
+            double o_outer = Sections[b_index].MultiZone.SecondTrack.Keyframes[grp2_index].Time;
+            double o_inner = Sections[b_index].MultiZone.ThirdTrack.Keyframes[grp3_index].Time;
 
             // Add undo item
-            RecordChange(new ElementDescriptor(EditKind.PieceType, b_index, grp1_index, o_start, grp2_index, o_outer, grp3_index, o_inner,
+            RecordChange(new ElementDescriptor(EditKind.Element, b_index, grp1_index, o_start, grp2_index, o_outer, grp3_index, o_inner,
                 (ItemKind)Sections[b_index].Mode(), (ItemKind)CurveTypeCombo.SelectedIndex));
 
             // The mode is changed only after the undo entry is recorded, so the entry reads the
@@ -51,15 +51,15 @@ namespace newton2
             // During a load only the user interface is updated, and the section data stays
             // untouched.
             if (suppressUpdates) return;
-            Sections[b_index].MultiZone.km = true;
-            ajh(true, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+            Sections[b_index].MultiZone.IsReady = true;
+            UpdateLockChecks(true, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
 
-            double o_start = Sections[b_index].MultiZone.ku.ka();
+            double o_start = Sections[b_index].MultiZone.FirstTrack.TotalTime();
 
             // When the locked list's ka() is smaller than either other list's, the time handler is
             // rerun. It is called with null sender and arguments, so that handler must not use
             // them.
-            if (o_start < Sections[b_index].MultiZone.kv.ka() || o_start < Sections[b_index].MultiZone.kw.ka())
+            if (o_start < Sections[b_index].MultiZone.SecondTrack.TotalTime() || o_start < Sections[b_index].MultiZone.ThirdTrack.TotalTime())
                 numMultiTime_ValueChanged(null, null);
         }
 
@@ -71,14 +71,14 @@ namespace newton2
             DeleteMomentButton.IsEnabled = false;
             AddMomentButton.IsEnabled = false;
             if (suppressUpdates) return;
-            Sections[b_index].MultiZone.kn = true;
-            ajh(FirstLockCheck.IsChecked.Value, true, LoadAutoCheck.IsChecked.Value);
+            Sections[b_index].MultiZone.IsDirty = true;
+            UpdateLockChecks(FirstLockCheck.IsChecked.Value, true, LoadAutoCheck.IsChecked.Value);
 
-            double o_outer = Sections[b_index].MultiZone.kv.ka();
+            double o_outer = Sections[b_index].MultiZone.SecondTrack.TotalTime();
 
             // This makes the same comparison as for the first list, with the second list as the
             // locked one.
-            if (o_outer < Sections[b_index].MultiZone.ku.ka() || o_outer < Sections[b_index].MultiZone.kw.ka())
+            if (o_outer < Sections[b_index].MultiZone.FirstTrack.TotalTime() || o_outer < Sections[b_index].MultiZone.ThirdTrack.TotalTime())
                 numMultiTime_ValueChanged(null, null);
         }
 
@@ -90,14 +90,14 @@ namespace newton2
             DeleteLoadButton.IsEnabled = false;
             AddLoadButton.IsEnabled = false;
             if (suppressUpdates) return;
-            Sections[b_index].MultiZone.ko = true;
-            ajh(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, true);
+            Sections[b_index].MultiZone.IsLoaded = true;
+            UpdateLockChecks(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, true);
 
-            double o_inner = Sections[b_index].MultiZone.kw.ka();
+            double o_inner = Sections[b_index].MultiZone.ThirdTrack.TotalTime();
 
             // This makes the same comparison as for the first list, with the third list as the
             // locked one.
-            if (o_inner < Sections[b_index].MultiZone.ku.ka() || o_inner < Sections[b_index].MultiZone.kv.ka())
+            if (o_inner < Sections[b_index].MultiZone.FirstTrack.TotalTime() || o_inner < Sections[b_index].MultiZone.SecondTrack.TotalTime())
                 numMultiTime_ValueChanged(null, null);
         }
 
@@ -110,8 +110,8 @@ namespace newton2
             // The add button comes back only when the list holds more than one item. Unlocking a
             // single-point list leaves it disabled.
             if (LoadList.Items.Count > 1) AddLoadButton.IsEnabled = true;
-            Sections[b_index].MultiZone.ko = false;
-            ajh(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, false);
+            Sections[b_index].MultiZone.IsLoaded = false;
+            UpdateLockChecks(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, false);
         }
 
         private void OnSecondPointsUnlocked(object sender, RoutedEventArgs e)
@@ -122,8 +122,8 @@ namespace newton2
             DeleteMomentButton.IsEnabled = true;
             // As with the third list, adding is allowed again only with more than one item.
             if (MomentList.Items.Count > 1) AddMomentButton.IsEnabled = true;
-            Sections[b_index].MultiZone.kn = false;
-            ajh(FirstLockCheck.IsChecked.Value, false, LoadAutoCheck.IsChecked.Value);
+            Sections[b_index].MultiZone.IsDirty = false;
+            UpdateLockChecks(FirstLockCheck.IsChecked.Value, false, LoadAutoCheck.IsChecked.Value);
         }
 
         private void OnFirstPointsUnlocked(object sender, RoutedEventArgs e)
@@ -134,8 +134,8 @@ namespace newton2
             DeleteForceButton.IsEnabled = true;
             // As with the other lists, adding is allowed again only with more than one item.
             if (FirstPointList.Items.Count > 1) AddForceButton.IsEnabled = true;
-            Sections[b_index].MultiZone.km = false;
-            ajh(false, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
+            Sections[b_index].MultiZone.IsReady = false;
+            UpdateLockChecks(false, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace newton2
             // A pair stops changing once either point is at or below 0.1. Each step is applied
             // whole, so a single large step can still take a value a little under 0.1 before the
             // drag freezes.
-            bool length_constraint = (Sections[b_index].MultiZone.ku.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.ku.jz[closest].gc <= 0.1);
+            bool length_constraint = (Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time <= 0.1 || Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time <= 0.1);
             if (length_constraint) return;
 
             // Only the first move of a drag creates the undo record. It keeps the starting values
@@ -189,9 +189,9 @@ namespace newton2
             if (activeUndoRecord == null)
             {
                 GridSpec piece = new GridSpec(item_index, closest,
-                    Sections[b_index].MultiZone.ku.jz[item_index].gc, double.NaN,
-                    Sections[b_index].MultiZone.ku.jz[closest].gc, double.NaN);
-                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.FirstList);
+                    Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time, double.NaN,
+                    Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.First);
             }
 
             // Updates stay suppressed while the slider and number box are set from code. This
@@ -203,23 +203,23 @@ namespace newton2
             // grows the neighbour, so the shared boundary follows the mouse.
             if (item_index > closest)
             {
-                Sections[b_index].MultiZone.ku.jz[item_index].gc -= change_amount;
-                Sections[b_index].MultiZone.ku.jz[closest].gc += change_amount;
+                Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time -= change_amount;
+                Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time += change_amount;
             }
             else
             {
-                Sections[b_index].MultiZone.ku.jz[item_index].gc += change_amount;
-                Sections[b_index].MultiZone.ku.jz[closest].gc -= change_amount;
+                Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time += change_amount;
+                Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time -= change_amount;
             }
 
-            FirstPointSlider.Value = Sections[b_index].MultiZone.ku.jz[item_index].gc;
+            FirstPointSlider.Value = Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time;
             FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
             // The pixel value is the rounded product of the length and PixelScale. For example,
             // 2.5 times a scale of 40 gives 100.
-            Sections[b_index].MultiZone.ku.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].StepCount = (int)Math.Round(FirstPointSlider.Value * PixelScale);
             // The neighbour's pixel value is recomputed too, because its length changed by the
             // same amount in the opposite direction.
-            Sections[b_index].MultiZone.ku.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.ku.jz[closest].gc * PixelScale);
+            Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].StepCount = (int)Math.Round(Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time * PixelScale);
 
             suppressUpdates = false;
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -262,17 +262,17 @@ namespace newton2
 
             switch (activeUndoRecord.SecondaryKind)
             {
-                case EditKind.FirstList:
-                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.ku.jz[i].gc;
-                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.ku.jz[i2].gc;
+                case EditKind.First:
+                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i].Time;
+                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i2].Time;
                     break;
-                case EditKind.SecondList:
-                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.kv.jz[i].gc;
-                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.kv.jz[i2].gc;
+                case EditKind.Second:
+                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i].Time;
+                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i2].Time;
                     break;
-                case EditKind.ThirdList:
-                    activeUndoRecord.GridData.MinCorner.jc = Sections[t].MultiZone.kw.jz[i].gc;
-                    activeUndoRecord.GridData.MaxCorner.jc = Sections[t].MultiZone.kw.jz[i2].gc;
+                case EditKind.Third:
+                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i].Time;
+                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i2].Time;
                     break;
             }
             // One undo entry holds the whole drag, with before and after values for both points.
@@ -315,34 +315,34 @@ namespace newton2
 
             if (closest < 0 || closest >= MomentList.Items.Count) return;
 
-            bool length_constraint = (Sections[b_index].MultiZone.kv.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.kv.jz[closest].gc <= 0.1);
+            bool length_constraint = (Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time <= 0.1 || Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time <= 0.1);
             if (length_constraint)
                 return;
 
             if (activeUndoRecord == null)
             {
                 GridSpec piece = new GridSpec(item_index, closest,
-                    Sections[b_index].MultiZone.kv.jz[item_index].gc, double.NaN,
-                    Sections[b_index].MultiZone.kv.jz[closest].gc, double.NaN);
-                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.SecondList);
+                    Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time, double.NaN,
+                    Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.Second);
             }
 
             suppressUpdates = true;
             if (item_index > closest)
             {
-                Sections[b_index].MultiZone.kv.jz[item_index].gc -= change_amount;
-                Sections[b_index].MultiZone.kv.jz[closest].gc += change_amount;
+                Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time -= change_amount;
+                Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time += change_amount;
             }
             else
             {
-                Sections[b_index].MultiZone.kv.jz[item_index].gc += change_amount;
-                Sections[b_index].MultiZone.kv.jz[closest].gc -= change_amount;
+                Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time += change_amount;
+                Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time -= change_amount;
             }
 
-            FirstPointSlider.Value = Sections[b_index].MultiZone.kv.jz[item_index].gc;
+            FirstPointSlider.Value = Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time;
             FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
-            Sections[b_index].MultiZone.kv.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
-            Sections[b_index].MultiZone.kv.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.kv.jz[closest].gc * PixelScale);
+            Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].StepCount = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].StepCount = (int)Math.Round(Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time * PixelScale);
 
             suppressUpdates = false;
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -382,32 +382,32 @@ namespace newton2
             lastMousePosition2 = current_position;
 
             if (closest < 0 || closest >= LoadList.Items.Count) return;
-            bool length_constraint = (Sections[b_index].MultiZone.kw.jz[item_index].gc <= 0.1 || Sections[b_index].MultiZone.kw.jz[closest].gc <= 0.1);
+            bool length_constraint = (Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time <= 0.1 || Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time <= 0.1);
             if (length_constraint) return;
             if (activeUndoRecord == null)
             {
                 GridSpec piece = new GridSpec(item_index, closest,
-                    Sections[b_index].MultiZone.kw.jz[item_index].gc, double.NaN,
-                    Sections[b_index].MultiZone.kw.jz[closest].gc, double.NaN);
-                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.ThirdList);
+                    Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time, double.NaN,
+                    Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time, double.NaN);
+                activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.Third);
             }
 
             suppressUpdates = true;
             if (item_index > closest)
             {
-                Sections[b_index].MultiZone.kw.jz[item_index].gc -= change_amount;
-                Sections[b_index].MultiZone.kw.jz[closest].gc += change_amount;
+                Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time -= change_amount;
+                Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time += change_amount;
             }
             else
             {
-                Sections[b_index].MultiZone.kw.jz[item_index].gc += change_amount;
-                Sections[b_index].MultiZone.kw.jz[closest].gc -= change_amount;
+                Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time += change_amount;
+                Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time -= change_amount;
             }
 
-            FirstPointSlider.Value = Sections[b_index].MultiZone.kw.jz[item_index].gc;
+            FirstPointSlider.Value = Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time;
             FirstPointNumeric.ValueNoEvent = FirstPointSlider.Value;
-            Sections[b_index].MultiZone.kw.jz[item_index].gb = (int)Math.Round(FirstPointSlider.Value * PixelScale);
-            Sections[b_index].MultiZone.kw.jz[closest].gb = (int)Math.Round(Sections[b_index].MultiZone.kw.jz[closest].gc * PixelScale);
+            Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].StepCount = (int)Math.Round(FirstPointSlider.Value * PixelScale);
+            Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].StepCount = (int)Math.Round(Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time * PixelScale);
 
             suppressUpdates = false;
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -427,8 +427,8 @@ namespace newton2
 
             // The ratio is the length divided by ly. For example, a length of 25 with ly 50 gives
             // 0.5.
-            Sections[b_index].Straight.lr = StraightLengthSlider.Value / Sections[b_index].Straight.ly;
-            Sections[b_index].Straight.lt = StraightLengthSlider.Value;
+            Sections[b_index].Straight.Ratio = StraightLengthSlider.Value / Sections[b_index].Straight.Length;
+            Sections[b_index].Straight.Reach = StraightLengthSlider.Value;
             StraightLengthInput.ValueNoEvent = StraightLengthSlider.Value;
             // Even while suppressed, the section values and the number box are kept in sync. Only
             // the redraw is skipped.
@@ -441,7 +441,7 @@ namespace newton2
             if (activeUndoRecord == null) return;
             // The final length is written into the record when the mouse is released, so the
             // record holds both the start and end values.
-            activeUndoRecord.ProbeData.Position.jc = StraightLengthInput.Value;
+            activeUndoRecord.ProbeData.Position.Final = StraightLengthInput.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -456,12 +456,12 @@ namespace newton2
             recordEdits = false;
             int b_index = SectionList.SelectedIndex;
             SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-            piece_change.Position.jc = 25.0;
+            piece_change.Position.Final = 25.0;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
             // create animation for slider
             DoubleAnimation animation = new DoubleAnimation(StraightLengthSlider.Value, 25.0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-            animation.Completed += new EventHandler(ajg);
+            animation.Completed += new EventHandler(EnableRecording);
             StraightLengthSlider.BeginAnimation(Slider.ValueProperty, animation);
 
             // Setting the value at once makes the section data and the number box take the default
@@ -481,8 +481,8 @@ namespace newton2
             StraightLengthSlider.Value = StraightLengthInput.Value;
             suppressUpdates = false;
 
-            Sections[b_index].Straight.lr = StraightLengthInput.Value / Sections[b_index].Straight.ly;
-            Sections[b_index].Straight.lt = StraightLengthSlider.Value;
+            Sections[b_index].Straight.Ratio = StraightLengthInput.Value / Sections[b_index].Straight.Length;
+            Sections[b_index].Straight.Reach = StraightLengthSlider.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
         #endregion
@@ -495,7 +495,7 @@ namespace newton2
             if (activeUndoRecord == null && !suppressUpdates && recordEdits)
                 activeUndoRecord = new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index));
 
-            Sections[b_index].Straight.lu.op = StraightRollSlider.Value * (Math.PI / 180.0);
+            Sections[b_index].Straight.Roll.Value = StraightRollSlider.Value * (Math.PI / 180.0);
             StraightRollInput.ValueNoEvent = StraightRollSlider.Value;
 
             if (suppressUpdates) return;
@@ -505,7 +505,7 @@ namespace newton2
         private void EndStraightRollDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ProbeData.Bounds.cd = Sections[activeUndoRecord.Id].Straight.lu.oy();
+            activeUndoRecord.ProbeData.Bounds.After = Sections[activeUndoRecord.Id].Straight.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -519,16 +519,16 @@ namespace newton2
                 int b_index = SectionList.SelectedIndex;
                 // With Shift held, the roll is reset to cancel jb of ThirdPoint. jb is in radians
                 // and is turned into negated degrees, so 0.5236 rad becomes -30°.
-                double turn = -(Sections[b_index].ThirdPoint().jb / (Math.PI / 180.0));
+                double turn = -(Sections[b_index].ThirdPoint().Initial / (Math.PI / 180.0));
 
                 SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-                piece_change.Bounds.cd = Sections[b_index].Straight.lu.oy();
+                piece_change.Bounds.After = Sections[b_index].Straight.Roll.Clone();
                 // The undo target is stored in radians, while the slider works in degrees.
-                piece_change.Bounds.cd.op = -Sections[b_index].ThirdPoint().jb;
+                piece_change.Bounds.After.Value = -Sections[b_index].ThirdPoint().Initial;
                 RecordChange(new ElementDescriptor(b_index, piece_change));
 
                 DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, turn, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-                animation.Completed += new EventHandler(ajg);
+                animation.Completed += new EventHandler(EnableRecording);
                 // SnapshotAndReplace takes over from any reset animation that is still running,
                 // starting from the value shown right now.
                 StraightRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
@@ -544,12 +544,12 @@ namespace newton2
 
                 int b_index = SectionList.SelectedIndex;
                 SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-                piece_change.Bounds.cd = Sections[b_index].Straight.lu.oy();
-                piece_change.Bounds.cd.op = 0.0;
+                piece_change.Bounds.After = Sections[b_index].Straight.Roll.Clone();
+                piece_change.Bounds.After.Value = 0.0;
                 RecordChange(new ElementDescriptor(b_index, piece_change));
 
                 DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, 0.0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
-                animation.Completed += new EventHandler(ajg);
+                animation.Completed += new EventHandler(EnableRecording);
                 StraightRollSlider.BeginAnimation(Slider.ValueProperty, animation, HandoffBehavior.SnapshotAndReplace);
 
                 StraightRollSlider.Value = 0.0;
@@ -568,10 +568,10 @@ namespace newton2
             StraightRollSlider.Value = StraightRollInput.Value;
             suppressUpdates = false;
 
-            Sections[b_index].Straight.lu.op = deg2rad;
+            Sections[b_index].Straight.Roll.Value = deg2rad;
 
             // cd is read only after op has been updated, so it carries the new roll.
-            roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, roll));
 
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -588,8 +588,8 @@ namespace newton2
             // the updated roll below.
             SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
 
-            Sections[b_index].Straight.lu.oj = (ItemKind)StraightTypeCombo.SelectedIndex;
-            cur_roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            Sections[b_index].Straight.Roll.Kind = (ItemKind)StraightTypeCombo.SelectedIndex;
+            cur_roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, cur_roll));
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -600,9 +600,9 @@ namespace newton2
 
             SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
 
-            double start_roll = cur_roll.Bounds.cc.om;
-            double end_roll = cur_roll.Bounds.cc.oo;
-            double speed = cur_roll.Bounds.cc.ol;
+            double start_roll = cur_roll.Bounds.Before.Shift;
+            double end_roll = cur_roll.Bounds.Before.Skew;
+            double speed = cur_roll.Bounds.Before.Scale;
 
             suppressUpdates = true;
             // Index 8 is chosen quietly so that OnStraightTypeChanged does not record a separate
@@ -610,10 +610,10 @@ namespace newton2
             if (StraightTypeCombo.SelectedIndex != 8) StraightTypeCombo.SelectedIndex = 8;
             suppressUpdates = false;
             // The transition is given the roll values captured before the type changed.
-            timewarpTransition.ShowTransition(cur_roll.Bounds.cc.ok, CurveKind.Reverse, start_roll, end_roll, speed, b_index, -1);
+            timewarpTransition.ShowTransition(cur_roll.Bounds.Before.Style, CurveKind.First, start_roll, end_roll, speed, b_index, -1);
 
             // store for undo/redo
-            cur_roll.Bounds.cd = Sections[b_index].Straight.lu.oy();
+            cur_roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, cur_roll));
         }
         #endregion
@@ -628,7 +628,7 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates) return;
             RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
-            Sections[b_index].Straight.lx = true;
+            Sections[b_index].Straight.IsReady = true;
             // While locked, the speed input is disabled and its value is not written to the
             // section.
             StraightLeftInput.IsEnabled = false;
@@ -640,7 +640,7 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates) return;
             RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
-            Sections[b_index].Straight.ln.jc = StraightLeftInput.Value;
+            Sections[b_index].Straight.Scale.Final = StraightLeftInput.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
 
@@ -653,8 +653,8 @@ namespace newton2
 
             RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
             StraightLeftInput.IsEnabled = true;
-            Sections[b_index].Straight.ln.jc = StraightLeftInput.Value;
-            Sections[b_index].Straight.lx = false;
+            Sections[b_index].Straight.Scale.Final = StraightLeftInput.Value;
+            Sections[b_index].Straight.IsReady = false;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
         #endregion
@@ -689,7 +689,7 @@ namespace newton2
                 activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
 
             // The section takes radians, while the slider shows degrees.
-            Sections[b_index].Curved.ie(curveAngle * (Math.PI / 180.0));
+            Sections[b_index].Curved.TotalAngle(curveAngle * (Math.PI / 180.0));
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -709,7 +709,7 @@ namespace newton2
         private void EndCurveAngleDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Origin.jc = CurveAngleSlider.Value;
+            activeUndoRecord.ParamData.Origin.Final = CurveAngleSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -727,7 +727,7 @@ namespace newton2
             // The undo entry is built before the slider moves, so it holds the old state.
             // PushVectorInputs then adds the values after the change.
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
             PushVectorInputs(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
@@ -756,7 +756,7 @@ namespace newton2
             if (activeUndoRecord == null && recordEdits && curveRecording)
                 activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
 
-            Sections[b_index].Curved.ig(leadIn * (Math.PI / 180.0));
+            Sections[b_index].Curved.StartAngle(leadIn * (Math.PI / 180.0));
 
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
@@ -787,7 +787,7 @@ namespace newton2
 
             SimulationParams piece_change = BuildFullState(ref Sections, b_index);
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
             PushVectorInputs(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
@@ -808,9 +808,9 @@ namespace newton2
             SimulationParams p = BuildFullState(ref Sections, b_index);
             // The new lead-in type is written into the captured state before recording, so the
             // entry holds the new type.
-            p.PrimaryPair.cb = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
+            p.PrimaryPair.End = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
             RecordChange(new ElementDescriptor(b_index, p));
-            Sections[b_index].Curved.hm.oj = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
+            Sections[b_index].Curved.SecondaryMaterial.Kind = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
         #endregion
@@ -838,7 +838,7 @@ namespace newton2
             if (activeUndoRecord == null && recordEdits && curveRecording)
                 activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
 
-            Sections[b_index].Curved.ih(leadOut * (Math.PI / 180.0));
+            Sections[b_index].Curved.EndAngle(leadOut * (Math.PI / 180.0));
 
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
@@ -870,7 +870,7 @@ namespace newton2
 
             SimulationParams piece_change = BuildFullState(ref Sections, b_index);
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
             PushVectorInputs(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
@@ -891,9 +891,9 @@ namespace newton2
             SimulationParams p = BuildFullState(ref Sections, b_index);
             // The new lead-out type is written into the captured state before recording, so the
             // entry holds the new type.
-            p.SecondaryPair.cb = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
+            p.SecondaryPair.End = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
             RecordChange(new ElementDescriptor(b_index, p));
-            Sections[b_index].Curved.hn.oj = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
+            Sections[b_index].Curved.TertiaryMaterial.Kind = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
         #endregion
@@ -909,7 +909,7 @@ namespace newton2
 
             // Direction is stored negated and in radians. For example, a slider value of 90 is
             // stored as -π/2.
-            Sections[b_index].Curved.ho = -CurveDirectionSlider.Value * (Math.PI / 180.0);
+            Sections[b_index].Curved.Stiffness = -CurveDirectionSlider.Value * (Math.PI / 180.0);
 
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
@@ -919,7 +919,7 @@ namespace newton2
         {
             CurveDirectionSlider.Value = CurveDirectionNumeric.Value;
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Bias.jc = CurveDirectionNumeric.Value;
+            activeUndoRecord.ParamData.Bias.Final = CurveDirectionNumeric.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -936,16 +936,16 @@ namespace newton2
             SimulationParams piece_change = BuildFullState(ref Sections, b_index);
             // The captured state gets the target direction so the entry holds the after value. The
             // slider then animates to it.
-            piece_change.Bias.jc = _default;
+            piece_change.Bias.Final = _default;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
         }
 
         private void EndCurveDirectionDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Bias.jc = CurveDirectionSlider.Value;
+            activeUndoRecord.ParamData.Bias.Final = CurveDirectionSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -961,7 +961,7 @@ namespace newton2
             if (activeUndoRecord == null && recordEdits && curveRecording)
                 activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
 
-            Sections[b_index].Curved.id(CurveRadiusSlider.Value);
+            Sections[b_index].Curved.Resolution(CurveRadiusSlider.Value);
 
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
@@ -971,7 +971,7 @@ namespace newton2
         {
             CurveRadiusSlider.Value = CurveRadiusNumeric.Value;
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Scale.jc = CurveRadiusNumeric.Value;
+            activeUndoRecord.ParamData.Scale.Final = CurveRadiusNumeric.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -988,16 +988,16 @@ namespace newton2
 
             SimulationParams piece_change = BuildFullState(ref Sections, b_index);
             // The captured state gets the target radius so the entry holds the after value.
-            piece_change.Scale.jc = _default;
+            piece_change.Scale.Final = _default;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
         }
 
         private void EndCurveRadiusDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Scale.jc = CurveRadiusSlider.Value;
+            activeUndoRecord.ParamData.Scale.Final = CurveRadiusSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1013,7 +1013,7 @@ namespace newton2
                 activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
 
             // Roll is stored in radians, while the slider and number box show degrees.
-            Sections[b_index].Curved.hl.op = CurveRollSlider.Value * (Math.PI / 180.0);
+            Sections[b_index].Curved.Roll.Value = CurveRollSlider.Value * (Math.PI / 180.0);
 
             if (curveRecording)
                 RefreshSections(ref Sections, b_index, PixelScale);
@@ -1025,7 +1025,7 @@ namespace newton2
             CurveRollSlider.Value = CurveRollMini.Value;
             if (activeUndoRecord == null) return;
             // cd is read after the slider change has updated hl, so the record holds the new roll.
-            activeUndoRecord.ParamData.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            activeUndoRecord.ParamData.Nodes.After = Sections[b_index].Curved.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1038,24 +1038,24 @@ namespace newton2
             // With Shift held, the reset target cancels jb of gy. jb is in radians and is turned
             // into negated degrees for the slider.
             if (Keyboard.Modifiers == ModifierKeys.Shift)
-                _default = -Sections[b_index].Curved.gy.jb / (Math.PI / 180.0);
+                _default = -Sections[b_index].Curved.ControlPoint.Initial / (Math.PI / 180.0);
 
             // nothing to change
             if (CurveRollSlider.Value == _default) return;
 
             SimulationParams piece_change = BuildFullState(ref Sections, b_index);
-            piece_change.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            piece_change.Nodes.After = Sections[b_index].Curved.Roll.Clone();
             // The slider target is in degrees and is turned back to radians for the undo state.
-            piece_change.Nodes.cd.op = _default * (Math.PI / 180.0);
+            piece_change.Nodes.After.Value = _default * (Math.PI / 180.0);
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
-            ajg(sender as Slider, _default);
+            AnimateSliderTo(sender as Slider, _default);
         }
 
         private void EndCurveRollDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Nodes.cd = Sections[SectionList.SelectedIndex].Curved.hl.oy();
+            activeUndoRecord.ParamData.Nodes.After = Sections[SectionList.SelectedIndex].Curved.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1068,8 +1068,8 @@ namespace newton2
             // The state is captured before the type changes. Its cd is then replaced with the
             // updated roll below.
             SimulationParams p = BuildFullState(ref Sections, b_index);
-            Sections[b_index].Curved.hl.oj = (ItemKind)CurveRollTypeCombo.SelectedIndex;
-            p.Nodes.cd = Sections[b_index].Curved.hl.oy();
+            Sections[b_index].Curved.Roll.Kind = (ItemKind)CurveRollTypeCombo.SelectedIndex;
+            p.Nodes.After = Sections[b_index].Curved.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, p));
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -1085,7 +1085,7 @@ namespace newton2
             if (suppressUpdates) return;
             // The undo state is recorded before the lock flag changes.
             RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
-            Sections[b_index].Curved.hr = true;
+            Sections[b_index].Curved.IsReady = true;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
 
@@ -1096,10 +1096,10 @@ namespace newton2
 
             RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
             CurveSpeedMini.IsEnabled = true;
-            Sections[b_index].Curved.hr = false;
+            Sections[b_index].Curved.IsReady = false;
             // When the speed is unlocked, the shown value is written back, because the section was
             // not updated while locked.
-            Sections[b_index].Curved.he.jc = CurveSpeedMini.Value;
+            Sections[b_index].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
 
@@ -1109,7 +1109,7 @@ namespace newton2
             if (suppressUpdates || b_index < 0) return;
 
             RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
-            Sections[b_index].Curved.he.jc = CurveSpeedMini.Value;
+            Sections[b_index].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
         #endregion
