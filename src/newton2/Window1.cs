@@ -649,8 +649,7 @@ namespace newton2
 
         private void MoveSectionDown(object sender, RoutedEventArgs e)
         {
-            // Moving down swaps the next item with the selected one, which uses the same swap
-            // routine as moving up.
+            // Inserts a new section after the selected one; MoveSectionUp inserts before it.
             InsertSection(SectionList.SelectedIndex + 1);
         }
 

@@ -501,6 +501,19 @@ public sealed partial class Window1 : Window {
     RemoveSectionButton.IsEnabled = true;
   }
   /// <summary>
+  /// A section put back by undo may have been removed under another steps-per-second unit, so its
+  /// keyframe step counts and curve follow the current PixelScale; back at index 0 it takes the
+  /// starting values from the input fields, as a section inserted there does.
+  /// </summary>
+  private void RebuildSectionAt(int index, ref System.Collections.Generic.List<Component> sections) {
+    if (index == 0) {
+      SyncSectionInputs();
+      return;
+    }
+    System.Collections.Generic.List<Component> restored = new System.Collections.Generic.List<Component> { sections[index] };
+    UpdateSampleValues(ref restored, PixelScale);
+  }
+  /// <summary>
   /// Undoing a keyframe insert removes it by its recorded position, then selects the keyframe
   /// before it, or the first when the removed one was at position 0.
   /// </summary>
