@@ -58,12 +58,6 @@ namespace newton2
 			graphWidth		= chartGrid.Width;
 			graphHeight		= chartGrid.Height;
 
-			// Checking these raises their Checked handlers, which read the check boxes and the
-			// phase, so the phase is set before them; fromDisplacement is still -1 here, so
-			// nothing is rendered yet.
-			layerOneCheck.IsChecked		= true;
-			phaseZeroRadio.IsChecked	= true;
-
 			// Each panel grid holds four children: the centre line at index 0, then placeholders
 			// at 1, 2 and 3 for the position, first-derivative and second-derivative paths.
 			// RenderSelection and showOriginal replace children by these fixed indices, so the
@@ -79,6 +73,13 @@ namespace newton2
 			phaseGridThree.Children.Add( new Control() );
 			phaseGridThree.Children.Add( new Control() );
 			phaseGridThree.Children.Add( new Control() );
+
+			// Checking these raises their Checked handlers, which read the check boxes and the
+			// phase, so the phase is set before them. Loaded is raised after Show has returned, so
+			// the owner's first RenderSelection has already set fromDisplacement: the handlers
+			// draw at once and need the placeholders above.
+			layerOneCheck.IsChecked		= true;
+			phaseZeroRadio.IsChecked	= true;
 
 			this.Owner = owner;
 			}
@@ -312,6 +313,10 @@ namespace newton2
 			{
 			// from indexes elements and must be in range. For a single-zone element, to is not
 			// used.
+			// Straight and curved sections have no force channel: all three panels stay empty, as
+			// a straight or curved neighbour's panel does.
+			if( vts[from].Kind == Priority.bar || vts[from].Kind == Priority.curveBar ) return;
+
 			if( vts[from].Kind == Priority.nodePressure )
 				{
 				PrepSinglePanel( ref vts, from, ref stateA, ref stateB, ref stateC );
@@ -751,7 +756,8 @@ namespace newton2
 
 			if( fromDisplacement < 0 ) return;
 
-			RenderSelection( fromDisplacement, toDisplacement );
+			// The selected keyframe of the newly chosen track, as the owner passes it.
+			RenderSelection( fromDisplacement, owner.FirstPointList.SelectedIndex );
 			}
 
 		void use_choice_2_Click( object sender, RoutedEventArgs e )
@@ -760,7 +766,8 @@ namespace newton2
 
 			if( fromDisplacement < 0 ) return;
 
-			RenderSelection( fromDisplacement, toDisplacement );
+			// The selected keyframe of the newly chosen track, as the owner passes it.
+			RenderSelection( fromDisplacement, owner.MomentList.SelectedIndex );
 			}
 
 		void use_choice_3_Click( object sender, RoutedEventArgs e )
@@ -769,7 +776,8 @@ namespace newton2
 
 			if( fromDisplacement < 0 ) return;
 
-			RenderSelection( fromDisplacement, toDisplacement );
+			// The selected keyframe of the newly chosen track, as the owner passes it.
+			RenderSelection( fromDisplacement, owner.LoadList.SelectedIndex );
 			}
 
 		void win_Load( object sender, EventArgs e )

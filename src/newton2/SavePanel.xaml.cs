@@ -20,6 +20,10 @@ public sealed partial class SavePanel : Window {
 
 	public SavePanel() {
 		InitializeComponent();
+		// The boxes start at the control's default of 5 while their sliders start at 0, and the
+		// getters read the boxes: show the sliders' values in them.
+		SmoothingInput.ValueNoEvent = SmoothingSlider.Value;
+		TaperInput.ValueNoEvent = TaperSlider.Value;
 		SaveDialog.Filter = "NoLimits element files|*.nlelem";
 		SaveDialog.DefaultExt = "nlelem";
 	}

@@ -1,7 +1,7 @@
 namespace newton2
 {
     /// <summary>
-    /// Handlers receive the source as sender and the change details in ValueChangedArgs.
+    /// Handlers receive the source as sender and the change details in ValueChangedEventArgs.
     /// </summary>
     public delegate void ValueChangedHandler(object sender, ValueChangedEventArgs e);
 }

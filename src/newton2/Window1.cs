@@ -296,7 +296,7 @@ namespace newton2
 
         private void OpenOptionsDialog(object sender, RoutedEventArgs e)
         {
-            optionsForm.ShowDialog();
+            optionsForm.ShowOptions();
 
             // A confirmed dialog is saved and then reloaded, so the window takes its values from
             // the stored settings. A cancelled dialog reapplies the form's values instead.
