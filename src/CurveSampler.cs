@@ -793,8 +793,8 @@ sealed class CurveSampler
             var x = step / divisor;
             var cosine = System.Math.Cos(2 * System.Math.PI * x);
             // This closed form is the second derivative of the sinusoidal law written in terms of
-            // cos 2πx.
-            values[offset] = -amplitude * 3 / 4 * System.Math.PI * System.Math.PI
+            // c = cos 2πx: -(3/8)π²(1 + c)(6c² - 14c + 4), the derivative of FillSinusoidalSlope.
+            values[offset] = -amplitude * 3 / 8 * System.Math.PI * System.Math.PI
                 * (1 + cosine) * (-14 * cosine + 6 * cosine * cosine + 4) / (divisor * divisor);
             offset++;
         }
@@ -840,7 +840,7 @@ sealed class CurveSampler
             double inner = SolveHalfWave(x, shift);
             double warped = SolveFullWave(inner, skew);
             double cosine = System.Math.Cos(2 * System.Math.PI * warped);
-            values[offset] = -amplitude * 3 / 4 * System.Math.PI * System.Math.PI *
+            values[offset] = -amplitude * 3 / 8 * System.Math.PI * System.Math.PI *
                 (1 + cosine) * (-14 * cosine + 6 * cosine * cosine + 4) / (divisor * divisor);
             offset++;
         }
