@@ -1457,6 +1457,7 @@ namespace newton2
                 case 214:
                     {
                         CurvedUnitLabelB = (System.Windows.Controls.Label)target;
+                        CurvedUnitLabelB.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(AdvancedTransition_Click);
                         return;
                     }
 
