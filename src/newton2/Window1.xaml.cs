@@ -136,9 +136,9 @@ public sealed partial class Window1 : Window {
     CurveAngleNumeric.Max = newton2.Properties.Settings.Default.AngleCurved;
     CurveAngleSlider.Maximum = newton2.Properties.Settings.Default.AngleCurved;
     CurveLeadInNumeric.Max = newton2.Properties.Settings.Default.InputAngleCurved;
-    CurveLeadInSlider.MaxHeight = newton2.Properties.Settings.Default.InputAngleCurved;
+    CurveLeadInSlider.Maximum = newton2.Properties.Settings.Default.InputAngleCurved;
     CurveLeadOutNumeric.Max = newton2.Properties.Settings.Default.OutputAngleCurved;
-    CurveLeadOutSlider.MaxHeight = newton2.Properties.Settings.Default.OutputAngleCurved;
+    CurveLeadOutSlider.Minimum = -newton2.Properties.Settings.Default.OutputAngleCurved;
     CurveRadiusNumeric.Max = newton2.Properties.Settings.Default.RadiusCurved;
     CurveRadiusSlider.Maximum = newton2.Properties.Settings.Default.RadiusCurved;
     CurveRollMini.Max = newton2.Properties.Settings.Default.RollCurved;
