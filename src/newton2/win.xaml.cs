@@ -375,7 +375,6 @@ namespace newton2
             else
                 closest = item_index + 1;
 
-            if (closest < 0 || closest >= LoadList.Items.Count) return;
 
             current_position = e.GetPosition(this);
             double change_amount = (current_position.X - lastMousePosition2.X) / 200.0;
