@@ -1147,7 +1147,7 @@ internal sealed class Trajectory
 					sinRoll = Math.Sin(rolls[i]);
 					Quaternion localGravity = rotation * gravity * rotationInverse;
 					normal = (0.0 - bend.Z) / geometry.BaseSpacing * speed * speed;
-					lateral = (0.0 - bend.Y) / geometry.BaseSpacing * speed * geometry.ScalePoint.Final;
+					lateral = (0.0 - bend.Y) / geometry.BaseSpacing * speed * speed;
 					sample.Acceleration = cosRoll * normal + sinRoll * lateral - localGravity.Y;
 					sample.Force = (0.0 - sinRoll) * normal + cosRoll * lateral + localGravity.Z;
 				}
