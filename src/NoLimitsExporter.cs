@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Windows.Media.Media3D;
@@ -36,8 +38,9 @@ internal sealed class NoLimitsExporter {
       Stream stream = null;
       try {
          FileInfo info = new FileInfo( path );
-         stream = new FileStream( path, FileMode.Open );
+         stream = new FileStream( path, FileMode.Open, FileAccess.Read );
          formatter = new BinaryFormatter();
+         formatter.Binder = new TrackFileBinder();
          group = (ElementGroup)formatter.Deserialize( stream );
       }
       catch {
@@ -49,6 +52,32 @@ internal sealed class NoLimitsExporter {
          }
       }
       return group;
+   }
+   /// <summary>
+   /// A track file may name only the program's own serializable types, lists of them and the WPF
+   /// 3D values they hold; any other type stops the load before it is built.
+   /// </summary>
+   private sealed class TrackFileBinder : SerializationBinder {
+      private const string ListPrefix = "System.Collections.Generic.List`1[[";
+      public override Type BindToType( string assemblyName, string typeName ) {
+         Type type = null;
+         string simpleName = new AssemblyName( assemblyName ).Name;
+         if (simpleName == typeof( ElementGroup ).Assembly.GetName().Name) {
+            type = typeof( ElementGroup ).Assembly.GetType( typeName );
+         }
+         else if (simpleName == "PresentationCore" && (typeName == typeof( Quaternion ).FullName || typeName == typeof( Vector3D ).FullName)) {
+            type = typeof( Quaternion ).Assembly.GetType( typeName );
+         }
+         else if (simpleName == "mscorlib" && typeName.StartsWith( ListPrefix ) && typeName.EndsWith( "]]" )) {
+            string argument = typeName.Substring( ListPrefix.Length, typeName.Length - ListPrefix.Length - 2 );
+            int comma = argument.IndexOf( ',' );
+            type = typeof( List<> ).MakeGenericType( this.BindToType( argument.Substring( comma + 1 ).Trim(), argument.Substring( 0, comma ) ) );
+         }
+         if (type == null || !type.IsSerializable) {
+            throw new SerializationException( "A track file cannot hold the type " + typeName + "." );
+         }
+         return type;
+      }
    }
    public void ExportToNoLimits( string path, ref List<Component> components, bool useOffset, bool isActive, bool isLocked, bool smooth, bool extraOption, bool perComponent, double spacing, int smoothIterations, int blendWidth, double offset, int firstIndex, int lastIndex ) {
       List<SimulationState> states;
