@@ -593,8 +593,8 @@ internal sealed class Trajectory
 
 	/// <summary>
 	/// Quaternion version of the single-zone integration. Rates and steps are built in the local
-	/// frame and rotated into world space. It needs at least two steps, because the roll
-	/// differences read rolls[1].
+	/// frame and rotated into world space. A single step has no roll difference, so its roll rate
+	/// is zero.
 	/// </summary>
 	private void AdvanceSingleZoneQuaternion(ref List<Component> components, int index, double resolution)
 	{
@@ -659,7 +659,7 @@ internal sealed class Trajectory
 			Quaternion rate;
 			if (i == 0)
 			{
-				rate = new Quaternion((rolls[1] - rolls[0]) / dt, acceleration.Z / (velocity.X * factor), acceleration.Y / (velocity.X * factor), 0.0);
+				rate = new Quaternion((stepCount > 1 ? rolls[1] - rolls[0] : 0.0) / dt, acceleration.Z / (velocity.X * factor), acceleration.Y / (velocity.X * factor), 0.0);
 			}
 			else if (i < stepCount - 1)
 			{
@@ -884,7 +884,7 @@ internal sealed class Trajectory
 			Quaternion rate;
 			if (i == 0)
 			{
-				rate = new Quaternion((rolls[1] - rolls[0]) / dt, acceleration.Z / (velocity.X * factor), acceleration.Y / (velocity.X * factor), 0.0);
+				rate = new Quaternion((count > 1 ? rolls[1] - rolls[0] : 0.0) / dt, acceleration.Z / (velocity.X * factor), acceleration.Y / (velocity.X * factor), 0.0);
 			}
 			else if (i < count - 1)
 			{
