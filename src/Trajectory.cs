@@ -714,6 +714,8 @@ internal sealed class Trajectory
 			Finish(ref force, ref sample, 0.0, 0.0);
 			return;
 		}
+		// The last sample hands on the frame after its step, the one the angles below come from.
+		sample.TargetOrientation = frame;
 		double[] angles = ToEulerAngles(frame);
 		sample.Torque = angles[0];
 		sample.Tension = angles[1];
@@ -932,6 +934,8 @@ internal sealed class Trajectory
 			Finish(ref force, ref sample);
 			return;
 		}
+		// The last sample hands on the frame after its step, the one the angles below come from.
+		sample.TargetOrientation = frame;
 		double[] angles = ToEulerAngles(frame);
 		sample.Torque = angles[0];
 		sample.Tension = angles[1];
