@@ -812,11 +812,11 @@ namespace newton2
 
 			DoubleAnimation animation = new DoubleAnimation(FirstPointSlider.Value, 1, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
 			animation.Completed += EnableRecording;
-			FirstPointSlider.BeginAnimation(Slider.ValueProperty, animation);
-			// Setting the base value runs the slider handler, which writes the new time. The times
-			// read next therefore already hold it, while recordEdits stays false, so no drag
-			// record is opened.
+			// The base value is set before the animation holds the property, so the slider handler
+			// runs now and writes the new time. The times read next therefore already hold it,
+			// while recordEdits stays false, so no drag record is opened.
 			FirstPointSlider.Value = 1;
+			FirstPointSlider.BeginAnimation(Slider.ValueProperty, animation);
 
 			double newFirstTime = Sections[section].MultiZone.FirstTrack.Keyframes[first].Time;
 			double newSecondTime = Sections[section].MultiZone.SecondTrack.Keyframes[second].Time;
