@@ -37,14 +37,14 @@ namespace newton2
 		/// The top view uses +X as up, so screen-up maps to world X.
 		/// </summary>
 		private OrthographicCamera OrthoTop = new OrthographicCamera(new Point3D(0, 149, 0), new Vector3D(0, -1, 0), new Vector3D(1, 0, 0), 40);
-		private CameraView CurrentView = CameraView.Side;
+		private CameraView CurrentView = CameraView.Perspective;
 
 		//Constructor - setups up default cameras
 		public PreviewPort()
 		{
 			InitializeComponent();
 
-			// The perspective camera is shown first, though CurrentView starts as Side.
+			// The perspective camera is shown first, as CurrentView says.
 			Viewport.Camera = perspectiveCamera;
 
 			//Main grid
