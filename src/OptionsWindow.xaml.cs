@@ -43,6 +43,7 @@ internal sealed class GlassHelper
                 Graphics graphics = Graphics.FromHwnd(handle);
                 float dpiX = graphics.DpiX;
                 float dpiY = graphics.DpiY;
+                graphics.Dispose();
                 Bounds margins = new Bounds();
                 // Margins are in pixels; a negative value on any side makes DWM treat the whole
                 // window as frame.
@@ -83,6 +84,7 @@ internal sealed class GlassHelper
                 Graphics graphics = Graphics.FromHwnd(handle);
                 float dpiX = graphics.DpiX;
                 float dpiY = graphics.DpiY;
+                graphics.Dispose();
                 Bounds margins = new Bounds();
                 margins.Left = Convert.ToInt32(-8);
                 margins.Top = Convert.ToInt32(8);
