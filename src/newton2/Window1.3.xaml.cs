@@ -812,15 +812,15 @@ namespace newton2
 
 			DoubleAnimation animation = new DoubleAnimation(FirstPointSlider.Value, 1, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
 			animation.Completed += EnableRecording;
-			// The base value is set before the animation holds the property, so the slider handler
-			// runs now and writes the new time. The times read next therefore already hold it,
-			// while recordEdits stays false, so no drag record is opened.
+			// The base value is set and the new times are read before the animation holds the
+			// property, so the slider handler has already written them; recordEdits stays false,
+			// so no drag record is opened. The animation ends on the same base value.
 			FirstPointSlider.Value = 1;
-			FirstPointSlider.BeginAnimation(Slider.ValueProperty, animation);
 
 			double newFirstTime = Sections[section].MultiZone.FirstTrack.Keyframes[first].Time;
 			double newSecondTime = Sections[section].MultiZone.SecondTrack.Keyframes[second].Time;
 			double newThirdTime = Sections[section].MultiZone.ThirdTrack.Keyframes[third].Time;
+			FirstPointSlider.BeginAnimation(Slider.ValueProperty, animation);
 
 			RecordChange(new ElementDescriptor(section, first, firstTime, newFirstTime, second, secondTime, newSecondTime, third, thirdTime, newThirdTime, (ItemKind)CurveTypeCombo.SelectedIndex));
 		}
