@@ -166,7 +166,7 @@ public sealed partial class ConversionPanel : Window
 	private void ConversionPanelClosing(object sender, CancelEventArgs e)
 	{
 		e.Cancel = true;
-		((Window1)this.Owner).ViewToggleSide.IsChecked = false;
+		((Window1)this.Owner).ConversionPanelToggle.IsChecked = false;
 	}
 
 	private void numCars_ValueChanged(object sender, ValueChangedEventArgs e)

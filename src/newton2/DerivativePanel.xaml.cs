@@ -691,7 +691,7 @@ namespace newton2
 			// Closing is cancelled so the window can be shown again; unchecking the owner's toggle
 			// takes the place of closing.
 			e.Cancel = true;
-			owner.ViewToggleFront.IsChecked = false;
+			owner.DerivativePanelToggle.IsChecked = false;
 			}
 
 		void showFCheckbox_Click( object sender, RoutedEventArgs e )

@@ -51,8 +51,8 @@ namespace newton2
 
                 case 17:
                     {
-                        ResetViewButton = (System.Windows.Controls.Button)target;
-                        ResetViewButton.Click += new System.Windows.RoutedEventHandler(RestartClick);
+                        NewButton = (System.Windows.Controls.Button)target;
+                        NewButton.Click += new System.Windows.RoutedEventHandler(RestartClick);
                         return;
                     }
 
@@ -72,70 +72,70 @@ namespace newton2
 
                 case 20:
                     {
-                        ActionButton = (System.Windows.Controls.Button)target;
+                        RedoButton = (System.Windows.Controls.Button)target;
                         // This button's Click goes to RedoAction, and the next button's Click goes
-                        // to OnRedoButtonClick. The two ids are wired to different handlers and
+                        // to UndoAction. The two ids are wired to different handlers and
                         // must not be swapped.
-                        ActionButton.Click += new System.Windows.RoutedEventHandler(RedoAction);
+                        RedoButton.Click += new System.Windows.RoutedEventHandler(RedoAction);
                         return;
                     }
 
                 case 21:
                     {
-                        RedoButton = (System.Windows.Controls.Button)target;
-                        RedoButton.Click += new System.Windows.RoutedEventHandler(UndoAction);
+                        UndoButton = (System.Windows.Controls.Button)target;
+                        UndoButton.Click += new System.Windows.RoutedEventHandler(UndoAction);
                         return;
                     }
 
                 case 22:
                     {
-                        ZoomButton = (System.Windows.Controls.Button)target;
-                        ZoomButton.Click += new System.Windows.RoutedEventHandler(OpenOptionsDialog);
+                        OptionsButton = (System.Windows.Controls.Button)target;
+                        OptionsButton.Click += new System.Windows.RoutedEventHandler(OpenOptionsDialog);
                         return;
                     }
 
                 case 23:
                     {
-                        ViewToggleFront = (System.Windows.Controls.Primitives.ToggleButton)target;
+                        DerivativePanelToggle = (System.Windows.Controls.Primitives.ToggleButton)target;
                         // Checked and Unchecked go to different handlers. Each pair must stay
                         // matched so that unchecking undoes what checking did.
-                        ViewToggleFront.Checked += new System.Windows.RoutedEventHandler(OpenDerivativePanel);
-                        ViewToggleFront.Unchecked += new System.Windows.RoutedEventHandler(CloseDerivativePanel);
+                        DerivativePanelToggle.Checked += new System.Windows.RoutedEventHandler(OpenDerivativePanel);
+                        DerivativePanelToggle.Unchecked += new System.Windows.RoutedEventHandler(CloseDerivativePanel);
                         return;
                     }
 
                 case 24:
                     {
-                        ViewToggleSide = (System.Windows.Controls.Primitives.ToggleButton)target;
-                        ViewToggleSide.Checked += new System.Windows.RoutedEventHandler(ShowConversionPanel);
-                        ViewToggleSide.Unchecked += new System.Windows.RoutedEventHandler(RefreshConversionPanel);
+                        ConversionPanelToggle = (System.Windows.Controls.Primitives.ToggleButton)target;
+                        ConversionPanelToggle.Checked += new System.Windows.RoutedEventHandler(ShowConversionPanel);
+                        ConversionPanelToggle.Unchecked += new System.Windows.RoutedEventHandler(HideConversionPanel);
                         return;
                     }
 
                 case 25:
                     {
                         ViewToggleTop = (System.Windows.Controls.Primitives.ToggleButton)target;
-                        // The Top, Iso and Section toggles each select their own mode on Checked,
-                        // and all of them return to mode zero on Unchecked. Unchecking any one of
-                        // the three resets the mode, whichever one was last checked.
-                        ViewToggleTop.Checked += new System.Windows.RoutedEventHandler(SwitchToModeTwo);
-                        ViewToggleTop.Unchecked += new System.Windows.RoutedEventHandler(SwitchToModeZero);
+                        // The Top, Front and Side toggles each select their own view on Checked,
+                        // and all of them return to the perspective view on Unchecked. Unchecking
+                        // any one of the three resets the view, whichever one was last checked.
+                        ViewToggleTop.Checked += new System.Windows.RoutedEventHandler(ShowTopView);
+                        ViewToggleTop.Unchecked += new System.Windows.RoutedEventHandler(ShowPerspectiveView);
                         return;
                     }
 
                 case 26:
                     {
-                        ViewToggleIso = (System.Windows.Controls.Primitives.ToggleButton)target;
-                        ViewToggleIso.Checked += new System.Windows.RoutedEventHandler(SwitchToModeOne);
-                        ViewToggleIso.Unchecked += new System.Windows.RoutedEventHandler(SwitchToModeZero);
+                        ViewToggleFront = (System.Windows.Controls.Primitives.ToggleButton)target;
+                        ViewToggleFront.Checked += new System.Windows.RoutedEventHandler(ShowFrontView);
+                        ViewToggleFront.Unchecked += new System.Windows.RoutedEventHandler(ShowPerspectiveView);
                         return;
                     }
 
                 case 27:
                     {
-                        ViewToggleSection = (System.Windows.Controls.Primitives.ToggleButton)target;
-                        ViewToggleSection.Checked += new System.Windows.RoutedEventHandler(SwitchToModeThree);
-                        ViewToggleSection.Unchecked += new System.Windows.RoutedEventHandler(SwitchToModeZero);
+                        ViewToggleSide = (System.Windows.Controls.Primitives.ToggleButton)target;
+                        ViewToggleSide.Checked += new System.Windows.RoutedEventHandler(ShowSideView);
+                        ViewToggleSide.Unchecked += new System.Windows.RoutedEventHandler(ShowPerspectiveView);
                         return;
                     }
 
@@ -265,22 +265,22 @@ namespace newton2
 
                 case 46:
                     {
-                        MoveUpButton = (System.Windows.Controls.Button)target;
-                        MoveUpButton.Click += new System.Windows.RoutedEventHandler(load_cked);
+                        OpenButton = (System.Windows.Controls.Button)target;
+                        OpenButton.Click += new System.Windows.RoutedEventHandler(LoadClick);
                         return;
                     }
 
                 case 47:
                     {
-                        MoveDownButton = (System.Windows.Controls.Button)target;
-                        MoveDownButton.Click += new System.Windows.RoutedEventHandler(save_cked);
+                        SaveButton = (System.Windows.Controls.Button)target;
+                        SaveButton.Click += new System.Windows.RoutedEventHandler(SaveClick);
                         return;
                     }
 
                 case 48:
                     {
-                        DuplicateButton = (System.Windows.Controls.Button)target;
-                        DuplicateButton.Click += new System.Windows.RoutedEventHandler(ExportTrack);
+                        ExportButton = (System.Windows.Controls.Button)target;
+                        ExportButton.Click += new System.Windows.RoutedEventHandler(ExportTrack);
                         return;
                     }
 
@@ -1015,24 +1015,24 @@ namespace newton2
 
                 case 152:
                     {
-                        AddForceButton = (System.Windows.Controls.Button)target;
-                        // AddForceButton, AddMomentButton and AddLoadButton are wired to the
+                        RemoveForceButton = (System.Windows.Controls.Button)target;
+                        // RemoveForceButton, RemoveMomentButton and RemoveLoadButton are wired to the
                         // RemoveFirst/Second/ThirdTrackKeyframe handlers.
-                        AddForceButton.Click += new System.Windows.RoutedEventHandler(RemoveFirstTrackKeyframe);
+                        RemoveForceButton.Click += new System.Windows.RoutedEventHandler(RemoveFirstTrackKeyframe);
                         return;
                     }
 
                 case 153:
                     {
-                        AddMomentButton = (System.Windows.Controls.Button)target;
-                        AddMomentButton.Click += new System.Windows.RoutedEventHandler(RemoveSecondTrackKeyframe);
+                        RemoveMomentButton = (System.Windows.Controls.Button)target;
+                        RemoveMomentButton.Click += new System.Windows.RoutedEventHandler(RemoveSecondTrackKeyframe);
                         return;
                     }
 
                 case 154:
                     {
-                        AddLoadButton = (System.Windows.Controls.Button)target;
-                        AddLoadButton.Click += new System.Windows.RoutedEventHandler(RemoveThirdTrackKeyframe);
+                        RemoveLoadButton = (System.Windows.Controls.Button)target;
+                        RemoveLoadButton.Click += new System.Windows.RoutedEventHandler(RemoveThirdTrackKeyframe);
                         return;
                     }
 
@@ -1074,24 +1074,24 @@ namespace newton2
 
                 case 161:
                     {
-                        DeleteForceButton = (System.Windows.Controls.Button)target;
-                        // DeleteForceButton, DeleteMomentButton and DeleteLoadButton are wired to
+                        AddForceButton = (System.Windows.Controls.Button)target;
+                        // AddForceButton, AddMomentButton and AddLoadButton are wired to
                         // the AddFirst/Second/ThirdTrackKeyframe handlers.
-                        DeleteForceButton.Click += new System.Windows.RoutedEventHandler(AddFirstTrackKeyframe);
+                        AddForceButton.Click += new System.Windows.RoutedEventHandler(AddFirstTrackKeyframe);
                         return;
                     }
 
                 case 162:
                     {
-                        DeleteMomentButton = (System.Windows.Controls.Button)target;
-                        DeleteMomentButton.Click += new System.Windows.RoutedEventHandler(AddSecondTrackKeyframe);
+                        AddMomentButton = (System.Windows.Controls.Button)target;
+                        AddMomentButton.Click += new System.Windows.RoutedEventHandler(AddSecondTrackKeyframe);
                         return;
                     }
 
                 case 163:
                     {
-                        DeleteLoadButton = (System.Windows.Controls.Button)target;
-                        DeleteLoadButton.Click += new System.Windows.RoutedEventHandler(AddThirdTrackKeyframe);
+                        AddLoadButton = (System.Windows.Controls.Button)target;
+                        AddLoadButton.Click += new System.Windows.RoutedEventHandler(AddThirdTrackKeyframe);
                         return;
                     }
 

@@ -17,17 +17,17 @@ namespace newton2 {
         internal System.Windows.Controls.Grid RootGrid;
         internal System.Windows.Controls.Border ViewBorder;
         internal System.Windows.Controls.Grid ViewGrid;
-        internal System.Windows.Controls.Button ResetViewButton;
+        internal System.Windows.Controls.Button NewButton;
         internal System.Windows.Controls.Grid ToolbarGrid;
         internal PreviewPort Preview;
-        internal System.Windows.Controls.Button ActionButton;
         internal System.Windows.Controls.Button RedoButton;
-        internal System.Windows.Controls.Button ZoomButton;
+        internal System.Windows.Controls.Button UndoButton;
+        internal System.Windows.Controls.Button OptionsButton;
+        internal System.Windows.Controls.Primitives.ToggleButton DerivativePanelToggle;
+        internal System.Windows.Controls.Primitives.ToggleButton ConversionPanelToggle;
+        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleTop;
         internal System.Windows.Controls.Primitives.ToggleButton ViewToggleFront;
         internal System.Windows.Controls.Primitives.ToggleButton ViewToggleSide;
-        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleTop;
-        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleIso;
-        internal System.Windows.Controls.Primitives.ToggleButton ViewToggleSection;
         internal System.Windows.Controls.Slider ZoomSlider;
         internal System.Windows.Controls.Canvas OverlayCanvas;
         internal System.Windows.Controls.Expander RenderOptionsExpander;
@@ -43,9 +43,9 @@ namespace newton2 {
         internal System.Windows.Controls.ListBox SectionList;
         internal System.Windows.Controls.Button AddSectionButton;
         internal System.Windows.Controls.Button RemoveSectionButton;
-        internal System.Windows.Controls.Button MoveUpButton;
-        internal System.Windows.Controls.Button MoveDownButton;
-        internal System.Windows.Controls.Button DuplicateButton;
+        internal System.Windows.Controls.Button OpenButton;
+        internal System.Windows.Controls.Button SaveButton;
+        internal System.Windows.Controls.Button ExportButton;
         internal System.Windows.Controls.GroupBox ParametersGroup;
         internal System.Windows.Controls.Expander ParametersExpander;
         internal System.Windows.Controls.StackPanel GravityPanel;
@@ -149,18 +149,18 @@ namespace newton2 {
         internal System.Windows.Controls.ListBox LoadList;
         internal System.Windows.Controls.Grid ElementButtonsGrid;
         internal System.Windows.Controls.StackPanel ForceButtonsPanel;
-        internal System.Windows.Controls.Button AddForceButton;
-        internal System.Windows.Controls.Button AddMomentButton;
-        internal System.Windows.Controls.Button AddLoadButton;
+        internal System.Windows.Controls.Button RemoveForceButton;
+        internal System.Windows.Controls.Button RemoveMomentButton;
+        internal System.Windows.Controls.Button RemoveLoadButton;
         internal System.Windows.Controls.StackPanel LabelsPanel;
         internal System.Windows.Controls.Label ForceCountLabel;
         internal System.Windows.Controls.Label MomentCountLabel;
         internal System.Windows.Controls.Label LoadCountLabel;
         internal System.Windows.Controls.Grid ButtonsGrid;
         internal System.Windows.Controls.StackPanel DeleteButtonsPanel;
-        internal System.Windows.Controls.Button DeleteForceButton;
-        internal System.Windows.Controls.Button DeleteMomentButton;
-        internal System.Windows.Controls.Button DeleteLoadButton;
+        internal System.Windows.Controls.Button AddForceButton;
+        internal System.Windows.Controls.Button AddMomentButton;
+        internal System.Windows.Controls.Button AddLoadButton;
         internal System.Windows.Controls.StackPanel OptionsPanel;
         internal System.Windows.Controls.CheckBox FirstLockCheck;
         internal System.Windows.Controls.CheckBox MomentAutoCheck;
@@ -758,7 +758,7 @@ namespace newton2 {
             MainTabs.SelectedIndex = record.GroupId;
             suppressUpdates = false;
         }
-        private void UndoLastChange()
+        private void Redo()
         {
             ElementDescriptor record = redoStack.Pop();
             switch(record.Kind)
@@ -795,21 +795,21 @@ namespace newton2 {
                     break;
             }
             undoStack.Push(record);
-            if(!RedoButton.IsEnabled)
+            if(!UndoButton.IsEnabled)
             {
-                RedoButton.IsEnabled = true;
+                UndoButton.IsEnabled = true;
             }
             if(redoStack.Count == 0)
             {
-                ActionButton.IsEnabled = false;
+                RedoButton.IsEnabled = false;
             }
         }
         private void RecordChange(ElementDescriptor record)
         {
             undoStack.Push(record);
-            RedoButton.IsEnabled = true;
+            UndoButton.IsEnabled = true;
             redoStack.Clear();
-            ActionButton.IsEnabled = false;
+            RedoButton.IsEnabled = false;
         }
         private void UpdateSummaryLabels(int index)
         {

@@ -202,7 +202,7 @@ namespace newton2
 			// Once a single key remains, the button is disabled.
 			if (FirstPointList.Items.Count == 1)
 			{
-				AddForceButton.IsEnabled = false;
+				RemoveForceButton.IsEnabled = false;
 			}
 			RefreshSections(ref Sections, section, PixelScale);
 		}
@@ -318,13 +318,13 @@ namespace newton2
 		/// Moving is done through the insert routine at the current index, or one past it for
 		/// moving down.
 		/// </summary>
-		void MoveFirstKeyframeUp(object sender, RoutedEventArgs e)
+		void InsertFirstKeyframeBefore(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
 			InsertFirstSlice(section, index);
 		}
-		void MoveFirstKeyframeDown(object sender, RoutedEventArgs e)
+		void InsertFirstKeyframeAfter(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
@@ -393,7 +393,7 @@ namespace newton2
 			numMultiTime_ValueChanged(null, null);
 			if (MomentList.Items.Count == 1)
 			{
-				AddMomentButton.IsEnabled = false;
+				RemoveMomentButton.IsEnabled = false;
 			}
 		}
 
@@ -486,13 +486,13 @@ namespace newton2
 			timewarpTransition.ShowTransition(curve, CurveKind.Second, center, tension, span, section, index);
 			RecordChange(new ElementDescriptor(EditKind.Second, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, ItemKind.Transcendental, curve, timewarpTransition.GetTransitionKind()));
 		}
-		void MoveSecondKeyframeUp(object sender, RoutedEventArgs e)
+		void InsertSecondKeyframeBefore(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
 			InsertSecondSlice(section, index);
 		}
-		void MoveSecondKeyframeDown(object sender, RoutedEventArgs e)
+		void InsertSecondKeyframeAfter(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
@@ -563,7 +563,7 @@ namespace newton2
 			numMultiTime_ValueChanged(null, null);
 			if (LoadList.Items.Count == 1)
 			{
-				AddLoadButton.IsEnabled = false;
+				RemoveLoadButton.IsEnabled = false;
 			}
 		}
 
@@ -656,13 +656,13 @@ namespace newton2
 			timewarpTransition.ShowTransition(curve, CurveKind.Third, center, tension, span, section, index);
 			RecordChange(new ElementDescriptor(EditKind.Third, section, index, value, value, center, timewarpTransition.GetCenter(), tension, timewarpTransition.GetTension(), easing, ItemKind.Transcendental, curve, timewarpTransition.GetTransitionKind()));
 		}
-		void MoveThirdKeyframeUp(object sender, RoutedEventArgs e)
+		void InsertThirdKeyframeBefore(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
 			InsertThirdSlice(section, index);
 		}
-		void MoveThirdKeyframeDown(object sender, RoutedEventArgs e)
+		void InsertThirdKeyframeAfter(object sender, RoutedEventArgs e)
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;

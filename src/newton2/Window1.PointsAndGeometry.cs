@@ -46,8 +46,8 @@ namespace newton2
             // controls match the lock state even while a section is being loaded.
             FirstPointList.Opacity = 0.5;
             FirstPointList.IsEnabled = false;
-            DeleteForceButton.IsEnabled = false;
             AddForceButton.IsEnabled = false;
+            RemoveForceButton.IsEnabled = false;
             // During a load only the user interface is updated, and the section data stays
             // untouched.
             if (suppressUpdates) return;
@@ -68,8 +68,8 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             MomentList.Opacity = 0.5;
             MomentList.IsEnabled = false;
-            DeleteMomentButton.IsEnabled = false;
             AddMomentButton.IsEnabled = false;
+            RemoveMomentButton.IsEnabled = false;
             if (suppressUpdates) return;
             Sections[b_index].MultiZone.IsDirty = true;
             UpdateLockChecks(FirstLockCheck.IsChecked.Value, true, LoadAutoCheck.IsChecked.Value);
@@ -87,8 +87,8 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             LoadList.Opacity = 0.5;
             LoadList.IsEnabled = false;
-            DeleteLoadButton.IsEnabled = false;
             AddLoadButton.IsEnabled = false;
+            RemoveLoadButton.IsEnabled = false;
             if (suppressUpdates) return;
             Sections[b_index].MultiZone.IsLoaded = true;
             UpdateLockChecks(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, true);
@@ -106,10 +106,10 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             LoadList.Opacity = 1.0;
             LoadList.IsEnabled = true;
-            DeleteLoadButton.IsEnabled = true;
-            // The add button comes back only when the list holds more than one item. Unlocking a
+            AddLoadButton.IsEnabled = true;
+            // The remove button comes back only when the list holds more than one item. Unlocking a
             // single-point list leaves it disabled.
-            if (LoadList.Items.Count > 1) AddLoadButton.IsEnabled = true;
+            if (LoadList.Items.Count > 1) RemoveLoadButton.IsEnabled = true;
             Sections[b_index].MultiZone.IsLoaded = false;
             UpdateLockChecks(FirstLockCheck.IsChecked.Value, MomentAutoCheck.IsChecked.Value, false);
         }
@@ -119,9 +119,9 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             MomentList.Opacity = 1.0;
             MomentList.IsEnabled = true;
-            DeleteMomentButton.IsEnabled = true;
+            AddMomentButton.IsEnabled = true;
             // As with the third list, adding is allowed again only with more than one item.
-            if (MomentList.Items.Count > 1) AddMomentButton.IsEnabled = true;
+            if (MomentList.Items.Count > 1) RemoveMomentButton.IsEnabled = true;
             Sections[b_index].MultiZone.IsDirty = false;
             UpdateLockChecks(FirstLockCheck.IsChecked.Value, false, LoadAutoCheck.IsChecked.Value);
         }
@@ -131,9 +131,9 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             FirstPointList.Opacity = 1.0;
             FirstPointList.IsEnabled = true;
-            DeleteForceButton.IsEnabled = true;
+            AddForceButton.IsEnabled = true;
             // As with the other lists, adding is allowed again only with more than one item.
-            if (FirstPointList.Items.Count > 1) AddForceButton.IsEnabled = true;
+            if (FirstPointList.Items.Count > 1) RemoveForceButton.IsEnabled = true;
             Sections[b_index].MultiZone.IsReady = false;
             UpdateLockChecks(false, MomentAutoCheck.IsChecked.Value, LoadAutoCheck.IsChecked.Value);
         }

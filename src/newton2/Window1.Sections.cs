@@ -284,14 +284,14 @@ namespace newton2
             MomentList.SelectedIndex = 0;
             LoadList.SelectedIndex = 0;
 
-            // A track with a single slice has its add button disabled first; the button is enabled
+            // A track with a single slice has its remove button disabled first; the button is enabled
             // again further down only when the track is unlocked and has more than one slice.
-            if (FirstPointList.Items.Count == 1 && AddForceButton.IsEnabled)
-                AddForceButton.IsEnabled = false;
-            if (MomentList.Items.Count == 1 && AddMomentButton.IsEnabled)
-                AddMomentButton.IsEnabled = false;
-            if (LoadList.Items.Count == 1 && AddLoadButton.IsEnabled)
-                AddLoadButton.IsEnabled = false;
+            if (FirstPointList.Items.Count == 1 && RemoveForceButton.IsEnabled)
+                RemoveForceButton.IsEnabled = false;
+            if (MomentList.Items.Count == 1 && RemoveMomentButton.IsEnabled)
+                RemoveMomentButton.IsEnabled = false;
+            if (LoadList.Items.Count == 1 && RemoveLoadButton.IsEnabled)
+                RemoveLoadButton.IsEnabled = false;
 
             FirstPointList.Items.Refresh();
             MomentList.Items.Refresh();
@@ -301,12 +301,12 @@ namespace newton2
             MomentAutoCheck.IsChecked = secondLocked;
             LoadAutoCheck.IsChecked = thirdLocked;
 
-            if (!firstLocked && FirstPointList.Items.Count > 1 && !AddForceButton.IsEnabled)
-                AddForceButton.IsEnabled = true;
-            if (!secondLocked && MomentList.Items.Count > 1 && !AddMomentButton.IsEnabled)
-                AddMomentButton.IsEnabled = true;
-            if (!thirdLocked && LoadList.Items.Count > 1 && !AddLoadButton.IsEnabled)
-                AddLoadButton.IsEnabled = true;
+            if (!firstLocked && FirstPointList.Items.Count > 1 && !RemoveForceButton.IsEnabled)
+                RemoveForceButton.IsEnabled = true;
+            if (!secondLocked && MomentList.Items.Count > 1 && !RemoveMomentButton.IsEnabled)
+                RemoveMomentButton.IsEnabled = true;
+            if (!thirdLocked && LoadList.Items.Count > 1 && !RemoveLoadButton.IsEnabled)
+                RemoveLoadButton.IsEnabled = true;
 
             // The flag is restored before UpdateLockChecks, because that method does nothing while
             // updates are suppressed.
@@ -488,8 +488,8 @@ namespace newton2
             // The new slice starts with time 1 at the current scale.
             Sections[container].MultiZone.FirstTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
-            if (!AddForceButton.IsEnabled)
-                AddForceButton.IsEnabled = true;
+            if (!RemoveForceButton.IsEnabled)
+                RemoveForceButton.IsEnabled = true;
 
             FirstPointList.Items.Refresh();
             FirstPointList.SelectedIndex = index;
@@ -507,8 +507,8 @@ namespace newton2
         {
             Sections[container].MultiZone.SecondTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
-            if (!AddMomentButton.IsEnabled)
-                AddMomentButton.IsEnabled = true;
+            if (!RemoveMomentButton.IsEnabled)
+                RemoveMomentButton.IsEnabled = true;
 
             MomentList.Items.Refresh();
             MomentList.SelectedIndex = index;
@@ -524,8 +524,8 @@ namespace newton2
         {
             Sections[container].MultiZone.ThirdTrack.Keyframes.Insert(index, new TimeSlice(1, PixelScale));
 
-            if (!AddLoadButton.IsEnabled)
-                AddLoadButton.IsEnabled = true;
+            if (!RemoveLoadButton.IsEnabled)
+                RemoveLoadButton.IsEnabled = true;
 
             LoadList.Items.Refresh();
             LoadList.SelectedIndex = index;
@@ -576,8 +576,8 @@ namespace newton2
             undoStack.Clear();
             redoStack.Clear();
 
+            UndoButton.IsEnabled = false;
             RedoButton.IsEnabled = false;
-            ActionButton.IsEnabled = false;
 
             SingleTimeInput.ValueNoEvent = 0;
             MultiTimeInput.ValueNoEvent = 20;
@@ -713,13 +713,13 @@ namespace newton2
         }
 
         // Opens a file.
-        void load_cked(object sender, RoutedEventArgs e)
+        void LoadClick(object sender, RoutedEventArgs e)
         {
             ElementGroup group = null;
             // A dialog result other than Cancel is treated as confirmation.
             if (openDialog.ShowDialog() != System.Windows.Forms.DialogResult.Cancel)
             {
-                group = renderEngineField.LoadTrackFile(openDialog.FileName);
+                group = trackExporter.LoadTrackFile(openDialog.FileName);
                 // A null group means the file could not be read, and the current document stays as
                 // it is.
                 if (group == null)
@@ -735,7 +735,7 @@ namespace newton2
         }
 
         // Saves a file.
-        void save_cked(object sender, RoutedEventArgs e)
+        void SaveClick(object sender, RoutedEventArgs e)
         {
             saveDialog.Filter = "newton files|*.newt2";
             saveDialog.DefaultExt = "newt2";
@@ -745,7 +745,7 @@ namespace newton2
             if (saveDialog.ShowDialog() != System.Windows.Forms.DialogResult.Cancel)
             {
                 // Save returns the name that becomes the new default for the next save.
-                openedFilePath = renderEngineField.SaveTrackFile(saveDialog.FileName, ref Sections, RollInput.Value, PitchInput.Value,
+                openedFilePath = trackExporter.SaveTrackFile(saveDialog.FileName, ref Sections, RollInput.Value, PitchInput.Value,
                     GravityInput.Value, NormalInput.Value, DampingInput.Value, GravityScaleInput.Value, UnitsComboBox.SelectedIndex);
             }
         }

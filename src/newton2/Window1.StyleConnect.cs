@@ -45,10 +45,10 @@ namespace newton2 {
         ((System.Windows.Controls.ContextMenu)(target)).Closed += new System.Windows.RoutedEventHandler(this.RefreshSectionList);
         return;
         case 4:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveFirstKeyframeUp);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertFirstKeyframeBefore);
         return;
         case 5:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveFirstKeyframeDown);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertFirstKeyframeAfter);
         return;
         case 6:
         System.Windows.EventSetter Typed4;
@@ -71,10 +71,10 @@ namespace newton2 {
         ((System.Windows.Controls.ContextMenu)(target)).Closed += new System.Windows.RoutedEventHandler(this.RefreshSectionList);
         return;
         case 8:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveSecondKeyframeUp);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertSecondKeyframeBefore);
         return;
         case 9:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveSecondKeyframeDown);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertSecondKeyframeAfter);
         return;
         case 10:
         System.Windows.EventSetter Typed7;
@@ -97,19 +97,19 @@ namespace newton2 {
         ((System.Windows.Controls.ContextMenu)(target)).Closed += new System.Windows.RoutedEventHandler(this.RefreshSectionList);
         return;
         case 12:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveThirdKeyframeUp);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertThirdKeyframeBefore);
         return;
         case 13:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveThirdKeyframeDown);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertThirdKeyframeAfter);
         return;
         case 41:
         ((System.Windows.Controls.ContextMenu)(target)).Closed += new System.Windows.RoutedEventHandler(this.RefreshSectionList);
         return;
         case 42:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveSectionUp);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertSectionBefore);
         return;
         case 43:
-        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveSectionDown);
+        ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.InsertSectionAfter);
         return;
         default:
         return;

@@ -16,9 +16,9 @@ namespace newton2
     {
         private void previewPort_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Free-look only works in perspective mode. Right-clicks in the isometric, top and
-            // section views are ignored.
-            if (ViewToggleIso.IsChecked.Value || ViewToggleTop.IsChecked.Value || ViewToggleSection.IsChecked.Value)
+            // Free-look only works in perspective mode. Right-clicks in the front, top and
+            // side views are ignored.
+            if (ViewToggleFront.IsChecked.Value || ViewToggleTop.IsChecked.Value || ViewToggleSide.IsChecked.Value)
             {
                 return;
             }
@@ -113,7 +113,7 @@ namespace newton2
 
         private void previewPort_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (ViewToggleSection.IsChecked.Value || ViewToggleIso.IsChecked.Value || ViewToggleTop.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value || ViewToggleFront.IsChecked.Value || ViewToggleTop.IsChecked.Value)
             {
                 lastMousePosition = Mouse.GetPosition(Preview);
                 Preview.IsDragging = true;
@@ -123,7 +123,7 @@ namespace newton2
 
         private void previewPort_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (ViewToggleSection.IsChecked.Value || ViewToggleIso.IsChecked.Value || ViewToggleTop.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value || ViewToggleFront.IsChecked.Value || ViewToggleTop.IsChecked.Value)
             {
                 Preview.IsDragging = false;
             }
@@ -183,11 +183,11 @@ namespace newton2
         /// This and the other view-mode handlers keep the three view toggles exclusive by
         /// unchecking the other two.
         /// </summary>
-        private void SwitchToModeOne(object sender, RoutedEventArgs e)
+        private void ShowFrontView(object sender, RoutedEventArgs e)
         {
-            if (ViewToggleSection.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value)
             {
-                ViewToggleSection.IsChecked = false;
+                ViewToggleSide.IsChecked = false;
             }
             if (ViewToggleTop.IsChecked.Value)
             {
@@ -210,12 +210,12 @@ namespace newton2
             }
         }
 
-        private void SwitchToModeZero(object sender, RoutedEventArgs e)
+        private void ShowPerspectiveView(object sender, RoutedEventArgs e)
         {
             // This handler also runs when a sibling handler unchecks the other toggles. Those
             // handlers uncheck before they switch the view, and their own toggle is still checked
             // at that point, so this returns and the view is not reset to perspective.
-            if (ViewToggleSection.IsChecked.Value || ViewToggleIso.IsChecked.Value || ViewToggleTop.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value || ViewToggleFront.IsChecked.Value || ViewToggleTop.IsChecked.Value)
             {
                 return;
             }
@@ -238,15 +238,15 @@ namespace newton2
             ZoomSlider.Visibility = Visibility.Hidden;
         }
 
-        private void SwitchToModeTwo(object sender, RoutedEventArgs e)
+        private void ShowTopView(object sender, RoutedEventArgs e)
         {
-            if (ViewToggleSection.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value)
             {
-                ViewToggleSection.IsChecked = false;
+                ViewToggleSide.IsChecked = false;
             }
-            if (ViewToggleIso.IsChecked.Value)
+            if (ViewToggleFront.IsChecked.Value)
             {
-                ViewToggleIso.IsChecked = false;
+                ViewToggleFront.IsChecked = false;
             }
 
             Preview.SetViewMode(CameraView.Top);
@@ -261,11 +261,11 @@ namespace newton2
             }
         }
 
-        private void SwitchToModeThree(object sender, RoutedEventArgs e)
+        private void ShowSideView(object sender, RoutedEventArgs e)
         {
-            if (ViewToggleIso.IsChecked.Value)
+            if (ViewToggleFront.IsChecked.Value)
             {
-                ViewToggleIso.IsChecked = false;
+                ViewToggleFront.IsChecked = false;
             }
             if (ViewToggleTop.IsChecked.Value)
             {
@@ -286,7 +286,7 @@ namespace newton2
 
         private void OnZoomSliderChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (ViewToggleSection.IsChecked.Value || ViewToggleIso.IsChecked.Value || ViewToggleTop.IsChecked.Value)
+            if (ViewToggleSide.IsChecked.Value || ViewToggleFront.IsChecked.Value || ViewToggleTop.IsChecked.Value)
             {
                 // The slider only drives the orthographic views. In perspective mode its changes
                 // are ignored.
@@ -360,7 +360,7 @@ namespace newton2
                 int startSection = savePanel.GetStartSectionIndex();
                 int endSection = savePanel.GetEndSectionIndex();
 
-                renderEngineField.ExportToNoLimits(savePanel.GetFilePath(), ref Sections, endCap, startCap, false, smooth, false, closedPath,
+                trackExporter.ExportToNoLimits(savePanel.GetFilePath(), ref Sections, endCap, startCap, false, smooth, false, closedPath,
                                                    segmentLength, smoothing, taper, DampingInput.Value, startSection, endSection);
 
                 // Only the file name, without its folder, is kept in loadedFileName.
@@ -381,7 +381,7 @@ namespace newton2
         {
             if (redoStack.Count > 0)
             {
-                UndoLastChange();
+                Redo();
             }
         }
 
@@ -547,7 +547,7 @@ namespace newton2
             conversionPanel.Show();
         }
 
-        private void RefreshConversionPanel(object sender, RoutedEventArgs e)
+        private void HideConversionPanel(object sender, RoutedEventArgs e)
         {
             conversionPanel.RequestHide();
         }
@@ -642,14 +642,13 @@ namespace newton2
             SectionList.Items.Refresh();
         }
 
-        private void MoveSectionUp(object sender, RoutedEventArgs e)
+        private void InsertSectionBefore(object sender, RoutedEventArgs e)
         {
             InsertSection(SectionList.SelectedIndex);
         }
 
-        private void MoveSectionDown(object sender, RoutedEventArgs e)
+        private void InsertSectionAfter(object sender, RoutedEventArgs e)
         {
-            // Inserts a new section after the selected one; MoveSectionUp inserts before it.
             InsertSection(SectionList.SelectedIndex + 1);
         }
 

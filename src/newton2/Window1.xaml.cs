@@ -29,7 +29,7 @@ public sealed partial class Window1 : Window {
   internal System.Collections.Generic.List<Component> Sections;
   newton2.OptionsForm optionsForm = new newton2.OptionsForm();
   newton2.ConversionPanel conversionPanel = new newton2.ConversionPanel();
-  NoLimitsExporter renderEngineField = new NoLimitsExporter();
+  NoLimitsExporter trackExporter = new NoLimitsExporter();
   newton2.DerivativePanel derivativePanel;
   System.Windows.Forms.OpenFileDialog openDialog = new System.Windows.Forms.OpenFileDialog();
   System.Windows.Forms.SaveFileDialog saveDialog = new System.Windows.Forms.SaveFileDialog();
@@ -367,8 +367,8 @@ public sealed partial class Window1 : Window {
     suppressUpdates = true;
     undoStack.Clear();
     redoStack.Clear();
+    UndoButton.IsEnabled = false;
     RedoButton.IsEnabled = false;
-    ActionButton.IsEnabled = false;
     SingleTimeInput.ValueNoEvent = snapshot.SixthPointX;
     MultiTimeInput.ValueNoEvent = snapshot.SeventhPointX;
     MultiLoadInput.ValueNoEvent = snapshot.EighthPointX;
@@ -470,8 +470,8 @@ public sealed partial class Window1 : Window {
     // The record is pushed to the redo stack only after it has been applied, so a failing apply
     // leaves it in neither stack.
     redoStack.Push(record);
-    if (!ActionButton.IsEnabled) ActionButton.IsEnabled = true;
-    if (undoStack.Count == 0) RedoButton.IsEnabled = false;
+    if (!RedoButton.IsEnabled) RedoButton.IsEnabled = true;
+    if (undoStack.Count == 0) UndoButton.IsEnabled = false;
   }
   /// <summary>
   /// Undoing an add means removing the section at the recorded index.
@@ -523,26 +523,26 @@ public sealed partial class Window1 : Window {
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.RemoveAt(record.GroupId);
       FirstPointList.Items.Refresh();
       FirstPointList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
-      // With only one keyframe left, the add button is disabled, as the code does for each track.
-      if (FirstPointList.Items.Count == 1) AddForceButton.IsEnabled = false;
+      // With only one keyframe left, the remove button is disabled, as the code does for each track.
+      if (FirstPointList.Items.Count == 1) RemoveForceButton.IsEnabled = false;
       break;
     case EditKind.Second:
       Sections[record.Id].MultiZone.SecondTrack.Keyframes.RemoveAt(record.GroupId);
       MomentList.Items.Refresh();
       MomentList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
-      if (MomentList.Items.Count == 1) AddMomentButton.IsEnabled = false;
+      if (MomentList.Items.Count == 1) RemoveMomentButton.IsEnabled = false;
       break;
     case EditKind.Third:
       Sections[record.Id].MultiZone.ThirdTrack.Keyframes.RemoveAt(record.GroupId);
       LoadList.Items.Refresh();
       LoadList.SelectedIndex = record.GroupId>0 ? record.GroupId-1 : 0;
-      if (LoadList.Items.Count == 1) AddLoadButton.IsEnabled = false;
+      if (LoadList.Items.Count == 1) RemoveLoadButton.IsEnabled = false;
       break;
     }
     RefreshSections(ref Sections, record.Id, PixelScale);
   }
   /// <summary>
-  /// Undoing a keyframe removal reinserts the recorded keyframe at its old position. The add button
+  /// Undoing a keyframe removal reinserts the recorded keyframe at its old position. The remove button
   /// is re-enabled only when the matching lock or auto box is unchecked, so a checked box keeps it
   /// disabled.
   /// </summary>
@@ -551,19 +551,19 @@ public sealed partial class Window1 : Window {
     case EditKind.First:
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.Insert(record.GroupId, record.Section);
       FirstPointList.SelectedIndex = record.GroupId;
-      if (!AddForceButton.IsEnabled && !FirstLockCheck.IsChecked.Value) AddForceButton.IsEnabled = true;
+      if (!RemoveForceButton.IsEnabled && !FirstLockCheck.IsChecked.Value) RemoveForceButton.IsEnabled = true;
       FirstPointList.Items.Refresh();
       break;
     case EditKind.Second:
       Sections[record.Id].MultiZone.SecondTrack.Keyframes.Insert(record.GroupId, record.Section);
       MomentList.SelectedIndex = record.GroupId;
-      if (!AddMomentButton.IsEnabled && !MomentAutoCheck.IsChecked.Value) AddMomentButton.IsEnabled = true;
+      if (!RemoveMomentButton.IsEnabled && !MomentAutoCheck.IsChecked.Value) RemoveMomentButton.IsEnabled = true;
       MomentList.Items.Refresh();
       break;
     case EditKind.Third:
       Sections[record.Id].MultiZone.ThirdTrack.Keyframes.Insert(record.GroupId, record.Section);
       LoadList.SelectedIndex = record.GroupId;
-      if (!AddLoadButton.IsEnabled && !LoadAutoCheck.IsChecked.Value) AddLoadButton.IsEnabled = true;
+      if (!RemoveLoadButton.IsEnabled && !LoadAutoCheck.IsChecked.Value) RemoveLoadButton.IsEnabled = true;
       LoadList.Items.Refresh();
       break;
     }
