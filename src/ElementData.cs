@@ -98,103 +98,103 @@ public sealed class BoundaryFlags
 /// The three ranges and the links are always created by the constructor, so none of them is null
 /// after construction.
 /// </summary>
-public sealed class ConnectorSet
+public sealed class SingleZoneState
 {
-    public Point2D Origin;
-    public NodePair FirstRange;
-    public NodePair SecondRange;
-    public NodePair ThirdRange;
-    public LinkPair Links;
-    public ConnectorSet(double x, double y,
-                        Material firstFrom, Material firstTo,
-                        Material secondFrom, Material secondTo,
-                        Material thirdFrom, Material thirdTo,
-                        Toggle primary, Toggle secondary)
+    public Point2D Time;
+    public NodePair Roll;
+    public NodePair Normal;
+    public NodePair Lateral;
+    public LinkPair Modes;
+    public SingleZoneState(double oldTime, double newTime,
+                           Material firstFrom, Material firstTo,
+                           Material secondFrom, Material secondTo,
+                           Material thirdFrom, Material thirdTo,
+                           Toggle primary, Toggle secondary)
     {
-        Origin = new Point2D(x, y);
-        FirstRange = new NodePair(firstFrom, firstTo);
-        SecondRange = new NodePair(secondFrom, secondTo);
-        ThirdRange = new NodePair(thirdFrom, thirdTo);
-        Links = new LinkPair(primary, secondary);
+        Time = new Point2D(oldTime, newTime);
+        Roll = new NodePair(firstFrom, firstTo);
+        Normal = new NodePair(secondFrom, secondTo);
+        Lateral = new NodePair(thirdFrom, thirdTo);
+        Modes = new LinkPair(primary, secondary);
     }
 }
 
-public sealed class SampleRecord
+public sealed class StraightState
 {
-    public Point2D Position;
-    public NodePair Bounds;
-    public BoundaryFlags Flags;
-    public Point2D Velocity;
+    public Point2D Length;
+    public NodePair Roll;
+    public BoundaryFlags Fixed;
+    public Point2D Speed;
     /// <summary>
-    /// Internal, so only this assembly can create probe records; the positional argument order x,
-    /// y, vx, vy must match callers.
+    /// Internal, so only this assembly can create straight-section records; the positional
+    /// argument order oldLength, newLength, oldSpeed, newSpeed must match callers.
     /// </summary>
-    internal SampleRecord(double x, double y, double vx, double vy,
-                          bool startFixed, bool endFixed,
-                          Material first, Material second)
+    internal StraightState(double oldLength, double newLength, double oldSpeed, double newSpeed,
+                           bool startFixed, bool endFixed,
+                           Material first, Material second)
     {
-        Position = new Point2D(x, y);
-        Velocity = new Point2D(vx, vy);
-        Flags = new BoundaryFlags(startFixed, endFixed);
-        Bounds = new NodePair(first, second);
+        Length = new Point2D(oldLength, newLength);
+        Speed = new Point2D(oldSpeed, newSpeed);
+        Fixed = new BoundaryFlags(startFixed, endFixed);
+        Roll = new NodePair(first, second);
     }
 }
 
-public sealed class SimulationParams
+public sealed class CurvedState
 {
-    public Point2D Origin;
-    public Point2D Extent;
-    public Point2D Offset;
-    public Point2D Scale;
-    public Point2D Bias;
-    public BoundaryFlags Options;
-    public Point2D Tolerance;
-    public EndpointPair PrimaryPair;
-    public EndpointPair SecondaryPair;
-    public NodePair Nodes;
+    public Point2D Angle;
+    public Point2D LeadIn;
+    public Point2D LeadOut;
+    public Point2D Radius;
+    public Point2D Direction;
+    public BoundaryFlags Fixed;
+    public Point2D Speed;
+    public EndpointPair LeadInTypes;
+    public EndpointPair LeadOutTypes;
+    public NodePair Roll;
     /// <summary>
     /// The argument order is strictly pairwise by field, X before Y; swapping adjacent doubles
     /// compiles silently.
     /// </summary>
-    public SimulationParams(double originX, double originY,
-                            double extentX, double extentY,
-                            double offsetX, double offsetY,
-                            double scaleX, double scaleY,
-                            double biasX, double biasY,
-                            double toleranceX, double toleranceY,
-                            bool startFixed, bool endFixed,
-                            ItemKind primaryStart, ItemKind primaryEnd,
-                            ItemKind secondaryStart, ItemKind secondaryEnd,
-                            Material firstNode, Material secondNode)
+    public CurvedState(double oldAngle, double newAngle,
+                       double oldLeadIn, double newLeadIn,
+                       double oldLeadOut, double newLeadOut,
+                       double oldRadius, double newRadius,
+                       double oldDirection, double newDirection,
+                       double oldSpeed, double newSpeed,
+                       bool startFixed, bool endFixed,
+                       ItemKind oldLeadInType, ItemKind newLeadInType,
+                       ItemKind oldLeadOutType, ItemKind newLeadOutType,
+                       Material oldRoll, Material newRoll)
     {
-        Origin = new Point2D(originX, originY);
-        Extent = new Point2D(extentX, extentY);
-        Offset = new Point2D(offsetX, offsetY);
-        Scale = new Point2D(scaleX, scaleY);
-        Bias = new Point2D(biasX, biasY);
-        Options = new BoundaryFlags(startFixed, endFixed);
-        Tolerance = new Point2D(toleranceX, toleranceY);
-        PrimaryPair = new EndpointPair(primaryStart, primaryEnd);
-        SecondaryPair = new EndpointPair(secondaryStart, secondaryEnd);
-        Nodes = new NodePair(firstNode, secondNode);
+        Angle = new Point2D(oldAngle, newAngle);
+        LeadIn = new Point2D(oldLeadIn, newLeadIn);
+        LeadOut = new Point2D(oldLeadOut, newLeadOut);
+        Radius = new Point2D(oldRadius, newRadius);
+        Direction = new Point2D(oldDirection, newDirection);
+        Fixed = new BoundaryFlags(startFixed, endFixed);
+        Speed = new Point2D(oldSpeed, newSpeed);
+        LeadInTypes = new EndpointPair(oldLeadInType, newLeadInType);
+        LeadOutTypes = new EndpointPair(oldLeadOutType, newLeadOutType);
+        Roll = new NodePair(oldRoll, newRoll);
     }
 }
 
-public sealed class GridSpec
+public sealed class KeyframeDrag
 {
-    public int Rows;
-    public int Columns;
-    public Point2D MinCorner;
-    public Point2D MaxCorner;
+    public int FirstIndex;
+    public int SecondIndex;
+    public Point2D FirstTime;
+    public Point2D SecondTime;
     /// <summary>
-    /// Rows and Columns are not checked; zero or negative values pass through unchanged.
+    /// FirstIndex and SecondIndex are not checked; zero or negative values pass through unchanged.
     /// </summary>
-    public GridSpec(int rows, int columns, double minX, double minY, double maxX, double maxY)
+    public KeyframeDrag(int firstIndex, int secondIndex, double oldFirstTime, double newFirstTime, double oldSecondTime, double newSecondTime)
     {
-        Rows = rows;
-        Columns = columns;
-        MinCorner = new Point2D(minX, minY);
-        MaxCorner = new Point2D(maxX, maxY);
+        FirstIndex = firstIndex;
+        SecondIndex = secondIndex;
+        FirstTime = new Point2D(oldFirstTime, newFirstTime);
+        SecondTime = new Point2D(oldSecondTime, newSecondTime);
     }
 }
 
@@ -215,10 +215,10 @@ public sealed class ElementDescriptor
     public EditKind SecondaryKind;
     public Component Material;
     public TimeSlice Section;
-    public ConnectorSet SetData;
-    public SampleRecord ProbeData;
-    public SimulationParams ParamData;
-    public GridSpec GridData;
+    public SingleZoneState SingleZoneData;
+    public StraightState StraightData;
+    public CurvedState CurvedData;
+    public KeyframeDrag DragData;
 
     /// <summary>
     /// Two Material objects are always created, one per end and both of the same itemKind, so
@@ -363,87 +363,87 @@ public sealed class ElementDescriptor
     {
         Id = id;
         GroupId = groupId;
-        Kind = EditKind.Component;
+        Kind = EditKind.SectionAdded;
         Material = component;
     }
 
     /// <summary>
-    /// The first argument goes to SecondaryKind; Kind is fixed to Section.
+    /// The first argument goes to SecondaryKind; Kind is fixed to KeyframeAdded.
     /// </summary>
     public ElementDescriptor(EditKind secondaryKind, int id, int groupId, TimeSlice section)
     {
         Id = id;
         GroupId = groupId;
-        Kind = EditKind.Section;
+        Kind = EditKind.KeyframeAdded;
         SecondaryKind = secondaryKind;
         Section = section;
     }
 
     /// <summary>
-    /// The kind argument is ignored; Kind is always ComponentChange.
+    /// The kind argument is ignored; Kind is always SectionRemoved.
     /// </summary>
     public ElementDescriptor(EditKind kind, int id, int groupId, Component component)
     {
         Id = id;
         GroupId = groupId;
-        Kind = EditKind.ComponentChange;
+        Kind = EditKind.SectionRemoved;
         Material = component;
     }
 
     /// <summary>
-    /// Only secondaryKind is kept; Kind is fixed to SectionChange.
+    /// Only secondaryKind is kept; Kind is fixed to KeyframeRemoved.
     /// </summary>
     public ElementDescriptor(EditKind kind, EditKind secondaryKind, int id, int groupId, TimeSlice section)
     {
         Id = id;
         GroupId = groupId;
-        Kind = EditKind.SectionChange;
+        Kind = EditKind.KeyframeRemoved;
         SecondaryKind = secondaryKind;
         Section = section;
     }
 
     /// <summary>
-    /// The kind argument is ignored; this produces only a Refresh marker with no payload.
+    /// The kind argument is ignored; this produces only a SectionKind marker with no payload.
     /// </summary>
     public ElementDescriptor(EditKind kind, int id, int groupId)
     {
         Id = id;
         GroupId = groupId;
-        Kind = EditKind.Refresh;
+        Kind = EditKind.SectionKind;
     }
 
     /// <summary>
-    /// GroupId is left at 0 for probes, and also for connector sets, parameters and grids.
+    /// GroupId is left at 0 here, as for single-zone, curved and drag records.
     /// </summary>
-    public ElementDescriptor(int id, SampleRecord probe)
+    public ElementDescriptor(int id, StraightState straight)
     {
-        Kind = EditKind.Probe;
+        Kind = EditKind.Straight;
         Id = id;
-        ProbeData = probe;
+        StraightData = straight;
     }
 
-    public ElementDescriptor(int id, ConnectorSet set)
+    public ElementDescriptor(int id, SingleZoneState singleZone)
     {
-        Kind = EditKind.ConnectorSet;
+        Kind = EditKind.SingleZone;
         Id = id;
-        SetData = set;
+        SingleZoneData = singleZone;
     }
 
-    public ElementDescriptor(int id, SimulationParams parameters)
+    public ElementDescriptor(int id, CurvedState curved)
     {
-        Kind = EditKind.Parameters;
+        Kind = EditKind.Curved;
         Id = id;
-        ParamData = parameters;
+        CurvedData = curved;
     }
 
     /// <summary>
-    /// The argument order differs from the Section constructors: here secondaryKind comes last.
+    /// The argument order differs from the keyframe constructors: here secondaryKind comes last.
     /// </summary>
-    public ElementDescriptor(int id, GridSpec grid, EditKind secondaryKind)
+    public ElementDescriptor(int id, KeyframeDrag drag, EditKind secondaryKind)
     {
         Id = id;
-        Kind = EditKind.Grid;
-        GridData = grid;
+        Kind = EditKind.KeyframeDrag;
+        DragData = drag;
         SecondaryKind = secondaryKind;
     }
 }

@@ -56,15 +56,15 @@ public enum EditKind
     First,
     Second,
     Third,
-    Component,
-    ComponentChange,
-    Section,
-    SectionChange,
-    Refresh,
-    ConnectorSet,
-    Probe,
-    Parameters,
-    Grid
+    SectionAdded,
+    SectionRemoved,
+    KeyframeAdded,
+    KeyframeRemoved,
+    SectionKind,
+    SingleZone,
+    Straight,
+    Curved,
+    KeyframeDrag
 }
 
 public enum CurveKind

@@ -230,7 +230,7 @@ namespace newton2 {
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
-        private void ApplyRecordedEdit(ref ElementDescriptor record)
+        private void UndoValueEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             SectionList.SelectedIndex = record.Id;
@@ -327,7 +327,7 @@ namespace newton2 {
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private ConnectorSet BuildBodyState(ref System.Collections.Generic.List<Component> segments, int index)
+        private SingleZoneState BuildSingleZoneState(ref System.Collections.Generic.List<Component> segments, int index)
         {
             double storedTime = segments[index].SingleZone.Time;
             double inputTime = TimeInput.Value;
@@ -339,9 +339,9 @@ namespace newton2 {
             Material newLateral = oldLateral.Clone();
             Toggle selectedMode = (Toggle)(TimeUnitCombo.SelectedIndex);
             Toggle storedMode = segments[index].SingleZone.Mode;
-            return new ConnectorSet(storedTime, inputTime, oldRoll, newRoll, oldNormal, newNormal, oldLateral, newLateral, selectedMode, storedMode);
+            return new SingleZoneState(storedTime, inputTime, oldRoll, newRoll, oldNormal, newNormal, oldLateral, newLateral, selectedMode, storedMode);
         }
-        private SampleRecord BuildSecondaryState(ref System.Collections.Generic.List<Component> segments, int index)
+        private StraightState BuildStraightState(ref System.Collections.Generic.List<Component> segments, int index)
         {
             double oldLength = segments[index].Straight.Ratio * segments[index].Straight.Length;
             double newLength = StraightLengthInput.Value;
@@ -350,9 +350,9 @@ namespace newton2 {
             bool oldFixed = segments[index].Straight.IsReady;
             bool newFixed = StraightRadioA.IsChecked.Value;
             Material roll = segments[index].Straight.Roll.Clone();
-            return new SampleRecord(oldLength, newLength, oldSpeed, newSpeed, oldFixed, newFixed, roll, roll);
+            return new StraightState(oldLength, newLength, oldSpeed, newSpeed, oldFixed, newFixed, roll, roll);
         }
-        private SimulationParams BuildFullState(ref System.Collections.Generic.List<Component> segments, int index)
+        private CurvedState BuildCurvedState(ref System.Collections.Generic.List<Component> segments, int index)
         {
             double oldAngle = segments[index].Curved.TotalAngle() / 0.017453292519943295D;
             double newAngle = CurveAngleNumeric.Value;
@@ -373,22 +373,22 @@ namespace newton2 {
             ItemKind oldLeadOutType = segments[index].Curved.TertiaryMaterial.Kind;
             ItemKind newLeadOutType = (ItemKind)(CurveLeadOutTypeCombo.SelectedIndex);
             Material roll = segments[index].Curved.Roll.Clone();
-            return new SimulationParams(oldAngle, newAngle, oldLeadIn, newLeadIn, oldLeadOut, newLeadOut, oldRadius, newRadius, oldDirection, newDirection, oldSpeed, newSpeed, oldFixed, newFixed, oldLeadInType, newLeadInType, oldLeadOutType, newLeadOutType, roll, roll);
+            return new CurvedState(oldAngle, newAngle, oldLeadIn, newLeadIn, oldLeadOut, newLeadOut, oldRadius, newRadius, oldDirection, newDirection, oldSpeed, newSpeed, oldFixed, newFixed, oldLeadInType, newLeadInType, oldLeadOutType, newLeadOutType, roll, roll);
         }
-        private void PushVectorInputs(ref ElementDescriptor record)
+        private void StoreNewCurveAngles(ref ElementDescriptor record)
         {
-            record.ParamData.Origin.Final = CurveAngleSlider.Value;
-            record.ParamData.Extent.Final = CurveLeadInSlider.Value;
-            record.ParamData.Offset.Final = -CurveLeadOutSlider.Value;
+            record.CurvedData.Angle.Final = CurveAngleSlider.Value;
+            record.CurvedData.LeadIn.Final = CurveLeadInSlider.Value;
+            record.CurvedData.LeadOut.Final = -CurveLeadOutSlider.Value;
         }
-        private void ApplyPointEdit(ref ElementDescriptor record)
+        private void UndoKeyframeDrag(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             int sectionIndex = record.Id;
-            int firstIndex = record.GridData.Rows;
-            int secondIndex = record.GridData.Columns;
-            double firstValue = record.GridData.MinCorner.Initial;
-            double secondValue = record.GridData.MaxCorner.Initial;
+            int firstIndex = record.DragData.FirstIndex;
+            int secondIndex = record.DragData.SecondIndex;
+            double firstValue = record.DragData.FirstTime.Initial;
+            double secondValue = record.DragData.SecondTime.Initial;
             if(SectionList.SelectedIndex != sectionIndex)
             {
                 SectionList.SelectedIndex = sectionIndex;
@@ -426,14 +426,14 @@ namespace newton2 {
             suppressUpdates = false;
             RefreshSections(ref Sections, sectionIndex, PixelScale);
         }
-        private void ApplyPointEditAlt(ref ElementDescriptor record)
+        private void RedoKeyframeDrag(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             int sectionIndex = record.Id;
-            int firstIndex = record.GridData.Rows;
-            int secondIndex = record.GridData.Columns;
-            double firstValue = record.GridData.MinCorner.Final;
-            double secondValue = record.GridData.MaxCorner.Final;
+            int firstIndex = record.DragData.FirstIndex;
+            int secondIndex = record.DragData.SecondIndex;
+            double firstValue = record.DragData.FirstTime.Final;
+            double secondValue = record.DragData.SecondTime.Final;
             if(SectionList.SelectedIndex != sectionIndex)
             {
                 SectionList.SelectedIndex = sectionIndex;
@@ -471,70 +471,70 @@ namespace newton2 {
             suppressUpdates = false;
             RefreshSections(ref Sections, sectionIndex, PixelScale);
         }
-        private void ApplyAbsoluteValues(ref ElementDescriptor record)
+        private void UndoSingleZoneEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            TimeSlider.Value = record.SetData.Origin.Initial;
+            TimeSlider.Value = record.SingleZoneData.Time.Initial;
             TimeInput.ValueNoEvent = TimeSlider.Value;
-            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.Primary;
-            RollSlider.Value = record.SetData.FirstRange.Before.Value / 0.017453292519943295D;
+            TimeUnitCombo.SelectedIndex = (int)record.SingleZoneData.Modes.Primary;
+            RollSlider.Value = record.SingleZoneData.Roll.Before.Value / 0.017453292519943295D;
             RollInputMini.ValueNoEvent = RollSlider.Value;
-            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.Before.Kind;
-            Sections[record.Id].SingleZone.Roll = record.SetData.FirstRange.Before.Clone();
-            NormalSlider.Value = -record.SetData.SecondRange.Before.Value / -9.80665D;
+            RollUnitCombo.SelectedIndex = (int)record.SingleZoneData.Roll.Before.Kind;
+            Sections[record.Id].SingleZone.Roll = record.SingleZoneData.Roll.Before.Clone();
+            NormalSlider.Value = -record.SingleZoneData.Normal.Before.Value / -9.80665D;
             NormalInputMini.ValueNoEvent = NormalSlider.Value;
-            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.Before.Kind;
-            Sections[record.Id].SingleZone.Normal = record.SetData.SecondRange.Before.Clone();
-            LateralSlider.Value = -record.SetData.ThirdRange.Before.Value / -9.80665D;
+            NormalUnitCombo.SelectedIndex = (int)record.SingleZoneData.Normal.Before.Kind;
+            Sections[record.Id].SingleZone.Normal = record.SingleZoneData.Normal.Before.Clone();
+            LateralSlider.Value = -record.SingleZoneData.Lateral.Before.Value / -9.80665D;
             LateralInputMini.ValueNoEvent = LateralSlider.Value;
-            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.Before.Kind;
-            Sections[record.Id].SingleZone.Lateral = record.SetData.ThirdRange.Before.Clone();
+            LateralUnitCombo.SelectedIndex = (int)record.SingleZoneData.Lateral.Before.Kind;
+            Sections[record.Id].SingleZone.Lateral = record.SingleZoneData.Lateral.Before.Clone();
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyAbsoluteValuesAlt(ref ElementDescriptor record)
+        private void RedoSingleZoneEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            TimeSlider.Value = record.SetData.Origin.Final;
+            TimeSlider.Value = record.SingleZoneData.Time.Final;
             TimeInput.ValueNoEvent = TimeSlider.Value;
-            TimeUnitCombo.SelectedIndex = (int)record.SetData.Links.Secondary;
-            RollSlider.Value = record.SetData.FirstRange.After.Value / 0.017453292519943295D;
+            TimeUnitCombo.SelectedIndex = (int)record.SingleZoneData.Modes.Secondary;
+            RollSlider.Value = record.SingleZoneData.Roll.After.Value / 0.017453292519943295D;
             RollInputMini.ValueNoEvent = RollSlider.Value;
-            RollUnitCombo.SelectedIndex = (int)record.SetData.FirstRange.After.Kind;
-            Sections[record.Id].SingleZone.Roll = record.SetData.FirstRange.After.Clone();
-            NormalSlider.Value = -record.SetData.SecondRange.After.Value / -9.80665D;
+            RollUnitCombo.SelectedIndex = (int)record.SingleZoneData.Roll.After.Kind;
+            Sections[record.Id].SingleZone.Roll = record.SingleZoneData.Roll.After.Clone();
+            NormalSlider.Value = -record.SingleZoneData.Normal.After.Value / -9.80665D;
             NormalInputMini.ValueNoEvent = NormalSlider.Value;
-            NormalUnitCombo.SelectedIndex = (int)record.SetData.SecondRange.After.Kind;
-            Sections[record.Id].SingleZone.Normal = record.SetData.SecondRange.After.Clone();
-            LateralSlider.Value = -record.SetData.ThirdRange.After.Value / -9.80665D;
+            NormalUnitCombo.SelectedIndex = (int)record.SingleZoneData.Normal.After.Kind;
+            Sections[record.Id].SingleZone.Normal = record.SingleZoneData.Normal.After.Clone();
+            LateralSlider.Value = -record.SingleZoneData.Lateral.After.Value / -9.80665D;
             LateralInputMini.ValueNoEvent = LateralSlider.Value;
-            LateralUnitCombo.SelectedIndex = (int)record.SetData.ThirdRange.After.Kind;
-            Sections[record.Id].SingleZone.Lateral = record.SetData.ThirdRange.After.Clone();
+            LateralUnitCombo.SelectedIndex = (int)record.SingleZoneData.Lateral.After.Kind;
+            Sections[record.Id].SingleZone.Lateral = record.SingleZoneData.Lateral.After.Clone();
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyFlagInputs(ref ElementDescriptor record)
+        private void UndoStraightEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            StraightLengthSlider.Value = record.ProbeData.Position.Initial;
-            StraightRollSlider.Value = record.ProbeData.Bounds.Before.Value / 0.017453292519943295D;
-            Sections[record.Id].Straight.Roll = record.ProbeData.Bounds.Before.Clone();
-            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.Before.Kind;
-            StraightLeftInput.Value = record.ProbeData.Velocity.Initial;
+            StraightLengthSlider.Value = record.StraightData.Length.Initial;
+            StraightRollSlider.Value = record.StraightData.Roll.Before.Value / 0.017453292519943295D;
+            Sections[record.Id].Straight.Roll = record.StraightData.Roll.Before.Clone();
+            StraightTypeCombo.SelectedIndex = (int)record.StraightData.Roll.Before.Kind;
+            StraightLeftInput.Value = record.StraightData.Speed.Initial;
             Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
-            if(record.ProbeData.Flags.StartFixed)
+            if(record.StraightData.Fixed.StartFixed)
             {
                 StraightRadioA.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = false;
@@ -544,24 +544,24 @@ namespace newton2 {
                 StraightRadioB.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = true;
             }
-            Sections[record.Id].Straight.IsReady = record.ProbeData.Flags.StartFixed;
+            Sections[record.Id].Straight.IsReady = record.StraightData.Fixed.StartFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyFlagInputsAlt(ref ElementDescriptor record)
+        private void RedoStraightEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
-            StraightLengthSlider.Value = record.ProbeData.Position.Final;
-            StraightRollSlider.Value = record.ProbeData.Bounds.After.Value / 0.017453292519943295D;
-            Sections[record.Id].Straight.Roll = record.ProbeData.Bounds.After.Clone();
-            StraightTypeCombo.SelectedIndex = (int)record.ProbeData.Bounds.After.Kind;
-            StraightLeftInput.Value = record.ProbeData.Velocity.Final;
+            StraightLengthSlider.Value = record.StraightData.Length.Final;
+            StraightRollSlider.Value = record.StraightData.Roll.After.Value / 0.017453292519943295D;
+            Sections[record.Id].Straight.Roll = record.StraightData.Roll.After.Clone();
+            StraightTypeCombo.SelectedIndex = (int)record.StraightData.Roll.After.Kind;
+            StraightLeftInput.Value = record.StraightData.Speed.Final;
             Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
-            if(record.ProbeData.Flags.EndFixed)
+            if(record.StraightData.Fixed.EndFixed)
             {
                 StraightRadioA.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = false;
@@ -571,34 +571,34 @@ namespace newton2 {
                 StraightRadioB.IsChecked = new System.Nullable<bool>(true);
                 StraightLeftInput.IsEnabled = true;
             }
-            Sections[record.Id].Straight.IsReady = record.ProbeData.Flags.EndFixed;
+            Sections[record.Id].Straight.IsReady = record.StraightData.Fixed.EndFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyVectorCommands(ref ElementDescriptor record)
+        private void UndoCurvedEdit(ref ElementDescriptor record)
         {
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
             curveRecording = false;
-            CurveAngleSlider.Value = record.ParamData.Origin.Initial;
-            CurveLeadInSlider.Value = record.ParamData.Extent.Initial;
-            CurveLeadOutSlider.Value = -record.ParamData.Offset.Initial;
-            CurveRadiusSlider.Value = record.ParamData.Scale.Initial;
-            CurveRollSlider.Value = record.ParamData.Nodes.Before.Value / 0.017453292519943295D;
-            CurveDirectionSlider.Value = record.ParamData.Bias.Initial;
+            CurveAngleSlider.Value = record.CurvedData.Angle.Initial;
+            CurveLeadInSlider.Value = record.CurvedData.LeadIn.Initial;
+            CurveLeadOutSlider.Value = -record.CurvedData.LeadOut.Initial;
+            CurveRadiusSlider.Value = record.CurvedData.Radius.Initial;
+            CurveRollSlider.Value = record.CurvedData.Roll.Before.Value / 0.017453292519943295D;
+            CurveDirectionSlider.Value = record.CurvedData.Direction.Initial;
             curveRecording = true;
             suppressUpdates = true;
-            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.Start;
-            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.ParamData.PrimaryPair.Start;
-            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.Start;
-            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.ParamData.SecondaryPair.Start;
-            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.Before.Kind;
-            Sections[record.Id].Curved.Roll = record.ParamData.Nodes.Before.Clone();
-            CurveSpeedMini.Value = record.ParamData.Tolerance.Initial;
+            CurveLeadInTypeCombo.SelectedIndex = (int)record.CurvedData.LeadInTypes.Start;
+            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.CurvedData.LeadInTypes.Start;
+            CurveLeadOutTypeCombo.SelectedIndex = (int)record.CurvedData.LeadOutTypes.Start;
+            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.CurvedData.LeadOutTypes.Start;
+            CurveRollTypeCombo.SelectedIndex = (int)record.CurvedData.Roll.Before.Kind;
+            Sections[record.Id].Curved.Roll = record.CurvedData.Roll.Before.Clone();
+            CurveSpeedMini.Value = record.CurvedData.Speed.Initial;
             Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
-            if(record.ParamData.Options.StartFixed)
+            if(record.CurvedData.Fixed.StartFixed)
             {
                 CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = false;
@@ -608,34 +608,34 @@ namespace newton2 {
                 CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = true;
             }
-            Sections[record.Id].Curved.IsReady = record.ParamData.Options.StartFixed;
+            Sections[record.Id].Curved.IsReady = record.CurvedData.Fixed.StartFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyVectorCommandsAlt(ref ElementDescriptor record)
+        private void RedoCurvedEdit(ref ElementDescriptor record)
         {
             if(SectionList.SelectedIndex != record.Id)
             {
                 SectionList.SelectedIndex = record.Id;
             }
             curveRecording = false;
-            CurveAngleSlider.Value = record.ParamData.Origin.Final;
-            CurveLeadInSlider.Value = record.ParamData.Extent.Final;
-            CurveLeadOutSlider.Value = -record.ParamData.Offset.Final;
-            CurveRadiusSlider.Value = record.ParamData.Scale.Final;
-            CurveRollSlider.Value = record.ParamData.Nodes.After.Value / 0.017453292519943295D;
-            CurveDirectionSlider.Value = record.ParamData.Bias.Final;
+            CurveAngleSlider.Value = record.CurvedData.Angle.Final;
+            CurveLeadInSlider.Value = record.CurvedData.LeadIn.Final;
+            CurveLeadOutSlider.Value = -record.CurvedData.LeadOut.Final;
+            CurveRadiusSlider.Value = record.CurvedData.Radius.Final;
+            CurveRollSlider.Value = record.CurvedData.Roll.After.Value / 0.017453292519943295D;
+            CurveDirectionSlider.Value = record.CurvedData.Direction.Final;
             curveRecording = true;
             suppressUpdates = true;
-            CurveLeadInTypeCombo.SelectedIndex = (int)record.ParamData.PrimaryPair.End;
-            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.ParamData.PrimaryPair.End;
-            CurveLeadOutTypeCombo.SelectedIndex = (int)record.ParamData.SecondaryPair.End;
-            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.ParamData.SecondaryPair.End;
-            CurveRollTypeCombo.SelectedIndex = (int)record.ParamData.Nodes.After.Kind;
-            Sections[record.Id].Curved.Roll = record.ParamData.Nodes.After.Clone();
-            CurveSpeedMini.Value = record.ParamData.Tolerance.Final;
+            CurveLeadInTypeCombo.SelectedIndex = (int)record.CurvedData.LeadInTypes.End;
+            Sections[record.Id].Curved.SecondaryMaterial.Kind = record.CurvedData.LeadInTypes.End;
+            CurveLeadOutTypeCombo.SelectedIndex = (int)record.CurvedData.LeadOutTypes.End;
+            Sections[record.Id].Curved.TertiaryMaterial.Kind = record.CurvedData.LeadOutTypes.End;
+            CurveRollTypeCombo.SelectedIndex = (int)record.CurvedData.Roll.After.Kind;
+            Sections[record.Id].Curved.Roll = record.CurvedData.Roll.After.Clone();
+            CurveSpeedMini.Value = record.CurvedData.Speed.Final;
             Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
-            if(record.ParamData.Options.EndFixed)
+            if(record.CurvedData.Fixed.EndFixed)
             {
                 CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = false;
@@ -645,11 +645,11 @@ namespace newton2 {
                 CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
                 CurveSpeedMini.IsEnabled = true;
             }
-            Sections[record.Id].Curved.IsReady = record.ParamData.Options.EndFixed;
+            Sections[record.Id].Curved.IsReady = record.CurvedData.Fixed.EndFixed;
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void ApplyRecordedEditAlt(ref ElementDescriptor record)
+        private void RedoValueEdit(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             SectionList.SelectedIndex = record.Id;
@@ -746,13 +746,13 @@ namespace newton2 {
             suppressUpdates = false;
             RefreshSections(ref Sections, record.Id, PixelScale);
         }
-        private void SelectRow(ref ElementDescriptor record)
+        private void UndoSectionKind(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             MainTabs.SelectedIndex = record.Id;
             suppressUpdates = false;
         }
-        private void SelectSubRow(ref ElementDescriptor record)
+        private void RedoSectionKind(ref ElementDescriptor record)
         {
             suppressUpdates = true;
             MainTabs.SelectedIndex = record.GroupId;
@@ -763,35 +763,35 @@ namespace newton2 {
             ElementDescriptor record = redoStack.Pop();
             switch(record.Kind)
             {
-                case EditKind.Component:
+                case EditKind.SectionAdded:
                     UndoSectionRemove(ref record);
                     break;
-                case EditKind.Section:
-                    UndoElementInsert(ref record);
+                case EditKind.KeyframeAdded:
+                    UndoKeyframeRemove(ref record);
                     break;
-                case EditKind.ComponentChange:
+                case EditKind.SectionRemoved:
                     UndoSectionAdd(ref record);
                     break;
-                case EditKind.SectionChange:
-                    UndoElementRemove(ref record);
+                case EditKind.KeyframeRemoved:
+                    UndoKeyframeAdd(ref record);
                     break;
-                case EditKind.Parameters:
-                    ApplyVectorCommandsAlt(ref record);
+                case EditKind.Curved:
+                    RedoCurvedEdit(ref record);
                     break;
-                case EditKind.ConnectorSet:
-                    ApplyAbsoluteValuesAlt(ref record);
+                case EditKind.SingleZone:
+                    RedoSingleZoneEdit(ref record);
                     break;
-                case EditKind.Probe:
-                    ApplyFlagInputsAlt(ref record);
+                case EditKind.Straight:
+                    RedoStraightEdit(ref record);
                     break;
-                case EditKind.Refresh:
-                    SelectSubRow(ref record);
+                case EditKind.SectionKind:
+                    RedoSectionKind(ref record);
                     break;
-                case EditKind.Grid:
-                    ApplyPointEditAlt(ref record);
+                case EditKind.KeyframeDrag:
+                    RedoKeyframeDrag(ref record);
                     break;
                 default:
-                    ApplyRecordedEditAlt(ref record);
+                    RedoValueEdit(ref record);
                     break;
             }
             undoStack.Push(record);

@@ -23,7 +23,7 @@ namespace newton2
 			// No record is open when the drag changed nothing, or when recording was switched off
 			// for an animated reset.
 			if (activeUndoRecord == null) return;
-			activeUndoRecord.SetData.ThirdRange.After.Value = -LateralInputMini.Value * -9.80665;
+			activeUndoRecord.SingleZoneData.Lateral.After.Value = -LateralInputMini.Value * -9.80665;
 			RecordChange(activeUndoRecord);
 			activeUndoRecord = null;
 		}
@@ -43,8 +43,8 @@ namespace newton2
 				int section = SectionList.SelectedIndex;
 				double target = Sections[section].FifthPoint().Initial / -9.80665;
 
-				var edit = BuildBodyState(ref Sections, section);
-				edit.ThirdRange.After.Value = -Sections[section].FifthPoint().Initial;
+				var edit = BuildSingleZoneState(ref Sections, section);
+				edit.Lateral.After.Value = -Sections[section].FifthPoint().Initial;
 				RecordChange(new ElementDescriptor(section, edit));
 
 				// FillBehavior.Stop releases the property when the animation ends. The base value
@@ -61,8 +61,8 @@ namespace newton2
 			{
 				recordEdits = false;
 				int section = SectionList.SelectedIndex;
-				var edit = BuildBodyState(ref Sections, section);
-				edit.ThirdRange.After.Value = 0;
+				var edit = BuildSingleZoneState(ref Sections, section);
+				edit.Lateral.After.Value = 0;
 				RecordChange(new ElementDescriptor(section, edit));
 
 				DoubleAnimation animation = new DoubleAnimation(LateralSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -83,8 +83,8 @@ namespace newton2
 			if (suppressUpdates || Sections == null) return;
 
 			int section = SectionList.SelectedIndex;
-			var edit = BuildBodyState(ref Sections, section);
-			edit.ThirdRange.After.Kind = (ItemKind)LateralUnitCombo.SelectedIndex;
+			var edit = BuildSingleZoneState(ref Sections, section);
+			edit.Lateral.After.Kind = (ItemKind)LateralUnitCombo.SelectedIndex;
 			RecordChange(new ElementDescriptor(section, edit));
 			Sections[section].SingleZone.Lateral.Kind = (ItemKind)LateralUnitCombo.SelectedIndex;
 
@@ -103,7 +103,7 @@ namespace newton2
 			double span = Sections[section].SingleZone.Lateral.Scale;
 			// Snapshot is taken before the editor runs, so its Before side holds the unedited
 			// curve.
-			var edit = BuildBodyState(ref Sections, section);
+			var edit = BuildSingleZoneState(ref Sections, section);
 			// The combo is switched to index 8 while handlers are suppressed, so the switch itself
 			// is not recorded as a separate easing change.
 			suppressUpdates = true;
@@ -111,10 +111,10 @@ namespace newton2
 				LateralUnitCombo.SelectedIndex = 8;
 			suppressUpdates = false;
 
-			timewarpTransition.ShowTransition(edit.ThirdRange.Before.Style, CurveKind.Third, center, tension, span, section, -1);
+			timewarpTransition.ShowTransition(edit.Lateral.Before.Style, CurveKind.Third, center, tension, span, section, -1);
 			// The key is read again after ShowTransition, so the After side holds whatever the
 			// editor wrote into it.
-			edit.ThirdRange.After = Sections[section].SingleZone.Lateral.Clone();
+			edit.Lateral.After = Sections[section].SingleZone.Lateral.Clone();
 			RecordChange(new ElementDescriptor(section, edit));
 		}
 
@@ -189,7 +189,7 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = FirstPointList.SelectedIndex;
-			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.KeyframeRemoved, EditKind.First, section, index, Sections[section].MultiZone.FirstTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.FirstTrack.Keyframes.RemoveAt(index);
 			FirstPointList.Items.Refresh();
 			// Selection moves to the previous key. When the first key was removed it stays at
@@ -384,7 +384,7 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = MomentList.SelectedIndex;
-			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.KeyframeRemoved, EditKind.Second, section, index, Sections[section].MultiZone.SecondTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.SecondTrack.Keyframes.RemoveAt(index);
 			MomentList.Items.Refresh();
 			if (index == 0) MomentList.SelectedIndex = 0;
@@ -554,7 +554,7 @@ namespace newton2
 		{
 			int section = SectionList.SelectedIndex;
 			int index = LoadList.SelectedIndex;
-			RecordChange(new ElementDescriptor(EditKind.SectionChange, EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Clone()));
+			RecordChange(new ElementDescriptor(EditKind.KeyframeRemoved, EditKind.Third, section, index, Sections[section].MultiZone.ThirdTrack.Keyframes[index].Clone()));
 			Sections[section].MultiZone.ThirdTrack.Keyframes.RemoveAt(index);
 			LoadList.Items.Refresh();
 			if (index == 0) LoadList.SelectedIndex = 0;

@@ -188,7 +188,7 @@ namespace newton2
             // of both points, and the final values stay NaN until EndPointDrag fills them in.
             if (activeUndoRecord == null)
             {
-                GridSpec piece = new GridSpec(item_index, closest,
+                KeyframeDrag piece = new KeyframeDrag(item_index, closest,
                     Sections[b_index].MultiZone.FirstTrack.Keyframes[item_index].Time, double.NaN,
                     Sections[b_index].MultiZone.FirstTrack.Keyframes[closest].Time, double.NaN);
                 activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.First);
@@ -254,25 +254,23 @@ namespace newton2
                 Mouse.Capture(null);
             }
             if (activeUndoRecord == null) return;
-            // Rows and Columns hold the two point indices captured when the drag started. They are
-            // not grid dimensions here.
             int t = activeUndoRecord.Id;
-            int i = activeUndoRecord.GridData.Rows;
-            int i2 = activeUndoRecord.GridData.Columns;
+            int i = activeUndoRecord.DragData.FirstIndex;
+            int i2 = activeUndoRecord.DragData.SecondIndex;
 
             switch (activeUndoRecord.SecondaryKind)
             {
                 case EditKind.First:
-                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i].Time;
-                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i2].Time;
+                    activeUndoRecord.DragData.FirstTime.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i].Time;
+                    activeUndoRecord.DragData.SecondTime.Final = Sections[t].MultiZone.FirstTrack.Keyframes[i2].Time;
                     break;
                 case EditKind.Second:
-                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i].Time;
-                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i2].Time;
+                    activeUndoRecord.DragData.FirstTime.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i].Time;
+                    activeUndoRecord.DragData.SecondTime.Final = Sections[t].MultiZone.SecondTrack.Keyframes[i2].Time;
                     break;
                 case EditKind.Third:
-                    activeUndoRecord.GridData.MinCorner.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i].Time;
-                    activeUndoRecord.GridData.MaxCorner.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i2].Time;
+                    activeUndoRecord.DragData.FirstTime.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i].Time;
+                    activeUndoRecord.DragData.SecondTime.Final = Sections[t].MultiZone.ThirdTrack.Keyframes[i2].Time;
                     break;
             }
             // One undo entry holds the whole drag, with before and after values for both points.
@@ -321,7 +319,7 @@ namespace newton2
 
             if (activeUndoRecord == null)
             {
-                GridSpec piece = new GridSpec(item_index, closest,
+                KeyframeDrag piece = new KeyframeDrag(item_index, closest,
                     Sections[b_index].MultiZone.SecondTrack.Keyframes[item_index].Time, double.NaN,
                     Sections[b_index].MultiZone.SecondTrack.Keyframes[closest].Time, double.NaN);
                 activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.Second);
@@ -385,7 +383,7 @@ namespace newton2
             if (length_constraint) return;
             if (activeUndoRecord == null)
             {
-                GridSpec piece = new GridSpec(item_index, closest,
+                KeyframeDrag piece = new KeyframeDrag(item_index, closest,
                     Sections[b_index].MultiZone.ThirdTrack.Keyframes[item_index].Time, double.NaN,
                     Sections[b_index].MultiZone.ThirdTrack.Keyframes[closest].Time, double.NaN);
                 activeUndoRecord = new ElementDescriptor(b_index, piece, EditKind.Third);
@@ -422,7 +420,7 @@ namespace newton2
             // The undo record opens on the first slider change of a drag. It is not opened during
             // loads or animated resets, where recordEdits is false.
             if (activeUndoRecord == null && !suppressUpdates && recordEdits)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildStraightState(ref Sections, b_index));
 
             // The ratio is the length divided by ly. For example, a length of 25 with ly 50 gives
             // 0.5.
@@ -440,7 +438,7 @@ namespace newton2
             if (activeUndoRecord == null) return;
             // The final length is written into the record when the mouse is released, so the
             // record holds both the start and end values.
-            activeUndoRecord.ProbeData.Position.Final = StraightLengthInput.Value;
+            activeUndoRecord.StraightData.Length.Final = StraightLengthInput.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -454,8 +452,8 @@ namespace newton2
             // step would open a drag undo record.
             recordEdits = false;
             int b_index = SectionList.SelectedIndex;
-            SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-            piece_change.Position.Final = 25.0;
+            StraightState piece_change = BuildStraightState(ref Sections, b_index);
+            piece_change.Length.Final = 25.0;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
             // create animation for slider
@@ -472,7 +470,7 @@ namespace newton2
         {
             int b_index = SectionList.SelectedIndex;
             // The undo state is taken before the new length is applied, so it holds the old value.
-            SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
+            StraightState piece_change = BuildStraightState(ref Sections, b_index);
             RecordChange(new ElementDescriptor(b_index, piece_change));
             // Setting the slider from code would otherwise run the slider handler and redraw a
             // second time.
@@ -492,7 +490,7 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (b_index < 0) return;
             if (activeUndoRecord == null && !suppressUpdates && recordEdits)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildStraightState(ref Sections, b_index));
 
             Sections[b_index].Straight.Roll.Value = StraightRollSlider.Value * (Math.PI / 180.0);
             StraightRollInput.ValueNoEvent = StraightRollSlider.Value;
@@ -504,7 +502,7 @@ namespace newton2
         private void EndStraightRollDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ProbeData.Bounds.After = Sections[activeUndoRecord.Id].Straight.Roll.Clone();
+            activeUndoRecord.StraightData.Roll.After = Sections[activeUndoRecord.Id].Straight.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -520,10 +518,10 @@ namespace newton2
                 // and is turned into negated degrees, so 0.5236 rad becomes -30°.
                 double turn = -(Sections[b_index].ThirdPoint().Initial / (Math.PI / 180.0));
 
-                SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-                piece_change.Bounds.After = Sections[b_index].Straight.Roll.Clone();
+                StraightState piece_change = BuildStraightState(ref Sections, b_index);
+                piece_change.Roll.After = Sections[b_index].Straight.Roll.Clone();
                 // The undo target is stored in radians, while the slider works in degrees.
-                piece_change.Bounds.After.Value = -Sections[b_index].ThirdPoint().Initial;
+                piece_change.Roll.After.Value = -Sections[b_index].ThirdPoint().Initial;
                 RecordChange(new ElementDescriptor(b_index, piece_change));
 
                 DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, turn, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -542,9 +540,9 @@ namespace newton2
                 recordEdits = false;
 
                 int b_index = SectionList.SelectedIndex;
-                SampleRecord piece_change = BuildSecondaryState(ref Sections, b_index);
-                piece_change.Bounds.After = Sections[b_index].Straight.Roll.Clone();
-                piece_change.Bounds.After.Value = 0.0;
+                StraightState piece_change = BuildStraightState(ref Sections, b_index);
+                piece_change.Roll.After = Sections[b_index].Straight.Roll.Clone();
+                piece_change.Roll.After.Value = 0.0;
                 RecordChange(new ElementDescriptor(b_index, piece_change));
 
                 DoubleAnimation animation = new DoubleAnimation(StraightRollSlider.Value, 0.0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -561,7 +559,7 @@ namespace newton2
             double deg2rad = StraightRollInput.Value * (Math.PI / 180.0);
             // The state is captured before the roll changes. Its cd is then overwritten with the
             // new roll below, so one entry holds the old state and the new value.
-            SampleRecord roll = BuildSecondaryState(ref Sections, b_index);
+            StraightState roll = BuildStraightState(ref Sections, b_index);
 
             suppressUpdates = true;
             StraightRollSlider.Value = StraightRollInput.Value;
@@ -570,7 +568,7 @@ namespace newton2
             Sections[b_index].Straight.Roll.Value = deg2rad;
 
             // cd is read only after op has been updated, so it carries the new roll.
-            roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
+            roll.Roll.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, roll));
 
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -585,10 +583,10 @@ namespace newton2
 
             // The state is captured before the new type is applied. Its cd is then replaced with
             // the updated roll below.
-            SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
+            StraightState cur_roll = BuildStraightState(ref Sections, b_index);
 
             Sections[b_index].Straight.Roll.Kind = (ItemKind)StraightTypeCombo.SelectedIndex;
-            cur_roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
+            cur_roll.Roll.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, cur_roll));
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -597,11 +595,11 @@ namespace newton2
         {
             int b_index = SectionList.SelectedIndex;
 
-            SampleRecord cur_roll = BuildSecondaryState(ref Sections, b_index);
+            StraightState cur_roll = BuildStraightState(ref Sections, b_index);
 
-            double start_roll = cur_roll.Bounds.Before.Shift;
-            double end_roll = cur_roll.Bounds.Before.Skew;
-            double speed = cur_roll.Bounds.Before.Scale;
+            double start_roll = cur_roll.Roll.Before.Shift;
+            double end_roll = cur_roll.Roll.Before.Skew;
+            double speed = cur_roll.Roll.Before.Scale;
 
             suppressUpdates = true;
             // Index 8 is chosen quietly so that OnStraightTypeChanged does not record a separate
@@ -609,10 +607,10 @@ namespace newton2
             if (StraightTypeCombo.SelectedIndex != 8) StraightTypeCombo.SelectedIndex = 8;
             suppressUpdates = false;
             // The transition is given the roll values captured before the type changed.
-            timewarpTransition.ShowTransition(cur_roll.Bounds.Before.Style, CurveKind.First, start_roll, end_roll, speed, b_index, -1);
+            timewarpTransition.ShowTransition(cur_roll.Roll.Before.Style, CurveKind.First, start_roll, end_roll, speed, b_index, -1);
 
             // store for undo/redo
-            cur_roll.Bounds.After = Sections[b_index].Straight.Roll.Clone();
+            cur_roll.Roll.After = Sections[b_index].Straight.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, cur_roll));
         }
         #endregion
@@ -626,7 +624,7 @@ namespace newton2
         {
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates) return;
-            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildStraightState(ref Sections, b_index)));
             Sections[b_index].Straight.IsReady = true;
             // While locked, the speed input is disabled and its value is not written to the
             // section.
@@ -638,7 +636,7 @@ namespace newton2
         {
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates) return;
-            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildStraightState(ref Sections, b_index)));
             Sections[b_index].Straight.Scale.Final = StraightLeftInput.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -650,7 +648,7 @@ namespace newton2
             // were not applied while it was locked.
             if (b_index < 0 || suppressUpdates) return;
 
-            RecordChange(new ElementDescriptor(b_index, BuildSecondaryState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildStraightState(ref Sections, b_index)));
             StraightLeftInput.IsEnabled = true;
             Sections[b_index].Straight.Scale.Final = StraightLeftInput.Value;
             Sections[b_index].Straight.IsReady = false;
@@ -685,7 +683,7 @@ namespace newton2
             // curveRecording controls both the undo record and the redraw. Changes made while it
             // is off still reach the section.
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             // The section takes radians, while the slider shows degrees.
             Sections[b_index].Curved.TotalAngle(curveAngle * (Math.PI / 180.0));
@@ -700,7 +698,7 @@ namespace newton2
             // the value does not change, no record opens and nothing is recorded.
             CurveAngleSlider.Value = CurveAngleNumeric.Value;
             if (activeUndoRecord == null) return;
-            PushVectorInputs(ref activeUndoRecord);
+            StoreNewCurveAngles(ref activeUndoRecord);
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -708,7 +706,7 @@ namespace newton2
         private void EndCurveAngleDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Origin.Final = CurveAngleSlider.Value;
+            activeUndoRecord.CurvedData.Angle.Final = CurveAngleSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -722,12 +720,12 @@ namespace newton2
 
             int b_index = SectionList.SelectedIndex;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
             // The undo entry is built before the slider moves, so it holds the old state.
-            // PushVectorInputs then adds the values after the change.
+            // StoreNewCurveAngles then adds the values after the change.
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
             AnimateSliderTo(sender as Slider, _default);
-            PushVectorInputs(ref piece_change_undo);
+            StoreNewCurveAngles(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
         #endregion
@@ -753,7 +751,7 @@ namespace newton2
             if (suppressUpdates) return;
 
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             Sections[b_index].Curved.StartAngle(leadIn * (Math.PI / 180.0));
 
@@ -766,7 +764,7 @@ namespace newton2
             CurveLeadInSlider.Value = CurveLeadInNumeric.Value;
 
             if (activeUndoRecord == null) return;
-            PushVectorInputs(ref activeUndoRecord);
+            StoreNewCurveAngles(ref activeUndoRecord);
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -784,17 +782,17 @@ namespace newton2
 
             int b_index = SectionList.SelectedIndex;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
             AnimateSliderTo(sender as Slider, _default);
-            PushVectorInputs(ref piece_change_undo);
+            StoreNewCurveAngles(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
 
         private void EndCurveLeadInDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            PushVectorInputs(ref activeUndoRecord);
+            StoreNewCurveAngles(ref activeUndoRecord);
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -804,10 +802,10 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (b_index < 0 || suppressUpdates) return;
 
-            SimulationParams p = BuildFullState(ref Sections, b_index);
+            CurvedState p = BuildCurvedState(ref Sections, b_index);
             // The new lead-in type is written into the captured state before recording, so the
             // entry holds the new type.
-            p.PrimaryPair.End = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
+            p.LeadInTypes.End = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
             RecordChange(new ElementDescriptor(b_index, p));
             Sections[b_index].Curved.SecondaryMaterial.Kind = (ItemKind)CurveLeadInTypeCombo.SelectedIndex;
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -835,7 +833,7 @@ namespace newton2
             if (suppressUpdates) return;
 
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             Sections[b_index].Curved.EndAngle(leadOut * (Math.PI / 180.0));
 
@@ -849,7 +847,7 @@ namespace newton2
             CurveLeadOutSlider.Value = -CurveLeadOutNumeric.Value;
 
             if (activeUndoRecord == null) return;
-            PushVectorInputs(ref activeUndoRecord);
+            StoreNewCurveAngles(ref activeUndoRecord);
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -867,17 +865,17 @@ namespace newton2
 
             int b_index = SectionList.SelectedIndex;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
             ElementDescriptor piece_change_undo = new ElementDescriptor(b_index, piece_change);
             AnimateSliderTo(sender as Slider, _default);
-            PushVectorInputs(ref piece_change_undo);
+            StoreNewCurveAngles(ref piece_change_undo);
             RecordChange(piece_change_undo);
         }
 
         private void EndCurveLeadOutDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            PushVectorInputs(ref activeUndoRecord);
+            StoreNewCurveAngles(ref activeUndoRecord);
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -887,10 +885,10 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (b_index < 0 || suppressUpdates) return;
 
-            SimulationParams p = BuildFullState(ref Sections, b_index);
+            CurvedState p = BuildCurvedState(ref Sections, b_index);
             // The new lead-out type is written into the captured state before recording, so the
             // entry holds the new type.
-            p.SecondaryPair.End = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
+            p.LeadOutTypes.End = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
             RecordChange(new ElementDescriptor(b_index, p));
             Sections[b_index].Curved.TertiaryMaterial.Kind = (ItemKind)CurveLeadOutTypeCombo.SelectedIndex;
             RefreshSections(ref Sections, b_index, PixelScale);
@@ -904,7 +902,7 @@ namespace newton2
             CurveDirectionNumeric.ValueNoEvent = CurveDirectionSlider.Value;
             if (suppressUpdates) return;
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             // Direction is stored negated and in radians. For example, a slider value of 90 is
             // stored as -π/2.
@@ -918,7 +916,7 @@ namespace newton2
         {
             CurveDirectionSlider.Value = CurveDirectionNumeric.Value;
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Bias.Final = CurveDirectionNumeric.Value;
+            activeUndoRecord.CurvedData.Direction.Final = CurveDirectionNumeric.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -932,10 +930,10 @@ namespace newton2
 
             int b_index = SectionList.SelectedIndex;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
             // The captured state gets the target direction so the entry holds the after value. The
             // slider then animates to it.
-            piece_change.Bias.Final = _default;
+            piece_change.Direction.Final = _default;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
             AnimateSliderTo(sender as Slider, _default);
@@ -944,7 +942,7 @@ namespace newton2
         private void EndCurveDirectionDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Bias.Final = CurveDirectionSlider.Value;
+            activeUndoRecord.CurvedData.Direction.Final = CurveDirectionSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -958,7 +956,7 @@ namespace newton2
             CurveRadiusNumeric.ValueNoEvent = CurveRadiusSlider.Value;
             if (suppressUpdates) return;
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             Sections[b_index].Curved.Resolution(CurveRadiusSlider.Value);
 
@@ -970,7 +968,7 @@ namespace newton2
         {
             CurveRadiusSlider.Value = CurveRadiusNumeric.Value;
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Scale.Final = CurveRadiusNumeric.Value;
+            activeUndoRecord.CurvedData.Radius.Final = CurveRadiusNumeric.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -985,9 +983,9 @@ namespace newton2
 
             int b_index = SectionList.SelectedIndex;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
             // The captured state gets the target radius so the entry holds the after value.
-            piece_change.Scale.Final = _default;
+            piece_change.Radius.Final = _default;
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
             AnimateSliderTo(sender as Slider, _default);
@@ -996,7 +994,7 @@ namespace newton2
         private void EndCurveRadiusDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Scale.Final = CurveRadiusSlider.Value;
+            activeUndoRecord.CurvedData.Radius.Final = CurveRadiusSlider.Value;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1009,7 +1007,7 @@ namespace newton2
             CurveRollMini.ValueNoEvent = CurveRollSlider.Value;
             if (suppressUpdates) return;
             if (activeUndoRecord == null && recordEdits && curveRecording)
-                activeUndoRecord = new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index));
+                activeUndoRecord = new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index));
 
             // Roll is stored in radians, while the slider and number box show degrees.
             Sections[b_index].Curved.Roll.Value = CurveRollSlider.Value * (Math.PI / 180.0);
@@ -1024,7 +1022,7 @@ namespace newton2
             CurveRollSlider.Value = CurveRollMini.Value;
             if (activeUndoRecord == null) return;
             // cd is read after the slider change has updated hl, so the record holds the new roll.
-            activeUndoRecord.ParamData.Nodes.After = Sections[b_index].Curved.Roll.Clone();
+            activeUndoRecord.CurvedData.Roll.After = Sections[b_index].Curved.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1042,10 +1040,10 @@ namespace newton2
             // nothing to change
             if (CurveRollSlider.Value == _default) return;
 
-            SimulationParams piece_change = BuildFullState(ref Sections, b_index);
-            piece_change.Nodes.After = Sections[b_index].Curved.Roll.Clone();
+            CurvedState piece_change = BuildCurvedState(ref Sections, b_index);
+            piece_change.Roll.After = Sections[b_index].Curved.Roll.Clone();
             // The slider target is in degrees and is turned back to radians for the undo state.
-            piece_change.Nodes.After.Value = _default * (Math.PI / 180.0);
+            piece_change.Roll.After.Value = _default * (Math.PI / 180.0);
             RecordChange(new ElementDescriptor(b_index, piece_change));
 
             AnimateSliderTo(sender as Slider, _default);
@@ -1054,7 +1052,7 @@ namespace newton2
         private void EndCurveRollDrag(object sender, MouseButtonEventArgs e)
         {
             if (activeUndoRecord == null) return;
-            activeUndoRecord.ParamData.Nodes.After = Sections[SectionList.SelectedIndex].Curved.Roll.Clone();
+            activeUndoRecord.CurvedData.Roll.After = Sections[SectionList.SelectedIndex].Curved.Roll.Clone();
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1066,9 +1064,9 @@ namespace newton2
 
             // The state is captured before the type changes. Its cd is then replaced with the
             // updated roll below.
-            SimulationParams p = BuildFullState(ref Sections, b_index);
+            CurvedState p = BuildCurvedState(ref Sections, b_index);
             Sections[b_index].Curved.Roll.Kind = (ItemKind)CurveRollTypeCombo.SelectedIndex;
-            p.Nodes.After = Sections[b_index].Curved.Roll.Clone();
+            p.Roll.After = Sections[b_index].Curved.Roll.Clone();
             RecordChange(new ElementDescriptor(b_index, p));
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -1083,7 +1081,7 @@ namespace newton2
             CurveSpeedMini.IsEnabled = false;
             if (suppressUpdates) return;
             // The undo state is recorded before the lock flag changes.
-            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index)));
             Sections[b_index].Curved.IsReady = true;
             RefreshSections(ref Sections, b_index, PixelScale);
         }
@@ -1093,7 +1091,7 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates || b_index < 0) return;
 
-            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index)));
             CurveSpeedMini.IsEnabled = true;
             Sections[b_index].Curved.IsReady = false;
             // When the speed is unlocked, the shown value is written back, because the section was
@@ -1107,7 +1105,7 @@ namespace newton2
             int b_index = SectionList.SelectedIndex;
             if (suppressUpdates || b_index < 0) return;
 
-            RecordChange(new ElementDescriptor(b_index, BuildFullState(ref Sections, b_index)));
+            RecordChange(new ElementDescriptor(b_index, BuildCurvedState(ref Sections, b_index)));
             Sections[b_index].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             RefreshSections(ref Sections, b_index, PixelScale);
         }

@@ -646,7 +646,7 @@ namespace newton2
             int container = SectionList.SelectedIndex;
             // The removed section is cloned into the undo record before removal, since afterwards
             // it is no longer in the list.
-            RecordChange(new ElementDescriptor(EditKind.ComponentChange, container, -1, Sections[container].Clone()));
+            RecordChange(new ElementDescriptor(EditKind.SectionRemoved, container, -1, Sections[container].Clone()));
             RemoveSectionAt(container);
         }
 
@@ -792,7 +792,7 @@ namespace newton2
             // Kind changes made while updates are suppressed, such as those from undo, are not
             // recorded again.
             if (!suppressUpdates)
-                RecordChange(new ElementDescriptor(EditKind.Refresh, oldType, ndType));
+                RecordChange(new ElementDescriptor(EditKind.SectionKind, oldType, ndType));
 
             switch(ndType)
             {
@@ -908,8 +908,8 @@ namespace newton2
 
             // The body state is captured before the new value is applied, so its Before side holds
             // the old values.
-            ConnectorSet state = BuildBodyState(ref Sections, index);
-            state.FirstRange.After.Value = value;
+            SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+            state.Roll.After.Value = value;
             suppressUpdates = true;
             RollSlider.Value = RollInputMini.Value;
             suppressUpdates = false;
@@ -927,7 +927,7 @@ namespace newton2
 
             int index = SectionList.SelectedIndex;
             if (activeUndoRecord == null && recordEdits)
-                activeUndoRecord = new ElementDescriptor(index, BuildBodyState(ref Sections, index));
+                activeUndoRecord = new ElementDescriptor(index, BuildSingleZoneState(ref Sections, index));
 
             RollInputMini.ValueNoEvent = RollSlider.Value;
             Sections[index].SingleZone.Roll.Value = RollInputMini.Value * 0.017453292519943295;
@@ -940,7 +940,7 @@ namespace newton2
             if (activeUndoRecord == null)
                 return;
 
-            activeUndoRecord.SetData.FirstRange.After.Value = RollInputMini.Value * 0.017453292519943295;
+            activeUndoRecord.SingleZoneData.Roll.After.Value = RollInputMini.Value * 0.017453292519943295;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -956,8 +956,8 @@ namespace newton2
                     recordEdits = false;
 
                     int index = SectionList.SelectedIndex;
-                    ConnectorSet state = BuildBodyState(ref Sections, index);
-                    state.FirstRange.After.Value = 0;
+                    SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+                    state.Roll.After.Value = 0;
                     RecordChange(new ElementDescriptor(index, state));
 
                     DoubleAnimation g1 = new DoubleAnimation(RollSlider.Value, 0, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -976,8 +976,8 @@ namespace newton2
                 // record stores the same value in radians.
                 double to = -(Sections[index].ThirdPoint().Initial / 0.017453292519943295);
 
-                ConnectorSet state = BuildBodyState(ref Sections, index);
-                state.FirstRange.After.Value = -Sections[index].ThirdPoint().Initial;
+                SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+                state.Roll.After.Value = -Sections[index].ThirdPoint().Initial;
                 RecordChange(new ElementDescriptor(index, state));
 
                 DoubleAnimation g1 = new DoubleAnimation(RollSlider.Value, to, TimeSpan.FromMilliseconds(250), FillBehavior.Stop);
@@ -1008,7 +1008,7 @@ namespace newton2
             double maximum = Sections[oindex].SingleZone.Roll.Skew;
             double neutral = Sections[oindex].SingleZone.Roll.Scale;
 
-            ConnectorSet state = BuildBodyState(ref Sections, oindex);
+            SingleZoneState state = BuildSingleZoneState(ref Sections, oindex);
             suppressUpdates = true;
             // The unit combo is switched to index 8 without recording, since the curve edit below
             // is recorded as one step.
@@ -1016,10 +1016,10 @@ namespace newton2
                 RollUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(state.FirstRange.Before.Style, CurveKind.First, minimum, maximum, neutral, oindex, -1);
+            timewarpTransition.ShowTransition(state.Roll.Before.Style, CurveKind.First, minimum, maximum, neutral, oindex, -1);
             // The After side is copied once the curve editor has closed, so it holds the edited
             // roll.
-            state.FirstRange.After = Sections[oindex].SingleZone.Roll.Clone();
+            state.Roll.After = Sections[oindex].SingleZone.Roll.Clone();
             RecordChange(new ElementDescriptor(oindex, state));
         }
 
@@ -1033,8 +1033,8 @@ namespace newton2
             // The input in g is converted back to m/s²; 2 g stores 19.6133.
             double value = -NormalInputMini.Value * -9.80665;
 
-            ConnectorSet state = BuildBodyState(ref Sections, index);
-            state.SecondRange.After.Value = value;
+            SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+            state.Normal.After.Value = value;
             suppressUpdates = true;
             NormalSlider.Value = NormalInputMini.Value;
             suppressUpdates = false;
@@ -1052,7 +1052,7 @@ namespace newton2
 
             int index = SectionList.SelectedIndex;
             if (activeUndoRecord == null && recordEdits)
-                activeUndoRecord = new ElementDescriptor(index, BuildBodyState(ref Sections, index));
+                activeUndoRecord = new ElementDescriptor(index, BuildSingleZoneState(ref Sections, index));
 
             NormalInputMini.ValueNoEvent = NormalSlider.Value;
             Sections[index].SingleZone.Normal.Value = -NormalInputMini.Value * -9.80665;
@@ -1065,7 +1065,7 @@ namespace newton2
             if (activeUndoRecord == null)
                 return;
 
-            activeUndoRecord.SetData.SecondRange.After.Value = -NormalInputMini.Value * -9.80665;
+            activeUndoRecord.SingleZoneData.Normal.After.Value = -NormalInputMini.Value * -9.80665;
             RecordChange(activeUndoRecord);
             activeUndoRecord = null;
         }
@@ -1081,8 +1081,8 @@ namespace newton2
                     recordEdits = false;
 
                     int index = SectionList.SelectedIndex;
-                    ConnectorSet state = BuildBodyState(ref Sections, index);
-                    state.SecondRange.After.Value = 0;
+                    SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+                    state.Normal.After.Value = 0;
                     RecordChange(new ElementDescriptor(index, state));
 
                     DoubleAnimation g1 = new DoubleAnimation(NormalSlider.Value, 0,
@@ -1103,8 +1103,8 @@ namespace newton2
                 double to = 1 + (Sections[index].FourthPoint().Initial / -9.80665);
 
                 double value = -Sections[index].FourthPoint().Initial - -9.80665;
-                ConnectorSet state = BuildBodyState(ref Sections, index);
-                state.SecondRange.After.Value = value;
+                SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+                state.Normal.After.Value = value;
                 RecordChange(new ElementDescriptor(index, state));
 
                 DoubleAnimation g1 = new DoubleAnimation(NormalSlider.Value, to,
@@ -1122,8 +1122,8 @@ namespace newton2
                 return;
 
             int index = SectionList.SelectedIndex;
-            ConnectorSet state = BuildBodyState(ref Sections, index);
-            state.SecondRange.After.Kind = (ItemKind)NormalUnitCombo.SelectedIndex;
+            SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+            state.Normal.After.Kind = (ItemKind)NormalUnitCombo.SelectedIndex;
             RecordChange(new ElementDescriptor(index, state));
 
             Sections[index].SingleZone.Normal.Kind = (ItemKind)NormalUnitCombo.SelectedIndex;
@@ -1137,14 +1137,14 @@ namespace newton2
             double maximum = Sections[oindex].SingleZone.Normal.Skew;
             double neutral = Sections[oindex].SingleZone.Normal.Scale;
 
-            ConnectorSet state = BuildBodyState(ref Sections, oindex);
+            SingleZoneState state = BuildSingleZoneState(ref Sections, oindex);
             suppressUpdates = true;
             if (NormalUnitCombo.SelectedIndex != 8)
                 NormalUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(state.SecondRange.Before.Style, CurveKind.Second, minimum, maximum, neutral, oindex, -1);
-            state.SecondRange.After = Sections[oindex].SingleZone.Normal.Clone();
+            timewarpTransition.ShowTransition(state.Normal.Before.Style, CurveKind.Second, minimum, maximum, neutral, oindex, -1);
+            state.Normal.After = Sections[oindex].SingleZone.Normal.Clone();
             RecordChange(new ElementDescriptor(oindex, state));
         }
 
@@ -1158,8 +1158,8 @@ namespace newton2
 
             // Lateral g converts to m/s² the same way as vertical.
             double value = -LateralInputMini.Value * -9.80665;
-            ConnectorSet state = BuildBodyState(ref Sections, index);
-            state.ThirdRange.After.Value = value;
+            SingleZoneState state = BuildSingleZoneState(ref Sections, index);
+            state.Lateral.After.Value = value;
             suppressUpdates = true;
             LateralSlider.Value = LateralInputMini.Value;
             suppressUpdates = false;
@@ -1176,7 +1176,7 @@ namespace newton2
 
             int index = SectionList.SelectedIndex;
             if (activeUndoRecord == null && recordEdits)
-                activeUndoRecord = new ElementDescriptor(index, BuildBodyState(ref Sections, index));
+                activeUndoRecord = new ElementDescriptor(index, BuildSingleZoneState(ref Sections, index));
 
             LateralInputMini.ValueNoEvent = LateralSlider.Value;
             Sections[index].SingleZone.Lateral.Value = -LateralInputMini.Value * -9.80665;

@@ -436,11 +436,11 @@ namespace newton2
         private void OpenTimewarpTransition(object sender, MouseButtonEventArgs e)
         {
             var selIndex = SectionList.SelectedIndex;
-            SimulationParams sel = BuildFullState(ref Sections, selIndex);
+            CurvedState sel = BuildCurvedState(ref Sections, selIndex);
 
-            double startValue = sel.Nodes.Before.Shift;
-            double endValue = sel.Nodes.Before.Skew;
-            double length = sel.Nodes.Before.Scale;
+            double startValue = sel.Roll.Before.Shift;
+            double endValue = sel.Roll.Before.Skew;
+            double length = sel.Roll.Before.Scale;
 
             // The flag is raised while the combo box is changed from code, so the selection change
             // is not handled as a user edit.
@@ -453,11 +453,11 @@ namespace newton2
 
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(sel.Nodes.Before.Style, CurveKind.First, startValue, endValue, length, selIndex, -1);
+            timewarpTransition.ShowTransition(sel.Roll.Before.Style, CurveKind.First, startValue, endValue, length, selIndex, -1);
 
             // The period is copied from the section's motion into the state, and then the edit is
             // recorded for undo.
-            sel.Nodes.After = Sections[selIndex].Curved.Roll.Clone();
+            sel.Roll.After = Sections[selIndex].Curved.Roll.Clone();
 
             RecordChange(new ElementDescriptor(selIndex, sel));
         }

@@ -436,35 +436,35 @@ public sealed partial class Window1 : Window {
     // record; the button is disabled when the last record is taken.
     ElementDescriptor record = undoStack.Pop();
     switch (record.Kind) {
-    case EditKind.Component:
+    case EditKind.SectionAdded:
       UndoSectionAdd(ref record);
       break;
-    case EditKind.Section:
-      UndoElementRemove(ref record);
+    case EditKind.KeyframeAdded:
+      UndoKeyframeAdd(ref record);
       break;
-    case EditKind.ComponentChange:
+    case EditKind.SectionRemoved:
       UndoSectionRemove(ref record);
       break;
-    case EditKind.SectionChange:
-      UndoElementInsert(ref record);
+    case EditKind.KeyframeRemoved:
+      UndoKeyframeRemove(ref record);
       break;
-    case EditKind.Parameters:
-      ApplyVectorCommands(ref record);
+    case EditKind.Curved:
+      UndoCurvedEdit(ref record);
       break;
-    case EditKind.ConnectorSet:
-      ApplyAbsoluteValues(ref record);
+    case EditKind.SingleZone:
+      UndoSingleZoneEdit(ref record);
       break;
-    case EditKind.Probe:
-      ApplyFlagInputs(ref record);
+    case EditKind.Straight:
+      UndoStraightEdit(ref record);
       break;
-    case EditKind.Refresh:
-      SelectRow(ref record);
+    case EditKind.SectionKind:
+      UndoSectionKind(ref record);
       break;
-    case EditKind.Grid:
-      ApplyPointEdit(ref record);
+    case EditKind.KeyframeDrag:
+      UndoKeyframeDrag(ref record);
       break;
     default:
-      ApplyRecordedEdit(ref record);
+      UndoValueEdit(ref record);
       break;
     }
     // The record is pushed to the redo stack only after it has been applied, so a failing apply
@@ -517,7 +517,7 @@ public sealed partial class Window1 : Window {
   /// Undoing a keyframe insert removes it by its recorded position, then selects the keyframe
   /// before it, or the first when the removed one was at position 0.
   /// </summary>
-  private void UndoElementRemove(ref ElementDescriptor record) {
+  private void UndoKeyframeAdd(ref ElementDescriptor record) {
     switch (record.SecondaryKind) {
     case EditKind.First:
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.RemoveAt(record.GroupId);
@@ -546,7 +546,7 @@ public sealed partial class Window1 : Window {
   /// is re-enabled only when the matching lock or auto box is unchecked, so a checked box keeps it
   /// disabled.
   /// </summary>
-  private void UndoElementInsert(ref ElementDescriptor record) {
+  private void UndoKeyframeRemove(ref ElementDescriptor record) {
     switch (record.SecondaryKind) {
     case EditKind.First:
       Sections[record.Id].MultiZone.FirstTrack.Keyframes.Insert(record.GroupId, record.Section);
