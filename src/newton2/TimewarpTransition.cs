@@ -191,7 +191,7 @@ namespace newton2
 			{
 				double num = (double)i / 59.0;
 				double num2 = this.FindT(num, c);
-				double num3 = this.FindTJSON(num2, t);
+				double num3 = this.FindTFullWave(num2, t);
 				array[i].X = num;
 				// 6u⁵ - 15u⁴ + 10u³ runs from 0 at u = 0 to 1 at u = 1, with flat ends.
 				array[i].Y = num3 * num3 * num3 * (num3 * (6.0 * num3 - 15.0) + 10.0);
@@ -206,7 +206,7 @@ namespace newton2
 			{
 				double num = (double)i / 59.0;
 				double num2 = this.FindT(num, c);
-				double num3 = this.FindTJSON(num2, t);
+				double num3 = this.FindTFullWave(num2, t);
 				array[i].X = num;
 				// Equals 64·u³(1-u)³. It is zero at both ends and peaks at exactly 1 at u = 0.5.
 				array[i].Y = 64.0 * num3 * num3 * (1.0 - 2.0 * num3 + num3 * num3) * (num3 - num3 * num3);
@@ -221,7 +221,7 @@ namespace newton2
 			{
 				double num = (double)i / 59.0;
 				double num2 = this.FindT(num, c);
-				double num3 = this.FindTJSON(num2, t);
+				double num3 = this.FindTFullWave(num2, t);
 				// 0.5 - 0.5·cos(2πu): zero at both ends and 1 at u = 0.5. The next line reshapes
 				// it with a cubic that keeps 0→0 and 1→1.
 				double num4 = 0.5 + 0.5 * Math.Sin(num3 * 2.0 * Math.PI - 1.5707963267948966);
@@ -244,7 +244,7 @@ namespace newton2
 			{
 				double num = (double)i / 99.0;
 				double num2 = this.FindT(num, c);
-				double num3 = this.FindTJSON(num2, t);
+				double num3 = this.FindTFullWave(num2, t);
 				double num4 = num3 * num3 * num3 * (num3 * (6.0 * num3 - 15.0) + 10.0) * (1.0 - weight);
 				num4 += weight * 64.0 * num3 * num3 * (1.0 - 2.0 * num3 + num3 * num3) * (num3 - num3 * num3);
 				array[i].X = num;
@@ -285,7 +285,7 @@ namespace newton2
 		/// Same inversion with a full sine period: x = u + (c/2π)·sin(2πu). It bends the middle of
 		/// the curve while leaving both ends fixed.
 		/// </summary>
-		private double FindTJSON(double x, double diffi)
+		private double FindTFullWave(double x, double diffi)
 		{
 			if (diffi == 0.0)
 			{
@@ -305,40 +305,40 @@ namespace newton2
 		/// Seeds the controls, writes once explicitly, then blocks in ShowDialog until the window
 		/// hides.
 		/// </summary>
-		internal void ShowTransition(Alignment io, CurveKind tr, double cen, double ten, double wei, int sh, int ta)
+		internal void ShowTransition(Alignment style, CurveKind kind, double center, double tension, double blending, int section, int track)
 		{
-			this.SetTransitionKind(io);
-			this.curveKind = tr;
-			this.SetCenter(cen);
-			this.SetTension(ten);
-			this.SetBlending(wei);
-			this.sectionIndex = sh;
-			this.trackIndex = ta;
-			this.TheCore(sh, ta, true);
+			this.SetTransitionKind(style);
+			this.curveKind = kind;
+			this.SetCenter(center);
+			this.SetTension(tension);
+			this.SetBlending(blending);
+			this.sectionIndex = section;
+			this.trackIndex = track;
+			this.WriteToTrack(section, track, true);
 			base.Owner = this.owner;
 			base.ShowDialog();
 		}
 
 		/// <summary>
-		/// wc false skips both the write-back and the timeline refresh. curveKind picks which
+		/// write false skips both the write-back and the timeline refresh. curveKind picks which
 		/// record of the section receives the values. t is read only for text sections.
 		/// </summary>
-		private void TheCore(int s, int t, bool wc)
+		private void WriteToTrack(int s, int t, bool write)
 		{
-			if (!wc)
+			if (!write)
 			{
 				return;
 			}
 			switch (this.curveKind)
 			{
 				case CurveKind.First:
-					this.Linear(s, t);
+					this.WriteFirstTrack(s, t);
 					break;
 				case CurveKind.Second:
-					this.EaseIn(s, t);
+					this.WriteSecondTrack(s, t);
 					break;
 				case CurveKind.Third:
-					this.EaseOut(s, t);
+					this.WriteThirdTrack(s, t);
 					break;
 			}
 			// The timeline is redrawn after every write so it matches the preview.
@@ -346,10 +346,10 @@ namespace newton2
 		}
 
 		/// <summary>
-		/// Every write also sets stat to kImported. Section kinds outside this switch receive
+		/// Every write also sets Kind to Transcendental. Section kinds outside this switch receive
 		/// nothing.
 		/// </summary>
-		private void Linear(int s, int t)
+		private void WriteFirstTrack(int s, int t)
 		{
 			switch (this.Tracks[s].Kind)
 			{
@@ -384,7 +384,7 @@ namespace newton2
 			}
 		}
 
-		private void EaseIn(int s, int t)
+		private void WriteSecondTrack(int s, int t)
 		{
 			switch (this.Tracks[s].Kind)
 			{
@@ -405,7 +405,7 @@ namespace newton2
 			}
 		}
 
-		private void EaseOut(int s, int t)
+		private void WriteThirdTrack(int s, int t)
 		{
 			switch (this.Tracks[s].Kind)
 			{
@@ -430,7 +430,7 @@ namespace newton2
 		/// Rebuilds the preview and writes the values back on every slider move. Center is the
 		/// slider divided by 66.7, so the -50..50 range gives about ±0.75. Tension is divided by
 		/// 75, giving about ±0.667. Blending maps -50..50 onto 0..2, and slider 0 gives 1.0. These
-		/// ranges keep the Newton denominators in FindT and FindTJSON at 0.25 or above.
+		/// ranges keep the Newton denominators in FindT and FindTFullWave at 0.25 or above.
 		/// </summary>
 		private void ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
@@ -462,7 +462,7 @@ namespace newton2
 			this.PlotGrid.Children.Add(this.DrawPath(this.points));
 			// IsVisible keeps writes out of the track data while ShowTransition is still seeding
 			// the sliders, before the section and track indexes are set.
-			this.TheCore(this.sectionIndex, this.trackIndex, this.IsVisible);
+			this.WriteToTrack(this.sectionIndex, this.trackIndex, this.IsVisible);
 		}
 
 		private void numCenter_ValueChanged(object sender, ValueChangedEventArgs e)
@@ -480,12 +480,12 @@ namespace newton2
 			this.BlendingSlider.Value = (double)this.BlendingNumeric.Value;
 		}
 
-		private void mdrag(object sender, MouseButtonEventArgs e)
+		private void DragWindow(object sender, MouseButtonEventArgs e)
 		{
 			base.DragMove();
 		}
 
-		private void zeroC(object sender, MouseButtonEventArgs e)
+		private void ResetCenter(object sender, MouseButtonEventArgs e)
 		{
 			// FillBehavior.Stop releases the animated value when the animation ends. The local
 			// value set next then holds 0 instead of snapping back.
@@ -494,7 +494,7 @@ namespace newton2
 			this.CenterSlider.Value = 0.0;
 		}
 
-		private void zeroT(object sender, MouseButtonEventArgs e)
+		private void ResetTension(object sender, MouseButtonEventArgs e)
 		{
 			DoubleAnimation doubleAnimation = new DoubleAnimation(this.TensionSlider.Value, 0.0, new Duration(TimeSpan.FromMilliseconds(250.0)), FillBehavior.Stop);
 			this.TensionSlider.BeginAnimation(RangeBase.ValueProperty, doubleAnimation, HandoffBehavior.SnapshotAndReplace);
@@ -526,7 +526,7 @@ namespace newton2
 		private void window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			e.Cancel = true;
-			Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Threading.ThreadStart(this.close_somedelay));
+			Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Threading.ThreadStart(this.HideAfterClosing));
 		}
 
 		private void window_SourceInitialized(object sender, EventArgs e)
@@ -560,14 +560,14 @@ namespace newton2
 			this.OptionsGrid.Children.Remove(this.detachedPanel);
 		}
 
-		private void zeroW(object sender, MouseButtonEventArgs e)
+		private void ResetBlending(object sender, MouseButtonEventArgs e)
 		{
 			DoubleAnimation doubleAnimation = new DoubleAnimation(this.BlendingSlider.Value, 0.0, new Duration(TimeSpan.FromMilliseconds(250.0)), FillBehavior.Stop);
 			this.BlendingSlider.BeginAnimation(RangeBase.ValueProperty, doubleAnimation, HandoffBehavior.SnapshotAndReplace);
 			this.BlendingSlider.Value = 0.0;
 		}
 
-		private void close_somedelay()
+		private void HideAfterClosing()
 		{
 			base.Hide();
 		}
