@@ -38,7 +38,7 @@ public sealed class TimeSlice
         get
         {
             // Display width of 200 units per unit of time, so Time 0.5 gives 100.
-            return Math.Round((double)(0xc8L * this.Time), 2);
+            return Math.Round(200 * this.Time, 2);
         }
     }
 

@@ -193,7 +193,7 @@ namespace newton2
 				// The position scale comes from the start times and the start-plus-step values of
 				// the three panels, not from the sampled positions. One shared scale keeps the
 				// three panels comparable.
-				maxY = checkLiveBoard( stateA.Time, stateB.Time, stateC.Time,
+				maxY = MaxMagnitude( stateA.Time, stateB.Time, stateC.Time,
 										stateA.TimeStep, stateB.TimeStep, stateC.TimeStep );
 
 				// Multiplying by 1.1 leaves about 5% of the half height free above the highest and
@@ -232,10 +232,10 @@ namespace newton2
 				{
 				// The largest absolute value over all three panels sets one shared scale; a panel
 				// whose array is null counts as zero.
-				maxY = checkLiveBoard( ref stateA.Velocities );
-				double maxB = checkLiveBoard( ref stateB.Velocities );
+				maxY = MaxMagnitude( ref stateA.Velocities );
+				double maxB = MaxMagnitude( ref stateB.Velocities );
 				maxY = maxB > maxY ? maxB : maxY;
-				double maxC = checkLiveBoard( ref stateC.Velocities );
+				double maxC = MaxMagnitude( ref stateC.Velocities );
 				maxY = maxC > maxY ? maxC : maxY;
 
 				maxY *= 1.1; //inset 5%, above and below
@@ -268,10 +268,10 @@ namespace newton2
 			//second derivatives:
 			if(	showForces	)
 				{
-				maxY = checkLiveBoard( ref stateA.Forces );
-				double maxB = checkLiveBoard( ref stateB.Forces );
+				maxY = MaxMagnitude( ref stateA.Forces );
+				double maxB = MaxMagnitude( ref stateB.Forces );
 				maxY = maxB > maxY ? maxB : maxY;
-				double maxC = checkLiveBoard( ref stateC.Forces );
+				double maxC = MaxMagnitude( ref stateC.Forces );
 				maxY = maxC > maxY ? maxC : maxY;
 
 				maxY *= 1.1; //inset 5%, above and below
@@ -339,7 +339,7 @@ namespace newton2
 			// Each panel starts where the last position of the panel before it ended. 0.0 means no
 			// carry-over, so a real end value of exactly zero also leaves the panel at its own
 			// origin.
-			double futureGHBehindEndOfPreviousPan = 0.0;
+			double previousEndPosition = 0.0;
 
 			if( from > 0 )		//the previous element:
 				{
@@ -354,7 +354,7 @@ namespace newton2
 
 					case Priority.nodeForce:
 						PrepPathCalcForCurve(
-										ref vts, from-1, ref stateA, futureGHBehindEndOfPreviousPan );
+										ref vts, from-1, ref stateA, previousEndPosition );
 						break;
 					}
 
@@ -362,18 +362,18 @@ namespace newton2
 					{
 					wc = stateA.Positions.Length;
 					if( wc > 0 )
-						futureGHBehindEndOfPreviousPan = stateA.Positions[wc-1];
+						previousEndPosition = stateA.Positions[wc-1];
 					}
 				}
 
 
 			PrepSingleZone( ref vts, from, phase, ref stateB, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 
 			// The centre panel is always filled, so Positions is expected to be non-null here,
 			// unlike the neighbours.
 			wc = stateB.Positions.Length;
-			if( wc > 0 ) futureGHBehindEndOfPreviousPan = stateB.Positions[wc-1];
+			if( wc > 0 ) previousEndPosition = stateB.Positions[wc-1];
 
 
 			if( from < vts.Count - 1 )	//the next element:
@@ -385,13 +385,13 @@ namespace newton2
 					case Priority.nodePressure:
 						PrepSingleZone( 
 										ref vts, from+1, phase, ref stateC, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 						break;
 
 					case Priority.nodeForce:
 						PrepPathCalcForCurve(
 										ref vts, from+1, 0, phase, ref stateC, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 						break;
 					}
 				}
@@ -406,18 +406,18 @@ namespace newton2
 							ref SolverState stateC )
 			{
 			int nextStep = 0;
-			double futureGHBehindEndOfPreviousPan = 0.0;
+			double previousEndPosition = 0.0;
 			int wc;
 
 			if( step > 0 )		//the previous segment of the same element:
 				{
 				PrepPathCalcForCurve( ref vts, from, step-1, phase, ref stateA, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 				if( stateA.Positions != null )
 					{
 					wc = stateA.Positions.Length;
 					if( wc > 0 )
-						futureGHBehindEndOfPreviousPan = stateA.Positions[wc-1];
+						previousEndPosition = stateA.Positions[wc-1];
 					}
 				}
 			else if( from > 0 )	//the previous element:
@@ -429,27 +429,27 @@ namespace newton2
 						{
 						wc = stateA.Positions.Length;
 						if( wc > 0 )
-							futureGHBehindEndOfPreviousPan = stateA.Positions[wc-1];
+							previousEndPosition = stateA.Positions[wc-1];
 						}
 					}
 				else if( vts[from-1].Kind == Priority.nodeForce )
 					{
 					PrepPathCalcForCurve( ref vts, from-1, ref stateA, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 					if( stateA.Positions != null )
 						{
 						wc = stateA.Positions.Length;
 						if( wc > 0 )
-							futureGHBehindEndOfPreviousPan = stateA.Positions[wc-1];
+							previousEndPosition = stateA.Positions[wc-1];
 						}
 					}
 				}
 
 			PrepPathCalcForCurve( ref vts, from, step, phase, ref stateB, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 
 			wc = stateB.Positions.Length;
-			if( wc > 0 ) futureGHBehindEndOfPreviousPan = stateB.Positions[wc-1];
+			if( wc > 0 ) previousEndPosition = stateB.Positions[wc-1];
 
 			switch( phase )
 				{
@@ -470,7 +470,7 @@ namespace newton2
 			if( nextStep > 0 )	//the next segment of the same element:
 				{
 				PrepPathCalcForCurve( ref vts, from, nextStep, phase, ref stateC, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 				}
 			else if( from < vts.Count - 1 )	//the next element:
 				{
@@ -479,12 +479,12 @@ namespace newton2
 					default: break;
 					case Priority.nodePressure:
 						PrepSingleZone( ref vts, from+1, phase, ref stateC, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 						break;
 
 					case Priority.nodeForce:
 						PrepPathCalcForCurve( ref vts, from+1, 0, phase, ref stateC, 
-										futureGHBehindEndOfPreviousPan );
+										previousEndPosition );
 						break;
 					}
 				}
@@ -625,7 +625,7 @@ namespace newton2
 
 
 		//find currentMaxY:
-		private double checkLiveBoard( double timeA, double timeB, double timeC, 
+		private double MaxMagnitude( double timeA, double timeB, double timeC, 
 										double stepA, 
 										double stepB, 
 										double stepC )
@@ -655,7 +655,7 @@ namespace newton2
 			}
 
 			//find currentMaxY:
-		double checkLiveBoard( ref double[] byFunction )
+		double MaxMagnitude( ref double[] byFunction )
 			{
 			if( byFunction == null ) return 0.0;
 

@@ -536,12 +536,12 @@ namespace newton2 {
             Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
             if(record.StraightData.Fixed.StartFixed)
             {
-                StraightRadioA.IsChecked = new System.Nullable<bool>(true);
+                StraightRadioA.IsChecked = true;
                 StraightLeftInput.IsEnabled = false;
             }
             else
             {
-                StraightRadioB.IsChecked = new System.Nullable<bool>(true);
+                StraightRadioB.IsChecked = true;
                 StraightLeftInput.IsEnabled = true;
             }
             Sections[record.Id].Straight.IsReady = record.StraightData.Fixed.StartFixed;
@@ -563,12 +563,12 @@ namespace newton2 {
             Sections[record.Id].Straight.Scale.Final = StraightLeftInput.Value;
             if(record.StraightData.Fixed.EndFixed)
             {
-                StraightRadioA.IsChecked = new System.Nullable<bool>(true);
+                StraightRadioA.IsChecked = true;
                 StraightLeftInput.IsEnabled = false;
             }
             else
             {
-                StraightRadioB.IsChecked = new System.Nullable<bool>(true);
+                StraightRadioB.IsChecked = true;
                 StraightLeftInput.IsEnabled = true;
             }
             Sections[record.Id].Straight.IsReady = record.StraightData.Fixed.EndFixed;
@@ -600,12 +600,12 @@ namespace newton2 {
             Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             if(record.CurvedData.Fixed.StartFixed)
             {
-                CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
+                CurvedRadioA.IsChecked = true;
                 CurveSpeedMini.IsEnabled = false;
             }
             else
             {
-                CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
+                CurvedRadioB.IsChecked = true;
                 CurveSpeedMini.IsEnabled = true;
             }
             Sections[record.Id].Curved.IsReady = record.CurvedData.Fixed.StartFixed;
@@ -637,12 +637,12 @@ namespace newton2 {
             Sections[record.Id].Curved.ScalePoint.Final = CurveSpeedMini.Value;
             if(record.CurvedData.Fixed.EndFixed)
             {
-                CurvedRadioA.IsChecked = new System.Nullable<bool>(true);
+                CurvedRadioA.IsChecked = true;
                 CurveSpeedMini.IsEnabled = false;
             }
             else
             {
-                CurvedRadioB.IsChecked = new System.Nullable<bool>(true);
+                CurvedRadioB.IsChecked = true;
                 CurveSpeedMini.IsEnabled = true;
             }
             Sections[record.Id].Curved.IsReady = record.CurvedData.Fixed.EndFixed;
