@@ -60,7 +60,7 @@ namespace newton2
             suppressUpdates = previous;
         }
         // Shows a setting section: Multi load.
-        void ShowMultiSection(ref List<Component> sections, int index, int lindex, int dindex, int cindex)
+        void ShowMultiSection(ref List<Component> sections, int index, int firstIndex, int secondIndex, int thirdIndex)
         {
             bool previous = suppressUpdates;
             suppressUpdates = true;
@@ -74,35 +74,35 @@ namespace newton2
             switch (track)
             {
                 case 0:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[lindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Time;
                     break;
                 case 1:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.SecondTrack.Keyframes[dindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.SecondTrack.Keyframes[secondIndex].Time;
                     break;
                 case 2:
-                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Time;
+                    FirstPointNumeric.ValueNoEvent = sections[index].MultiZone.ThirdTrack.Keyframes[thirdIndex].Time;
                     break;
             }
             FirstPointSlider.Value = FirstPointNumeric.Value;
             // Roll, lateral and vertical are each read from their own track at their own slice
             // index, so the three indices can differ.
-            MultiRollInput.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[lindex].Key.Value / 0.017453292519943295;
+            MultiRollInput.ValueNoEvent = sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Key.Value / 0.017453292519943295;
             MultiRollSlider.Value = MultiRollInput.Value;
-            MultiRollUnitCombo.SelectedIndex = (int)sections[index].MultiZone.FirstTrack.Keyframes[lindex].Key.Kind;
+            MultiRollUnitCombo.SelectedIndex = (int)sections[index].MultiZone.FirstTrack.Keyframes[firstIndex].Key.Kind;
 
             // Lateral values come from the second track and vertical values from the third, unlike
             // the single-load layout.
-            MultiLateralInput.ValueNoEvent = -sections[index].MultiZone.SecondTrack.Keyframes[dindex].Key.Value / -9.80665;
+            MultiLateralInput.ValueNoEvent = -sections[index].MultiZone.SecondTrack.Keyframes[secondIndex].Key.Value / -9.80665;
             MultiLateralSlider.Value = MultiLateralInput.Value;
-            MultiLateralUnitCombo.SelectedIndex = (int)sections[index].MultiZone.SecondTrack.Keyframes[dindex].Key.Kind;
+            MultiLateralUnitCombo.SelectedIndex = (int)sections[index].MultiZone.SecondTrack.Keyframes[secondIndex].Key.Kind;
 
-            MultiNormalInput.ValueNoEvent = -sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Key.Value / -9.80665;
+            MultiNormalInput.ValueNoEvent = -sections[index].MultiZone.ThirdTrack.Keyframes[thirdIndex].Key.Value / -9.80665;
             MultiNormalSlider.Value = MultiNormalInput.Value;
-            MultiNormalUnitCombo.SelectedIndex = (int)sections[index].MultiZone.ThirdTrack.Keyframes[cindex].Key.Kind;
+            MultiNormalUnitCombo.SelectedIndex = (int)sections[index].MultiZone.ThirdTrack.Keyframes[thirdIndex].Key.Kind;
 
             CurveTypeCombo.SelectedIndex = (int)sections[index].MultiZone.Mode;
 
-            UpdateDetailLabels(index, lindex, dindex, cindex);
+            UpdateDetailLabels(index, firstIndex, secondIndex, thirdIndex);
 
             suppressUpdates = previous;
         }
@@ -178,10 +178,10 @@ namespace newton2
         }
 
         // Shifts the selected slices of the flagged tracks so that the tracks end together.
-        void AlignSelectedTimes(bool load, bool dist, bool moment)
+        void AlignSelectedTimes(bool first, bool second, bool third)
         {
             // With no track flagged there is nothing to align.
-            if (!load && !dist && !moment)
+            if (!first && !second && !third)
                 return;
 
             int container = SectionList.SelectedIndex;
@@ -195,16 +195,16 @@ namespace newton2
             double x2 = Sections[container].MultiZone.SecondTrack.TotalTime();
             double x3 = Sections[container].MultiZone.ThirdTrack.TotalTime();
 
-            if (load)
+            if (first)
             {
                 // The first track's selected slice grows or shrinks by the gap to the target
                 // track: the third track when the second is also flagged, the second when only the
                 // third is flagged, otherwise the shorter of the other two. With x1 = 10, x2 = 12,
                 // x3 = 15 and only the first track flagged, the slice gains 2.
                 double time;
-                if (dist)
+                if (second)
                     time = x3 - x1;
-                else if (moment)
+                else if (third)
                     time = x2 - x1;
                 else
                     time = Math.Min(x2, x3) - x1;
@@ -220,15 +220,15 @@ namespace newton2
                 Sections[container].MultiZone.FirstTrack.Keyframes[lnew].StepCount = (int)Math.Round(time * PixelScale);
                 FirstPointList.Items.Refresh();
             }
-            if (dist)
+            if (second)
             {
                 // The same rule for the second track: it aligns to the third track when the first
                 // is flagged, to the first when only the third is flagged, otherwise to the
                 // shorter of those two.
                 double time;
-                if (load)
+                if (first)
                     time = x3 - x2;
-                else if (moment)
+                else if (third)
                     time = x1 - x2;
                 else
                     time = Math.Min(x1, x3) - x2;
@@ -240,15 +240,15 @@ namespace newton2
                 Sections[container].MultiZone.SecondTrack.Keyframes[dnew].StepCount = (int)Math.Round(time * PixelScale);
                 MomentList.Items.Refresh();
             }
-            if (moment)
+            if (third)
             {
                 // The same rule for the third track: it aligns to the second when the first is
                 // flagged, to the first when only the second is flagged, otherwise to the shorter
                 // of those two.
                 double time;
-                if (load)
+                if (first)
                     time = x2 - x3;
-                else if (dist)
+                else if (second)
                     time = x1 - x3;
                 else
                     time = Math.Min(x2, x1) - x3;
@@ -263,20 +263,20 @@ namespace newton2
         }
 
         // Shows the tracks of a multi-load section.
-        void ShowMultiTracks(int intt, ref List<Component> sections)
+        void ShowMultiTracks(int index, ref List<Component> sections)
         {
             bool previous = suppressUpdates;
 
             // The lock flags are read before the lists are rebound, because binding and selecting
             // below can raise handlers.
-            bool firstLocked = sections[intt].MultiZone.IsReady;
-            bool secondLocked = sections[intt].MultiZone.IsDirty;
-            bool thirdLocked = sections[intt].MultiZone.IsLoaded;
+            bool firstLocked = sections[index].MultiZone.IsReady;
+            bool secondLocked = sections[index].MultiZone.IsDirty;
+            bool thirdLocked = sections[index].MultiZone.IsLoaded;
 
             suppressUpdates = true;
-            FirstPointList.ItemsSource = sections[intt].MultiZone.FirstTrack.Keyframes;
-            MomentList.ItemsSource = sections[intt].MultiZone.SecondTrack.Keyframes;
-            LoadList.ItemsSource = sections[intt].MultiZone.ThirdTrack.Keyframes;
+            FirstPointList.ItemsSource = sections[index].MultiZone.FirstTrack.Keyframes;
+            MomentList.ItemsSource = sections[index].MultiZone.SecondTrack.Keyframes;
+            LoadList.ItemsSource = sections[index].MultiZone.ThirdTrack.Keyframes;
 
             // Each track shows its first slice after a rebind; ShowMultiSection is then called
             // with indices 0, 0, 0 to match.
@@ -1004,9 +1004,9 @@ namespace newton2
         void RollCurve_Click(object sender, MouseButtonEventArgs e)
         {
             int oindex = SectionList.SelectedIndex;
-            double minimum = Sections[oindex].SingleZone.Roll.Shift;
-            double maximum = Sections[oindex].SingleZone.Roll.Skew;
-            double neutral = Sections[oindex].SingleZone.Roll.Scale;
+            double center = Sections[oindex].SingleZone.Roll.Shift;
+            double tension = Sections[oindex].SingleZone.Roll.Skew;
+            double span = Sections[oindex].SingleZone.Roll.Scale;
 
             SingleZoneState state = BuildSingleZoneState(ref Sections, oindex);
             suppressUpdates = true;
@@ -1016,7 +1016,7 @@ namespace newton2
                 RollUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(state.Roll.Before.Style, CurveKind.First, minimum, maximum, neutral, oindex, -1);
+            timewarpTransition.ShowTransition(state.Roll.Before.Style, CurveKind.First, center, tension, span, oindex, -1);
             // The After side is copied once the curve editor has closed, so it holds the edited
             // roll.
             state.Roll.After = Sections[oindex].SingleZone.Roll.Clone();
@@ -1133,9 +1133,9 @@ namespace newton2
         void NormalCurve_Click(object sender, MouseButtonEventArgs e)
         {
             int oindex = SectionList.SelectedIndex;
-            double minimum = Sections[oindex].SingleZone.Normal.Shift;
-            double maximum = Sections[oindex].SingleZone.Normal.Skew;
-            double neutral = Sections[oindex].SingleZone.Normal.Scale;
+            double center = Sections[oindex].SingleZone.Normal.Shift;
+            double tension = Sections[oindex].SingleZone.Normal.Skew;
+            double span = Sections[oindex].SingleZone.Normal.Scale;
 
             SingleZoneState state = BuildSingleZoneState(ref Sections, oindex);
             suppressUpdates = true;
@@ -1143,7 +1143,7 @@ namespace newton2
                 NormalUnitCombo.SelectedIndex = 8;
             suppressUpdates = false;
 
-            timewarpTransition.ShowTransition(state.Normal.Before.Style, CurveKind.Second, minimum, maximum, neutral, oindex, -1);
+            timewarpTransition.ShowTransition(state.Normal.Before.Style, CurveKind.Second, center, tension, span, oindex, -1);
             state.Normal.After = Sections[oindex].SingleZone.Normal.Clone();
             RecordChange(new ElementDescriptor(oindex, state));
         }
