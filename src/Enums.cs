@@ -39,10 +39,10 @@ public enum Alignment
 }
 
 /// <summary>
-/// Edges are stored as four coordinates, so width is Right minus Left; nothing here enforces Right
-/// &gt;= Left.
+/// The frame widths, in pixels, that DwmExtendFrameIntoClientArea takes; a negative width extends
+/// the frame over the whole window.
 /// </summary>
-public struct Bounds
+public struct Margins
 {
     public int Left;
     public int Top;

@@ -16,7 +16,7 @@ internal sealed class GlassHelper
     public static bool GlassEnabled = false;
 
     [DllImport("DwmApi.dll", EntryPoint="DwmExtendFrameIntoClientArea")]
-    public static extern int DwmExtendFrameIntoClientArea(IntPtr hwnd, ref Bounds margins);
+    public static extern int DwmExtendFrameIntoClientArea(IntPtr hwnd, ref Margins margins);
     /// <summary>
     /// PreserveSig=false makes a failing HRESULT throw as an exception instead of being returned,
     /// so the call yields the bool directly.
@@ -44,13 +44,13 @@ internal sealed class GlassHelper
                 float dpiX = graphics.DpiX;
                 float dpiY = graphics.DpiY;
                 graphics.Dispose();
-                Bounds margins = new Bounds();
+                Margins margins = new Margins();
                 // Margins are in pixels; a negative value on any side makes DWM treat the whole
                 // window as frame.
-                margins.Left = Convert.ToInt32(-8);
-                margins.Top = Convert.ToInt32(8);
-                margins.Right = Convert.ToInt32(8);
-                margins.Bottom = Convert.ToInt32(8);
+                margins.Left = -8;
+                margins.Top = 8;
+                margins.Right = 8;
+                margins.Bottom = 8;
                 DwmExtendFrameIntoClientArea(source.Handle, ref margins);
             }
             else
@@ -85,11 +85,11 @@ internal sealed class GlassHelper
                 float dpiX = graphics.DpiX;
                 float dpiY = graphics.DpiY;
                 graphics.Dispose();
-                Bounds margins = new Bounds();
-                margins.Left = Convert.ToInt32(-8);
-                margins.Top = Convert.ToInt32(8);
-                margins.Right = Convert.ToInt32(8);
-                margins.Bottom = Convert.ToInt32(8);
+                Margins margins = new Margins();
+                margins.Left = -8;
+                margins.Top = 8;
+                margins.Right = 8;
+                margins.Bottom = 8;
                 DwmExtendFrameIntoClientArea(source.Handle, ref margins);
             }
             else

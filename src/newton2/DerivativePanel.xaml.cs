@@ -14,7 +14,7 @@ namespace newton2
 	public sealed partial class DerivativePanel : Window
 		{
 		[DllImport("DwmApi.dll")]
-		public static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref Bounds pMarInset);
+		public static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref Margins pMarInset);
 
 		[DllImport("DwmApi.dll", PreserveSig = false)]
 		public static extern bool DwmIsCompositionEnabled();

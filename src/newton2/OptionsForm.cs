@@ -26,7 +26,7 @@ namespace newton2
         public static extern bool DwmIsCompositionEnabled();
 
         [DllImport("DwmApi.dll")]
-        public static extern int DwmExtendFrameIntoClientArea(IntPtr hwnd, ref Bounds pMarInset);
+        public static extern int DwmExtendFrameIntoClientArea(IntPtr hwnd, ref Margins pMarInset);
         #endregion
 
         #region Options
